@@ -1,0 +1,4 @@
+public static class Achievements
+{
+    public static string TEST = "PressedSpacebar";
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class DeathCollider : MonoBehaviour
+{
+    private void OnTriggerEnter(Collider other)
+    {
+        Destroyable destroyable = other.transform.root.gameObject.gameObject.GetComponent<Destroyable>();
+        if (destroyable != null && !destroyable.IgnoreDeathCollider)
+        {
+            destroyable.SpawnEffectAndDestroySelf(true);
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+
+public class DriverDeathAudio : MonoBehaviour
+{
+    private AudioSource _audioSource;
+
+    public float randomPitchRange = 0.2f;
+    void Awake()
+    {
+        _audioSource = GetComponent<AudioSource>();
+
+        float pitch = _audioSource.pitch;
+        randomPitchRange = 0.2f;
+        _audioSource.pitch = pitch + Random.Range(-randomPitchRange, randomPitchRange);
+        
+        _audioSource.Play();
+    }
+}

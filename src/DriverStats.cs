@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class DriverStats : MonoBehaviour
+{
+    public bool IsFlailing;
+    public bool IsPunching;
+    public float BurnedAmount;
+}

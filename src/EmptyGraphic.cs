@@ -1,0 +1,9 @@
+using UnityEngine.UI;
+
+public class EmptyGraphic : Graphic
+{
+	protected override void OnPopulateMesh(VertexHelper vh)
+	{
+		vh.Clear();
+	}
+}

@@ -1,0 +1,4 @@
+public interface IAchievementSubmissionBehavior
+{
+    void Submit(string id);
+}

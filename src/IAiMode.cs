@@ -1,0 +1,10 @@
+public interface IAiMode
+{
+    string GameobjectTag { get; }
+
+    void Tick();
+
+    void EndMode();
+
+    void BeginMode();
+}

@@ -1,0 +1,5 @@
+public interface IGameSystem
+{
+    void Initialize();
+    void Tick();
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface IPowerupAi
+{
+    float Tick(VehicleSensorSuite sensors);
+}

@@ -1,0 +1,10 @@
+public interface IVehicleAiState
+{
+    void InitState();
+
+    void Tick();
+
+    VehicleAi VehicleAi { get; set; }
+
+    VehicleSensorSuite Sensors { get; set; }
+}

@@ -1,0 +1,9 @@
+namespace Norrinex
+{
+	public abstract class ControllerBehavior : InputBehavior
+	{
+		public string PlayerNumber;
+
+		public int ControllerNumber;
+	}
+}

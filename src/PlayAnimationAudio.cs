@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class PlayAnimationAudio : MonoBehaviour
+{
+    public AudioSource audioSource;
+
+    public void PlayAudio()
+    {
+        audioSource.Play();
+    }
+}

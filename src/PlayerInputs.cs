@@ -1,0 +1,115 @@
+public enum ControllerInput
+{
+    Invalid,
+    ActionButtonBottom1,
+    ActionButtonBottom2,
+    ActionButtonTop1,
+    ActionButtonTop2,
+    LeftStick,
+    RightStick,
+    LeftBumper,
+    RightBumper,
+    Start,
+    Select,
+    DPadVerticalUp,
+    DPadVerticalDown,
+    DPadHorizontalLeft,
+    DPadHorizontalRight,
+    LeftTrigger,
+    RightTrigger,
+    LeftStickVertical,
+    LeftStickVerticalUp,
+    LeftStickVerticalDown,
+    LeftStickHorizontal,
+    LeftStickHorizontalLeft,
+    LeftStickHorizontalRight,
+    RightStickVertical,
+    RightStickVerticalUp,
+    RightStickVerticalDown,
+    RightStickHorizontal,
+    RightStickHorizontalLeft,
+    RightStickHorizontalRight
+}
+public enum GameState
+{
+    MainMenu,
+    PlayerSelect,
+    StartingSequence,
+    Playing,
+    PauseMenu,
+    EndingSequence,
+    LoadingNextArena,
+    Complete
+}
+public enum GenericInput
+{
+    MenuUp,
+    MenuDown,
+    MenuRight,
+    MenuLeft,
+    Select,
+    Confirm,
+    Start,
+    Pause,
+    Back,
+    AddCpu,
+    RemoveCpu,
+    MoveVertical,
+    MoveHorizontal,
+    Gas,
+    Reverse,
+    Brakes,
+    Handbrake,
+    Powerup,
+    Dismount,
+    HydraulicsVertical,
+    HydraulicsHorizontal,
+    RunVertical,
+    RunHorizontal,
+    Jump,
+    Punch,
+    Mount,
+    Flip,
+    Flail,
+    Taunt1,
+    CatapultVertical,
+    CatapultHorizontal,
+    CatapultFire
+}
+public enum InputAxis
+{
+    DPadVertical,
+    DPadHorizontal,
+    LeftTrigger,
+    RightTrigger,
+    LeftStickVertical,
+    LeftStickHorizontal,
+    RightStickVertical,
+    RightStickHorizontal
+}
+public enum InputButton
+{
+    A,
+    B,
+    X,
+    Y,
+    LeftStick,
+    RightStick,
+    LeftBumper,
+    RightBumper,
+    Start,
+    Select
+}
+public enum Ranking
+{
+    Unranked,
+    First,
+    Second,
+    Third
+}
+public enum VehicleGoalType
+{
+    Roaming,
+    Attacking,
+    GettingPowerup
+}

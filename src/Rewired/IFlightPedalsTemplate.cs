@@ -1,0 +1,23 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace Rewired {
+    /// <summary>
+    /// The Custom Controller Template Interface.
+    /// </summary>
+    public interface IFlightPedalsTemplate : IControllerTemplate {
+    /// <summary>
+    /// <para>Elements: 1</para>
+    /// </summary>
+        IControllerTemplateAxis leftPedal { get; }
+    /// <summary>
+    /// <para>Elements: 1</para>
+    /// </summary>
+        IControllerTemplateAxis rightPedal { get; }
+    /// <summary>
+    /// <para>Elements: 1</para>
+    /// </summary>
+        IControllerTemplateAxis slide { get; }
+    }
+}

@@ -1,0 +1,4 @@
+public class RoundBeginGoEvent : BroadcastedEvent
+{
+
+}

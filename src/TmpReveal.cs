@@ -1,0 +1,15 @@
+using TMPro;
+using UnityEngine;
+public class TmpReveal : MonoBehaviour
+{
+	public TextMeshProUGUI[] TmpObject;
+	public int VisibleCharacters;
+	// Update is called once per frame
+	void Update()
+	{
+		foreach (TextMeshProUGUI i in TmpObject)
+		{
+			i.maxVisibleCharacters = VisibleCharacters;
+		}
+	}
+}
