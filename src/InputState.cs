@@ -1,3 +1,5 @@
+using Norrinex;
+
 public class InputState : IActionMappable
 {
     public InputBehavior InputBehavior;

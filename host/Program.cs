@@ -1,0 +1,55 @@
+// The start: stands in for the Unity player and its scenes. Builds the scenes the game loads, loads the boot
+// scene, and runs frames at 60 a second as the lines read from standard input say. The game's log is printed.
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public static class Program
+{
+    public const float FRAME_TIME = 1f / 60f;
+    public const string BOOT_SCENE = "AdMaker";
+
+    public static int Main(string[] args)
+    {
+        string level = args.Length == 2 && args[0] == "--level" ? args[1] : null;
+        RegisterScenes(level);
+        SceneManager.LoadScene(level ?? BOOT_SCENE);
+        EngineLoop.Frame(FRAME_TIME);
+
+        string line;
+        while ((line = System.Console.ReadLine()) != null)
+        {
+            line = line.Trim();
+            if (line == "" || line.StartsWith("#")) continue;
+            System.Console.WriteLine("> " + line);
+            if (!Run(line))
+            {
+                System.Console.WriteLine("Unknown input: " + line);
+            }
+        }
+        return 0;
+    }
+
+    /// <summary>Registers the boot scene and, for a level played directly, that level with an AutoSystemLoader.</summary>
+    public static void RegisterScenes(string level = null)
+    {
+        SceneManager.RegisterBuilder(BOOT_SCENE, () => Object.Instantiate(AssetFiles.Load("Systems")));
+        if (level != null)
+        {
+            SceneManager.RegisterBuilder(level, () => new GameObject("AutoSystemLoader", typeof(AutoSystemLoader)));
+        }
+    }
+
+    /// <summary>Runs one input line; false if it is not understood.</summary>
+    public static bool Run(string line)
+    {
+        string[] words = line.Split(' ', System.StringSplitOptions.RemoveEmptyEntries);
+        switch (words[0])
+        {
+            case "frames" when words.Length == 2 && int.TryParse(words[1], out int count):
+                for (int i = 0; i < count; i++) EngineLoop.Frame(FRAME_TIME);
+                return true;
+            default:
+                return false;
+        }
+    }
+}

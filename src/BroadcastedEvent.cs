@@ -1,0 +1,6 @@
+/// <summary>
+/// Base of every event sent through the EventManager.
+/// </summary>
+public abstract class BroadcastedEvent
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// The game's settings and whether it is paused.
+/// </summary>
+public class GameStateSingletonComponent : MonoSingleton<GameStateSingletonComponent>
+{
+}

@@ -1,0 +1,35 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Lives in the boot scene after the singleton components. Creates every game system and initializes it before
+/// any scene object registers with it, then ticks the gameplay systems every fixed step.
+/// </summary>
+public class GameSystemRunner : MonoBehaviour
+{
+    public ScriptableGameSystem[] ScriptableSystems;
+
+    private readonly List<IGameSystem> _gameplaySystems = new List<IGameSystem>();
+
+    private void Awake()
+    {
+        DontDestroyOnLoad(gameObject);
+
+        _gameplaySystems.Add(Singleton<HistorySystem>.Instance);
+        _gameplaySystems.Add(new DeathProcessingSystem());
+        _gameplaySystems.AddRange(ScriptableSystems);
+
+        foreach (IGameSystem system in _gameplaySystems)
+        {
+            system.Initialize();
+        }
+    }
+
+    private void FixedUpdate()
+    {
+        foreach (IGameSystem system in _gameplaySystems)
+        {
+            system.Tick();
+        }
+    }
+}

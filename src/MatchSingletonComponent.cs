@@ -1,0 +1,10 @@
+/// <summary>
+/// The state of the match being played.
+/// </summary>
+public class MatchSingletonComponent : MonoSingleton<MatchSingletonComponent>
+{
+    public GameState CurrentGameState { get; set; }
+
+    // Time since the current round started
+    public float RoundDuration;
+}
