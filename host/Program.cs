@@ -1,5 +1,8 @@
 // The start: stands in for the Unity player and its scenes. Builds the scenes the game loads, loads the boot
 // scene, and runs frames at 60 a second as the lines read from standard input say. The game's log is printed.
+using System.Globalization;
+using System.Reflection;
+using Rewired;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -48,8 +51,27 @@ public static class Program
             case "frames" when words.Length == 2 && int.TryParse(words[1], out int count):
                 for (int i = 0; i < count; i++) EngineLoop.Frame(FRAME_TIME);
                 return true;
+            case "press" when words.Length == 3:
+                return SetAction(words[1], words[2], "1");
+            case "release" when words.Length == 3:
+                return SetAction(words[1], words[2], "0");
+            case "axis" when words.Length == 4:
+                return SetAction(words[1], words[2], words[3]);
             default:
                 return false;
         }
+    }
+
+    // Sets a Rewired player's action, named as in RewiredConsts.Action, to a value (1 pressed, 0 released).
+    private static bool SetAction(string player, string action, string value)
+    {
+        FieldInfo id = typeof(RewiredConsts.Action).GetField(action);
+        if (id == null || !int.TryParse(player, out int playerId) || playerId < 0 || playerId > RewiredConsts.Player.KEYBOARD_PLAYER
+            || !float.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out float amount))
+        {
+            return false;
+        }
+        ReInput.players.GetPlayer(playerId).SetValue((int)id.GetValue(null), amount);
+        return true;
     }
 }

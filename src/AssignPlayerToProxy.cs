@@ -48,6 +48,7 @@ public class AssignPlayerToProxy : MonoBehaviour
                 _proxy.Player = _player;
                 
                 PlayerNumber++;
+                break;
             }
         }
     }

@@ -3,4 +3,6 @@
 /// </summary>
 public class GameStateSingletonComponent : MonoSingleton<GameStateSingletonComponent>
 {
+    public bool UseXInput;
+    public bool UseXInputChanged;
 }

@@ -3,25 +3,42 @@ using UnityEngine;
 
 /// <summary>
 /// Lives in the boot scene after the singleton components. Creates every game system and initializes it before
-/// any scene object registers with it, then ticks the gameplay systems every fixed step.
+/// any scene object registers with it, then ticks the input and UI systems every frame and the gameplay
+/// systems every fixed step.
 /// </summary>
 public class GameSystemRunner : MonoBehaviour
 {
     public ScriptableGameSystem[] ScriptableSystems;
 
+    private readonly List<IGameSystem> _frameSystems = new List<IGameSystem>();
     private readonly List<IGameSystem> _gameplaySystems = new List<IGameSystem>();
 
     private void Awake()
     {
         DontDestroyOnLoad(gameObject);
 
+        _frameSystems.Add(new InputSystem());
+
         _gameplaySystems.Add(Singleton<HistorySystem>.Instance);
         _gameplaySystems.Add(new DeathProcessingSystem());
+        _gameplaySystems.Add(new ControllerRumbleSystem());
         _gameplaySystems.AddRange(ScriptableSystems);
 
+        foreach (IGameSystem system in _frameSystems)
+        {
+            system.Initialize();
+        }
         foreach (IGameSystem system in _gameplaySystems)
         {
             system.Initialize();
+        }
+    }
+
+    private void Update()
+    {
+        foreach (IGameSystem system in _frameSystems)
+        {
+            system.Tick();
         }
     }
 

@@ -1,3 +1,4 @@
+using Norrinex;
 using System;
 using Rewired;
 using UnityEngine;

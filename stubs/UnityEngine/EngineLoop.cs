@@ -25,8 +25,8 @@ namespace UnityEngine
         /// <summary>Raised at the start of every frame, before any script runs (input devices update here).</summary>
         public static event System.Action FrameStarting;
 
-        /// <summary>Raised after the FixedUpdate messages of every fixed step (physics moves bodies here).</summary>
-        public static event System.Action FixedStepping;
+        /// <summary>Raised when the world is emptied, for the other stand-ins to forget their state.</summary>
+        public static event System.Action Resetting;
 
         public static void Frame(float unscaledDeltaTime = 1f / 60f)
         {
@@ -46,7 +46,6 @@ namespace UnityEngine
                 Time.deltaTime = Time.fixedDeltaTime;
                 RunStarts();
                 Broadcast("FixedUpdate");
-                FixedStepping?.Invoke();
             }
 
             Time.time = frameEnd;
@@ -76,13 +75,12 @@ namespace UnityEngine
             _invokes.Clear();
             _destroys.Clear();
             _fixedTimeAhead = 0f;
-            FrameStarting = null;
-            FixedStepping = null;
             SceneManager.Reset();
             Resources.Reset();
             Time.time = Time.unscaledTime = Time.timeSinceLevelLoad = Time.deltaTime = Time.unscaledDeltaTime = 0f;
             Time.frameCount = 0;
             Time.timeScale = 1f;
+            Resetting?.Invoke();
         }
 
         internal static void Guard(System.Action action)

@@ -40,6 +40,23 @@ public abstract class GameTest
         for (int i = 0; i < count; i++) EngineLoop.Frame(Program.FRAME_TIME);
     }
 
+    /// <summary>Runs frames and returns what the game logged meanwhile.</summary>
+    protected static string FramesLogged(int count)
+    {
+        System.IO.TextWriter standardOutput = System.Console.Out;
+        var log = new System.IO.StringWriter();
+        System.Console.SetOut(log);
+        try
+        {
+            Frames(count);
+        }
+        finally
+        {
+            System.Console.SetOut(standardOutput);
+        }
+        return log.ToString();
+    }
+
     protected static T Instance<T>() where T : MonoSingleton<T>
     {
         return MonoSingleton<T>.Instance;
