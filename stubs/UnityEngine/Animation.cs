@@ -1,0 +1,95 @@
+// Stand-in for UnityEngine's Animation, AnimationClip and Animator: state only, nothing is animated.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    /// <summary>A blank clip; its length is 0 unless set.</summary>
+    public class AnimationClip : Object
+    {
+        public float length;
+    }
+
+    /// <summary>Plays its clip: isPlaying holds from Play until the clip's length has passed in scaled time.</summary>
+    public class Animation : Behaviour
+    {
+        public AnimationClip clip;
+        [System.NonSerialized] private bool _playing;
+        [System.NonSerialized] private float _startTime;
+
+        public bool isPlaying
+        {
+            get { return _playing && clip != null && Time.time - _startTime < clip.length; }
+        }
+
+        /// <summary>Starts the clip unless it is already playing.</summary>
+        public bool Play()
+        {
+            if (clip == null) return false;
+            if (!isPlaying) _startTime = Time.time;
+            _playing = true;
+            return true;
+        }
+
+        public void Stop()
+        {
+            _playing = false;
+        }
+
+        public void Rewind()
+        {
+            _startTime = Time.time;
+        }
+    }
+
+    /// <summary>Keeps its parameters by hash; a trigger is a bool parameter that stays set.</summary>
+    public class Animator : Behaviour
+    {
+        private readonly Dictionary<int, bool> _bools = new Dictionary<int, bool>();
+        private readonly Dictionary<int, float> _floats = new Dictionary<int, float>();
+        private readonly Dictionary<int, float> _layerWeights = new Dictionary<int, float>();
+
+        /// <summary>The same hash for the same name (32-bit FNV-1a of its characters).</summary>
+        public static int StringToHash(string name)
+        {
+            unchecked
+            {
+                uint hash = 2166136261;
+                foreach (char c in name)
+                {
+                    hash = (hash ^ c) * 16777619;
+                }
+                return (int)hash;
+            }
+        }
+
+        public void SetTrigger(string name)
+        {
+            SetTrigger(StringToHash(name));
+        }
+
+        public void SetTrigger(int id)
+        {
+            _bools[id] = true;
+        }
+
+        public void SetBool(string name, bool value)
+        {
+            SetBool(StringToHash(name), value);
+        }
+
+        public void SetBool(int id, bool value)
+        {
+            _bools[id] = value;
+        }
+
+        public void SetFloat(int id, float value)
+        {
+            _floats[id] = value;
+        }
+
+        public void SetLayerWeight(int layerIndex, float weight)
+        {
+            _layerWeights[layerIndex] = weight;
+        }
+    }
+}
