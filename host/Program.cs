@@ -5,6 +5,7 @@ using System.Reflection;
 using Rewired;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 
 public static class Program
 {
@@ -19,7 +20,7 @@ public static class Program
         EngineLoop.Frame(FRAME_TIME);
 
         string line;
-        while ((line = System.Console.ReadLine()) != null)
+        while (!EngineLoop.QuitRequested && (line = System.Console.ReadLine()) != null)
         {
             line = line.Trim();
             if (line == "" || line.StartsWith("#")) continue;
@@ -29,13 +30,18 @@ public static class Program
                 System.Console.WriteLine("Unknown input: " + line);
             }
         }
+        if (EngineLoop.QuitRequested) System.Console.WriteLine("The game quit.");
         return 0;
     }
 
     /// <summary>Registers the boot scene and, for a level played directly, that level with an AutoSystemLoader.</summary>
     public static void RegisterScenes(string level = null)
     {
-        SceneManager.RegisterBuilder(BOOT_SCENE, () => Object.Instantiate(AssetFiles.Load("Systems")));
+        SceneManager.RegisterBuilder(BOOT_SCENE, () =>
+        {
+            Object.Instantiate(AssetFiles.Load("MenuCanvas"));
+            Object.Instantiate(AssetFiles.Load("Systems"));
+        });
         if (level != null)
         {
             SceneManager.RegisterBuilder(level, () => new GameObject("AutoSystemLoader", typeof(AutoSystemLoader)));
@@ -49,7 +55,10 @@ public static class Program
         switch (words[0])
         {
             case "frames" when words.Length == 2 && int.TryParse(words[1], out int count):
-                for (int i = 0; i < count; i++) EngineLoop.Frame(FRAME_TIME);
+                for (int i = 0; i < count && !EngineLoop.QuitRequested; i++) EngineLoop.Frame(FRAME_TIME);
+                return true;
+            case "screen" when words.Length == 1:
+                System.Console.Write(CanvasText.Describe());
                 return true;
             case "press" when words.Length == 3:
                 return SetAction(words[1], words[2], "1");

@@ -18,6 +18,7 @@ public class GameSystemRunner : MonoBehaviour
         DontDestroyOnLoad(gameObject);
 
         _frameSystems.Add(new InputSystem());
+        _frameSystems.Add(new UISystem());
 
         _gameplaySystems.Add(Singleton<HistorySystem>.Instance);
         _gameplaySystems.Add(new DeathProcessingSystem());

@@ -22,6 +22,9 @@ namespace UnityEngine
 
         internal static bool InEndOfFrame { get; private set; }
 
+        /// <summary>Set once the game has asked to quit.</summary>
+        public static bool QuitRequested { get; internal set; }
+
         /// <summary>Raised at the start of every frame, before any script runs (input devices update here).</summary>
         public static event System.Action FrameStarting;
 
@@ -80,6 +83,7 @@ namespace UnityEngine
             Time.time = Time.unscaledTime = Time.timeSinceLevelLoad = Time.deltaTime = Time.unscaledDeltaTime = 0f;
             Time.frameCount = 0;
             Time.timeScale = 1f;
+            QuitRequested = false;
             Resetting?.Invoke();
         }
 

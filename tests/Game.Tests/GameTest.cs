@@ -8,25 +8,55 @@ using Xunit;
 
 /// <summary>
 /// Starts each test from an empty world, as a fresh start of the game would: the engine is emptied and the
-/// game's singletons are forgotten, then the scenes are registered as the host registers them.
+/// game's static state is set back as when the player loads, then the scenes are registered as the host does.
 /// </summary>
-public abstract class GameTest
+public abstract class GameTest : IDisposable
 {
+    private readonly string _level;
+
     protected GameTest(string level = null)
+    {
+        _level = level;
+        PlayerPrefs.FilePath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-test-prefs-" + Guid.NewGuid() + ".json");
+        Restart();
+    }
+
+    public void Dispose()
+    {
+        System.IO.File.Delete(PlayerPrefs.FilePath);
+    }
+
+    /// <summary>Empties the world as if the game were started again; saved preferences stay.</summary>
+    protected void Restart()
     {
         EngineLoop.Reset();
         foreach (Type type in typeof(Player).Assembly.GetTypes())
         {
             Type singleton = type.BaseType;
-            if (singleton == null || !singleton.IsGenericType) continue;
-            Type definition = singleton.GetGenericTypeDefinition();
-            if (definition != typeof(Singleton<>) && definition != typeof(MonoSingleton<>)) continue;
-            foreach (FieldInfo field in singleton.GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public))
+            if (singleton != null && singleton.IsGenericType
+                && (singleton.GetGenericTypeDefinition() == typeof(Singleton<>) || singleton.GetGenericTypeDefinition() == typeof(MonoSingleton<>)))
             {
-                field.SetValue(null, null);
+                ForgetStatics(singleton);
+            }
+            if (!type.IsGenericTypeDefinition && ForgetStatics(type))
+            {
+                type.TypeInitializer?.Invoke(null, null);
             }
         }
-        Program.RegisterScenes(level);
+        Program.RegisterScenes(_level);
+    }
+
+    // Sets the type's static fields back to their defaults, as a new start of the player does; false if it has none.
+    private static bool ForgetStatics(Type type)
+    {
+        bool any = false;
+        foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
+        {
+            if (field.IsInitOnly || field.IsLiteral) continue;
+            field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+            any = true;
+        }
+        return any;
     }
 
     protected static void Boot(string scene = Program.BOOT_SCENE)
