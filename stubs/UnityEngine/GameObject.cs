@@ -145,7 +145,7 @@ namespace UnityEngine
             return Components.FirstOrDefault(c => !c.Destroyed && type.IsInstanceOfType(c));
         }
 
-        public T[] GetComponents<T>()
+        internal T[] GetComponents<T>()
         {
             return Components.Where(c => !c.Destroyed).OfType<T>().ToArray();
         }
@@ -155,7 +155,7 @@ namespace UnityEngine
             return GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
         }
 
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        internal T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             return Subtree().Where(g => includeInactive || g.activeInHierarchy).SelectMany(g => g.GetComponents<T>()).ToArray();
         }

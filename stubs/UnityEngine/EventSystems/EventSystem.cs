@@ -32,7 +32,6 @@ namespace UnityEngine.EventSystems
         private static readonly List<EventSystem> _systems = new List<EventSystem>();
 
         [System.NonSerialized] private GameObject _currentSelected;
-        [System.NonSerialized] private bool _selecting;
 
         static EventSystem()
         {
@@ -65,25 +64,12 @@ namespace UnityEngine.EventSystems
         /// <summary>Deselects the selected object's Selectables, then selects the given object's.</summary>
         public void SetSelectedGameObject(GameObject selected)
         {
-            if (_selecting)
-            {
-                Debug.LogError("Attempting to select " + selected + " while already selecting an object.");
-                return;
-            }
             if (selected == _currentSelected) return;
 
-            _selecting = true;
             var eventData = new BaseEventData();
-            try
-            {
-                Send(_currentSelected, s => s.OnDeselect(eventData));
-                _currentSelected = selected;
-                Send(_currentSelected, s => s.OnSelect(eventData));
-            }
-            finally
-            {
-                _selecting = false;
-            }
+            Send(_currentSelected, s => s.OnDeselect(eventData));
+            _currentSelected = selected;
+            Send(_currentSelected, s => s.OnSelect(eventData));
         }
 
         private static void Send(GameObject target, System.Action<Selectable> message)
