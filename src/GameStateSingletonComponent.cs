@@ -5,6 +5,7 @@ using UnityEngine;
 /// </summary>
 public class GameStateSingletonComponent : MonoSingleton<GameStateSingletonComponent>
 {
+    public GameVersion GameVersion;
     public RuntimePlatform Platform;
     public bool IsPaused;
     public bool UseXInput;

@@ -4,6 +4,7 @@
 public class MatchSingletonComponent : MonoSingleton<MatchSingletonComponent>
 {
     public GameState CurrentGameState { get; set; }
+    public int RoundsPerMatch;
 
     // Time since the current round started
     public float RoundDuration;

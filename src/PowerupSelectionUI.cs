@@ -82,6 +82,7 @@ public class PowerupSelectionUI : MenuController
 			mode = Navigation.Mode.Explicit
 		};
 		saveButtonNavigation.selectOnUp = _buttonArray[_buttonArray.Count - 1];
+		saveButtonNavigation.selectOnLeft = CancelButton;
 		SaveButton.navigation = saveButtonNavigation;
 
 		// navigation for cancel button

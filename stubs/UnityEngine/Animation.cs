@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine's Animation, AnimationClip and Animator: state only, nothing is animated.
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -41,10 +42,12 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Keeps its parameters by hash; a trigger is a bool parameter that stays set.</summary>
+    /// <summary>Keeps its parameters by hash, and the last trigger as the state it went to.</summary>
     public class Animator : Behaviour
     {
+        private static readonly Dictionary<int, string> _names = new Dictionary<int, string>();
         private readonly Dictionary<int, bool> _bools = new Dictionary<int, bool>();
+        [System.NonSerialized] private int _lastTrigger;
         private readonly Dictionary<int, float> _floats = new Dictionary<int, float>();
         private readonly Dictionary<int, float> _layerWeights = new Dictionary<int, float>();
 
@@ -58,6 +61,7 @@ namespace UnityEngine
                 {
                     hash = (hash ^ c) * 16777619;
                 }
+                _names[(int)hash] = name;
                 return (int)hash;
             }
         }
@@ -69,7 +73,17 @@ namespace UnityEngine
 
         public void SetTrigger(int id)
         {
-            _bools[id] = true;
+            _lastTrigger = id;
+        }
+
+        /// <summary>What the animation would show: the last trigger and the bools that are set, by name.</summary>
+        internal string State
+        {
+            get
+            {
+                IEnumerable<int> shown = _bools.Where(b => b.Value).Select(b => b.Key).Prepend(_lastTrigger);
+                return string.Join(", ", shown.Where(_names.ContainsKey).Select(id => _names[id]));
+            }
         }
 
         public void SetBool(string name, bool value)

@@ -5,6 +5,7 @@ namespace UnityEngine
     {
         public Vector3 velocity;
         public Vector3 angularVelocity;
+        public float mass = 1f;
 
         public Vector3 position
         {
@@ -16,6 +17,15 @@ namespace UnityEngine
         {
             get { return transform.rotation; }
             set { transform.rotation = value; }
+        }
+
+        /// <summary>Changes the velocity by a force given in the body's own axes, over one fixed step.</summary>
+        public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force)
+        {
+            Vector3 change = transform.rotation * force;
+            if (mode == ForceMode.Force || mode == ForceMode.Impulse) change /= mass;
+            if (mode == ForceMode.Force || mode == ForceMode.Acceleration) change *= Time.fixedDeltaTime;
+            velocity += change;
         }
     }
 }

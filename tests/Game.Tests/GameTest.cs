@@ -91,4 +91,18 @@ public abstract class GameTest : IDisposable
     {
         return MonoSingleton<T>.Instance;
     }
+
+    /// <summary>Presses an action on a player's pad for one frame, as the host's press and release lines do.</summary>
+    protected static void Press(string action, int player = 0)
+    {
+        Assert.True(Program.Run($"press {player} {action}"));
+        Frames(1);
+        Assert.True(Program.Run($"release {player} {action}"));
+        Frames(1);
+    }
+
+    protected static T Menu<T>() where T : Norrinex.UI.MenuController
+    {
+        return (T)Instance<UIStateSingletonComponent>().AllMenus[typeof(T)];
+    }
 }

@@ -12,19 +12,6 @@ public class MenuTests : GameTest
         Boot();
     }
 
-    private static void Press(string action, int player = 0)
-    {
-        Assert.True(Program.Run($"press {player} {action}"));
-        Frames(1);
-        Assert.True(Program.Run($"release {player} {action}"));
-        Frames(1);
-    }
-
-    private static T Menu<T>() where T : MenuController
-    {
-        return (T)Instance<UIStateSingletonComponent>().AllMenus[typeof(T)];
-    }
-
     private static string Selected()
     {
         return EventSystem.current.currentSelectedGameObject.transform.Find("Image/Text").GetComponent<TMPro.TextMeshProUGUI>().text;

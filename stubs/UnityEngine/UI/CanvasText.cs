@@ -1,5 +1,6 @@
 // Stand-in for the renderer, for the canvases only: lists what a player would see on screen as text. Each visible
 // canvas group is a line with its opacity, each visible text is a line below it, and the selected item is marked ">".
+// An animated object is a line with its animator's state in brackets.
 using System.Linq;
 using System.Text;
 using TMPro;
@@ -30,6 +31,10 @@ namespace UnityEngine.UI
                 if (alpha <= 0f) return;
                 screen.Append(' ', depth * 2).AppendLine($"{go.name} ({alpha:0.00})");
                 depth++;
+            }
+            if (go.GetComponent<Animator>() is Animator animator && animator.State != "")
+            {
+                screen.Append(' ', depth * 2).AppendLine($"{go.name} [{animator.State}]");
             }
             string text = go.GetComponent<TextMeshProUGUI>() is TextMeshProUGUI tmp && tmp.enabled ? tmp.text
                 : go.GetComponent<Text>() is Text legacy && legacy.enabled ? legacy.text : null;

@@ -1,0 +1,6 @@
+/// <summary>
+/// The players waiting to be spawned.
+/// </summary>
+public class SpawnQueueSingletonComponent : MonoSingleton<SpawnQueueSingletonComponent>
+{
+}
