@@ -5,6 +5,7 @@ public class MatchSingletonComponent : MonoSingleton<MatchSingletonComponent>
 {
     public GameState CurrentGameState { get; set; }
     public int RoundsPerMatch;
+    public int RoundsPlayed;
 
     // Time since the current round started
     public float RoundDuration;

@@ -8,6 +8,8 @@ public class SceneSingletonComponent : MonoSingleton<SceneSingletonComponent>
     public SceneEntry[] ActiveScenes;
     public int CurrentSceneIndex;
     public Queue<string> SceneQueue = new Queue<string>();
+    public bool ShouldLoadMainMenu;
+    public bool ThanksForPlayingComplete;
 
     public void QueueNewScene(string sceneName)
     {
