@@ -1,6 +1,7 @@
 // The start: stands in for the Unity player and its scenes. Builds the scenes the game loads, loads the boot
 // scene, and runs frames at 60 a second as the lines read from standard input say. The game's log is printed.
 using System.Globalization;
+using System.Linq;
 using System.Reflection;
 using Rewired;
 using UnityEngine;
@@ -34,7 +35,10 @@ public static class Program
         return 0;
     }
 
-    /// <summary>Registers the boot scene and, for a level played directly, that level with an AutoSystemLoader.</summary>
+    /// <summary>
+    /// Registers the boot scene and each level of the level list, whose scene is its arena prefab. A level played
+    /// directly also holds an AutoSystemLoader, as a level scene does in the editor.
+    /// </summary>
     public static void RegisterScenes(string level = null)
     {
         SceneManager.RegisterBuilder(BOOT_SCENE, () =>
@@ -42,9 +46,22 @@ public static class Program
             Object.Instantiate(AssetFiles.Load("MenuCanvas"));
             Object.Instantiate(AssetFiles.Load("Systems"));
         });
+        var arenas = new System.Collections.Generic.Dictionary<string, System.Action>();
+        GameObject systems = (GameObject)AssetFiles.Load("Systems");
+        foreach (SceneEntry entry in systems.GetComponent<SceneSingletonComponent>().ActiveScenes)
+        {
+            string levelId = entry.LevelId;
+            arenas[levelId] = () => Object.Instantiate(AssetFiles.Load(levelId)).name = levelId;
+            SceneManager.RegisterBuilder(levelId, arenas[levelId]);
+        }
         if (level != null)
         {
-            SceneManager.RegisterBuilder(level, () => new GameObject("AutoSystemLoader", typeof(AutoSystemLoader)));
+            arenas.TryGetValue(level, out System.Action buildLevel);
+            SceneManager.RegisterBuilder(level, () =>
+            {
+                buildLevel?.Invoke();
+                new GameObject("AutoSystemLoader", typeof(AutoSystemLoader));
+            });
         }
     }
 
@@ -66,6 +83,10 @@ public static class Program
                 return SetAction(words[1], words[2], "0");
             case "axis" when words.Length == 4:
                 return SetAction(words[1], words[2], words[3]);
+            case "collide" when words.Length == 3 || words.Length == 4:
+                return Collide(FindObject(words[1]), FindObject(words[2]), words.Length == 4 ? words[3] : "10");
+            case "inspect" when words.Length == 2:
+                return Inspect(FindObject(words[1]));
             default:
                 return false;
         }
@@ -82,5 +103,75 @@ public static class Program
         }
         ReInput.players.GetPlayer(playerId).SetValue((int)id.GetValue(null), amount);
         return true;
+    }
+
+    // An active scene object by name, "NAME#N" for the Nth of those sharing the name, or "Root/Child" by path.
+    private static GameObject FindObject(string name)
+    {
+        if (name.Contains('/')) return GameObject.Find(name);
+        string[] parts = name.Split('#');
+        int index = parts.Length == 2 && int.TryParse(parts[1], out int n) ? n - 1 : 0;
+        GameObject[] named = System.Array.FindAll(Object.FindObjectsOfType<Transform>(), t => t.name == parts[0]).Select(t => t.gameObject).ToArray();
+        return index >= 0 && index < named.Length ? named[index] : null;
+    }
+
+    // Delivers the contact of two objects to both as the physics engine would: a trigger if either collider is one,
+    // else a collision in which they meet head on at SPEED.
+    private static bool Collide(GameObject a, GameObject b, string speedText)
+    {
+        Collider colliderA = a?.GetComponentInChildren<Collider>();
+        Collider colliderB = b?.GetComponentInChildren<Collider>();
+        if (colliderA == null || colliderB == null || !float.TryParse(speedText, NumberStyles.Float, CultureInfo.InvariantCulture, out float speed))
+        {
+            return false;
+        }
+        if (colliderA.isTrigger || colliderB.isTrigger)
+        {
+            a.SendMessage("OnTriggerEnter", colliderB);
+            b.SendMessage("OnTriggerEnter", colliderA);
+            return true;
+        }
+        Vector3 towardsB = (b.transform.position - a.transform.position).normalized;
+        a.SendMessage("OnCollisionEnter", new Collision { collider = colliderB, relativeVelocity = towardsB * speed });
+        b.SendMessage("OnCollisionEnter", new Collision { collider = colliderA, relativeVelocity = towardsB * -speed });
+        return true;
+    }
+
+    // Prints an object's place and the public fields of its components, as the editor's inspector shows them.
+    private static bool Inspect(GameObject go)
+    {
+        if (go == null) return false;
+        Transform t = go.transform;
+        System.Console.WriteLine($"{go.name} ({go.tag}) {(go.activeInHierarchy ? "active" : "inactive")} at {Show(t.position, 1)} rotation {Show(t.eulerAngles, 1)}");
+        foreach (Component component in go.GetComponents<Component>())
+        {
+            if (component is Transform) continue;
+            FieldInfo[] fields = component.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance);
+            System.Console.WriteLine($"  {component.GetType().Name}: " + string.Join(", ", fields.Select(f => f.Name + " " + Show(f.GetValue(component), 0))));
+        }
+        return true;
+    }
+
+    private static string Show(object value, int depth)
+    {
+        switch (value)
+        {
+            case null:
+                return "null";
+            case Object unityObject:
+                return unityObject == null ? "null" : unityObject.name;
+            case string text:
+                return "\"" + text + "\"";
+            case float number:
+                return number.ToString("0.##", CultureInfo.InvariantCulture);
+            case System.Collections.IEnumerable items:
+                return "[" + string.Join(", ", items.Cast<object>().Select(item => Show(item, depth + 1))) + "]";
+        }
+        System.Type type = value.GetType();
+        if (type.IsPrimitive || type.IsEnum) return System.Convert.ToString(value, CultureInfo.InvariantCulture);
+        FieldInfo[] fields = type.GetFields(BindingFlags.Public | BindingFlags.Instance);
+        if (type.IsValueType) return "(" + string.Join(", ", fields.Select(f => Show(f.GetValue(value), depth))) + ")";
+        if (depth > 0) return type.Name;
+        return "{" + string.Join(", ", fields.Select(f => f.Name + " " + Show(f.GetValue(value), depth + 1))) + "}";
     }
 }

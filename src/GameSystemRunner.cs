@@ -19,9 +19,13 @@ public class GameSystemRunner : MonoBehaviour
 
         _frameSystems.Add(new InputSystem());
         _frameSystems.Add(new UISystem());
+        _frameSystems.Add(new SceneSystem());
 
         _gameplaySystems.Add(Singleton<HistorySystem>.Instance);
         _gameplaySystems.Add(new DeathProcessingSystem());
+        _gameplaySystems.Add(new MatchSystem());
+        _gameplaySystems.Add(new DeathPlaySystem());
+        _gameplaySystems.Add(Singleton<LauncherSystem>.Instance);
         _gameplaySystems.Add(new ControllerRumbleSystem());
         _gameplaySystems.AddRange(ScriptableSystems);
 

@@ -6,6 +6,7 @@ public class MatchSingletonComponent : MonoSingleton<MatchSingletonComponent>
     public GameState CurrentGameState { get; set; }
     public int RoundsPerMatch;
     public int RoundsPlayed;
+    public Arena CurrentArena;
 
     // Time since the current round started
     public float RoundDuration;

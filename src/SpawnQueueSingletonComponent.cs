@@ -1,6 +1,9 @@
+using UnityEngine;
+
 /// <summary>
-/// The players waiting to be spawned.
+/// What players are spawned as.
 /// </summary>
 public class SpawnQueueSingletonComponent : MonoSingleton<SpawnQueueSingletonComponent>
 {
+    public GameObject CarPrefab;
 }

@@ -10,6 +10,12 @@ namespace UnityEngine
         public float length;
     }
 
+    /// <summary>A curve of values over time.</summary>
+    [System.Serializable]
+    public class AnimationCurve
+    {
+    }
+
     /// <summary>Plays its clip: isPlaying holds from Play until the clip's length has passed in scaled time.</summary>
     public class Animation : Behaviour
     {

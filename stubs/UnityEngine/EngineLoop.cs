@@ -13,7 +13,7 @@ namespace UnityEngine
     {
         private const BindingFlags MESSAGE_FLAGS = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
-        private static readonly Dictionary<(Type, string), MethodInfo> _messages = new Dictionary<(Type, string), MethodInfo>();
+        private static readonly Dictionary<(Type, string, int), MethodInfo> _messages = new Dictionary<(Type, string, int), MethodInfo>();
         private static readonly List<Behaviour> _behaviours = new List<Behaviour>();
         private static readonly List<Coroutine> _coroutines = new List<Coroutine>();
         private static readonly List<(MonoBehaviour owner, string method, float time)> _invokes = new List<(MonoBehaviour, string, float)>();
@@ -103,25 +103,30 @@ namespace UnityEngine
             }
         }
 
-        private static MethodInfo Message(Type type, string name)
+        private static MethodInfo Message(Type type, string name, int parameters)
         {
-            if (_messages.TryGetValue((type, name), out MethodInfo found)) return found;
+            if (_messages.TryGetValue((type, name, parameters), out MethodInfo found)) return found;
             for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour); t = t.BaseType)
             {
-                found = t.GetMethods(MESSAGE_FLAGS).FirstOrDefault(m => m.Name == name && m.GetParameters().Length == 0);
+                found = t.GetMethods(MESSAGE_FLAGS).FirstOrDefault(m => m.Name == name && m.GetParameters().Length == parameters);
                 if (found != null) break;
             }
-            _messages[(type, name)] = found;
+            _messages[(type, name, parameters)] = found;
             return found;
         }
 
         private static void Send(Behaviour behaviour, string name)
         {
-            MethodInfo method = Message(behaviour.GetType(), name);
+            Send(behaviour, name, null);
+        }
+
+        internal static void Send(Behaviour behaviour, string name, object argument)
+        {
+            MethodInfo method = Message(behaviour.GetType(), name, argument == null ? 0 : 1);
             if (method == null) return;
             Guard(() =>
             {
-                object result = method.Invoke(behaviour, null);
+                object result = method.Invoke(behaviour, argument == null ? null : new[] { argument });
                 if (result is IEnumerator routine && behaviour is MonoBehaviour mb) StartCoroutine(mb, routine);
             });
         }

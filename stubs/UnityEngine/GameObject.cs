@@ -122,6 +122,15 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Calls the method of that name taking one argument on every behaviour of this object.</summary>
+        public void SendMessage(string methodName, object value)
+        {
+            foreach (Behaviour behaviour in GetComponents<Behaviour>())
+            {
+                EngineLoop.Send(behaviour, methodName, value);
+            }
+        }
+
         public T AddComponent<T>() where T : Component
         {
             return (T)AddComponent(typeof(T));
@@ -145,7 +154,7 @@ namespace UnityEngine
             return Components.FirstOrDefault(c => !c.Destroyed && type.IsInstanceOfType(c));
         }
 
-        internal T[] GetComponents<T>()
+        public T[] GetComponents<T>()
         {
             return Components.Where(c => !c.Destroyed).OfType<T>().ToArray();
         }

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Object: Unity's null for destroyed objects, Instantiate, Destroy, DontDestroyOnLoad.
 using System;
+using System.Linq;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine
@@ -53,6 +54,18 @@ namespace UnityEngine
         public static implicit operator bool(Object o)
         {
             return o != null;
+        }
+
+        /// <summary>The first active component of that type in the loaded scenes.</summary>
+        public static T FindObjectOfType<T>() where T : Object
+        {
+            return FindObjectsOfType<T>().FirstOrDefault();
+        }
+
+        /// <summary>The active components of that type in the loaded scenes, in the order their objects were made.</summary>
+        public static T[] FindObjectsOfType<T>() where T : Object
+        {
+            return GameObject.AllInScenes().Where(go => go.activeInHierarchy).SelectMany(go => go.GetComponents<T>()).ToArray();
         }
 
         public static T Instantiate<T>(T original) where T : Object

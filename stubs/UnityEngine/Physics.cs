@@ -7,8 +7,25 @@ namespace UnityEngine
     {
     }
 
-    /// <summary>A collision as delivered to OnCollisionEnter.</summary>
+    /// <summary>A collision as delivered to OnCollisionEnter: the other collider and how fast the two met.</summary>
     public class Collision
+    {
+        public Collider collider;
+        public Vector3 relativeVelocity;
+
+        public GameObject gameObject
+        {
+            get { return collider.gameObject; }
+        }
+    }
+
+    /// <summary>A collider; a trigger reports overlaps instead of colliding.</summary>
+    public class Collider : Component
+    {
+        public bool isTrigger;
+    }
+
+    public class BoxCollider : Collider
     {
     }
 

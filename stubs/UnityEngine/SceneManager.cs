@@ -16,8 +16,16 @@ namespace UnityEngine.SceneManagement
         public string name { get; }
     }
 
+    public enum LoadSceneMode
+    {
+        Single
+    }
+
     public static class SceneManager
     {
+        /// <summary>Raised once a loaded scene's objects are awake.</summary>
+        public static event System.Action<Scene, LoadSceneMode> sceneLoaded;
+
         private static readonly Dictionary<string, System.Action> _builders = new Dictionary<string, System.Action>();
         private static string _pending;
 
@@ -55,12 +63,14 @@ namespace UnityEngine.SceneManagement
             ActiveScene = new Scene(sceneName);
             Time.timeSinceLevelLoad = 0f;
             _builders[sceneName]();
+            sceneLoaded?.Invoke(ActiveScene, LoadSceneMode.Single);
         }
 
         internal static void Reset()
         {
             _builders.Clear();
             _pending = null;
+            sceneLoaded = null;
             ActiveScene = new Scene("");
         }
     }

@@ -92,7 +92,7 @@ public class DeathProcessingTests : GameTest
         Player attacker = Join(1);
         Player victim = Join(2);
         victim.LastPlayerThatTouchedMe = attacker;
-        Instance<MatchSingletonComponent>().CurrentGameState = GameState.EndingSequence;
+        Instance<MatchSingletonComponent>().CurrentGameState = GameState.StartingSequence;
 
         Destroy(victim);
         Frames(2);

@@ -9,6 +9,7 @@ public class HistoryTests : GameTest
     {
         Boot();
         _history = Instance<HistorySingletonComponent>();
+        Instance<PlayerStateSingletonComponent>().Players.AddRange(new[] { new Player(1, null), new Player(2, null) });
         Instance<MatchSingletonComponent>().CurrentGameState = GameState.Playing;
     }
 
@@ -30,7 +31,7 @@ public class HistoryTests : GameTest
     [Fact]
     public void SpawnedObjectsAreNotTrackedOutsidePlay()
     {
-        Instance<MatchSingletonComponent>().CurrentGameState = GameState.EndingSequence;
+        Instance<MatchSingletonComponent>().CurrentGameState = GameState.StartingSequence;
         var mine = new GameObject("Mine");
         mine.SetActive(false);
         _history.SpawnedGameObjects.Enqueue(mine);

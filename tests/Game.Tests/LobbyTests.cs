@@ -247,28 +247,28 @@ public class LobbyTests : GameTest
     }
 
     [Fact]
-    public void StartWithEveryoneReadyQueuesTheFirstLevelAndAnyButtonStartsTheMatch()
+    public void StartWithEveryoneReadyLoadsTheFirstLevelAndAnyButtonStartsTheMatch()
     {
-        SceneSingletonComponent scenes = Instance<SceneSingletonComponent>();
+        Singleton<EventManager>.Instance.Subscribe<ArenaLoadCompleteEvent>(_events.Add);
         PlayerSlot slot = JoinAndOpenReadyMenu();
         Press("START", 4);
         Press("ADD_CPU", 4);
         Press("START", 4);
-        Assert.Empty(scenes.SceneQueue);
+        Assert.Empty(_events);
 
         Press("CONFIRM");
         Assert.Equal(PlayerSlot.MenuState.Ready, slot.SlotState);
         Press("START", 4);
         Frames(40);
-        Assert.Empty(scenes.SceneQueue);
+        Assert.Null(Instance<MatchSingletonComponent>().CurrentArena);
         Frames(10);
-        Assert.Equal("Arena01", Assert.Single(scenes.SceneQueue));
-        Assert.Equal(0, scenes.CurrentSceneIndex);
+        Assert.Equal("Arena01", Instance<MatchSingletonComponent>().CurrentArena.name);
+        Assert.Equal(0, Instance<SceneSingletonComponent>().CurrentSceneIndex);
+        Assert.IsType<ArenaLoadCompleteEvent>(Assert.Single(_events));
         Assert.True(Menu<AddPlayersMenu>().Enabled);
 
-        Singleton<EventManager>.Instance.Broadcast(new ArenaLoadCompleteEvent());
         Press("JUMP", 6);
-        Assert.IsType<StartNewMatchEvent>(Assert.Single(_events));
+        Assert.IsType<StartNewMatchEvent>(_events[1]);
         Assert.False(Menu<AddPlayersMenu>().Enabled);
     }
 }

@@ -1,0 +1,48 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// Loads the scenes queued in SceneSingletonComponent, one at a time, and tells the game about it: the level
+/// events, and for a scene that holds an arena, the arena in MatchSingletonComponent.CurrentArena.
+/// </summary>
+public class SceneSystem : IGameSystem
+{
+    private SceneSingletonComponent _scenes;
+    private MatchSingletonComponent _match;
+    private bool _loading;
+
+    public void Initialize()
+    {
+        _scenes = MonoSingleton<SceneSingletonComponent>.Instance;
+        _match = MonoSingleton<MatchSingletonComponent>.Instance;
+        SceneManager.sceneLoaded += SceneLoaded;
+    }
+
+    public void Tick()
+    {
+        if (_loading || _scenes.SceneQueue.Count == 0)
+        {
+            return;
+        }
+
+        string sceneName = _scenes.SceneQueue.Dequeue();
+        CustomLogger.LogDebug($"Loading scene {sceneName}.");
+        _loading = true;
+        Singleton<EventManager>.Instance.Broadcast(new LevelLoadStartEvent());
+        Singleton<EventManager>.Instance.Broadcast(new UnloadingLevelEvent());
+        SceneManager.LoadScene(sceneName);
+    }
+
+    private void SceneLoaded(Scene scene, LoadSceneMode mode)
+    {
+        _loading = false;
+        _match.CurrentArena = Object.FindObjectOfType<Arena>();
+        Singleton<EventManager>.Instance.Broadcast(new LevelLoadCompleteEvent());
+
+        if (_match.CurrentArena != null)
+        {
+            CustomLogger.LogDebug($"Arena {scene.name} loaded.");
+            Singleton<EventManager>.Instance.Broadcast(new ArenaLoadCompleteEvent());
+        }
+    }
+}

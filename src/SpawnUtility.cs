@@ -1,0 +1,28 @@
+using UnityEngine;
+
+/// <summary>
+/// Spawns the objects of a round: what it spawns is recorded for rewinds, and what a player controls is bound to them.
+/// </summary>
+public static class SpawnUtility
+{
+    public static GameObject SpawnGameObject(GameObject prefab, Vector3 position, Quaternion rotation)
+    {
+        GameObject spawned = Object.Instantiate(prefab, position, rotation);
+        MonoSingleton<HistorySingletonComponent>.Instance.SpawnedGameObjects.Enqueue(spawned);
+        return spawned;
+    }
+
+    public static GameObject SpawnCar(Player player, Vector3 position, Quaternion rotation)
+    {
+        return SpawnForPlayer(MonoSingleton<SpawnQueueSingletonComponent>.Instance.CarPrefab, player, position, rotation);
+    }
+
+    private static GameObject SpawnForPlayer(GameObject prefab, Player player, Vector3 position, Quaternion rotation)
+    {
+        GameObject spawned = SpawnGameObject(prefab, position, rotation);
+        spawned.GetComponent<PlayerProxy>().Player = player;
+        player.CurrentGameobject = spawned;
+        CustomLogger.LogDebug("P" + player.PlayerNumber + " spawned in " + spawned.name + ".");
+        return spawned;
+    }
+}
