@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -12,6 +13,8 @@ using Xunit;
 /// </summary>
 public abstract class GameTest : IDisposable
 {
+    private static readonly Dictionary<FieldInfo, object> _firstValues = new Dictionary<FieldInfo, object>();
+
     private readonly string _level;
 
     protected GameTest(string level = null)
@@ -38,25 +41,27 @@ public abstract class GameTest : IDisposable
             {
                 ForgetStatics(singleton);
             }
-            if (!type.IsGenericTypeDefinition && ForgetStatics(type))
+            if (!type.IsGenericTypeDefinition)
             {
-                type.TypeInitializer?.Invoke(null, null);
+                ForgetStatics(type);
             }
         }
         Program.RegisterScenes(_level);
     }
 
-    // Sets the type's static fields back to their defaults, as a new start of the player does; false if it has none.
-    private static bool ForgetStatics(Type type)
+    // Sets the type's static fields back to the values their initializers gave them, as a new start of the player
+    // does. A type initializer runs once in a process, so each field's first value is kept from the first restart.
+    private static void ForgetStatics(Type type)
     {
-        bool any = false;
         foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
         {
             if (field.IsInitOnly || field.IsLiteral) continue;
-            field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
-            any = true;
+            if (!_firstValues.TryGetValue(field, out object first))
+            {
+                _firstValues[field] = first = field.GetValue(null);
+            }
+            field.SetValue(null, first);
         }
-        return any;
     }
 
     protected static void Boot(string scene = Program.BOOT_SCENE)
