@@ -1,5 +1,6 @@
 // The engine stand-in's asset files: JSON prefabs (a GameObject tree with components and field values) and
-// data files (a ScriptableObject type and its fields) under Assets/, loaded once and kept.
+// data files (a ScriptableObject or other asset type, such as a clip, and its fields) under Assets/, loaded once
+// and kept.
 //
 // Prefab: { "name", "tag", "layer", "active", "position", "rotation" (euler), "scale",
 //           "components": [ { "type": "TypeName", "<field>": value, ... } ], "children": [ prefab, ... ] }
@@ -71,7 +72,10 @@ namespace UnityEngine
                 string name = Path.GetFileNameWithoutExtension(file);
                 if (json.TryGetProperty("type", out JsonElement typeName) && !json.TryGetProperty("components", out _))
                 {
-                    var data = ScriptableObject.CreateInstance(FindType(typeName.GetString()));
+                    Type type = FindType(typeName.GetString());
+                    Object data = typeof(ScriptableObject).IsAssignableFrom(type)
+                        ? ScriptableObject.CreateInstance(type)
+                        : (Object)Activator.CreateInstance(type, true);
                     data.name = name;
                     _loaded[file] = data;
                     SetFields(data, json, null);
