@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// The cars standing empty in the arena, which a player on foot can get into.
+/// </summary>
+public class CarStateSingletonComponent : MonoSingleton<CarStateSingletonComponent>
+{
+    public List<Transform> UnoccupiedCars = new List<Transform>();
+}
