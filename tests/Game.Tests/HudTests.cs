@@ -11,9 +11,13 @@ public class HudTests : GameTest
     private const float TAG_Y = 0.046f * 1080f;
     private const float MARKER_Y = TAG_Y + 0.0324f * 1080f;
 
+    private readonly List<BroadcastedEvent> _events = new List<BroadcastedEvent>();
+
     public HudTests()
     {
         Boot();
+        Singleton<EventManager>.Instance.Subscribe<RoundBeginGoEvent>(_events.Add);
+        Singleton<EventManager>.Instance.Subscribe<ShowAddPlayersMenuEvent>(_events.Add);
     }
 
     // The arena's camera: 10 up and 10 back, looking down at the origin, which is the middle of the screen
@@ -75,6 +79,32 @@ public class HudTests : GameTest
     private static Vector2 At(Component marker)
     {
         return ((RectTransform)marker.transform).anchoredPosition;
+    }
+
+    private static TextMeshProUGUI WinnerText(string name)
+    {
+        return Canvas("DeclareWinner/WinnerDisplay/" + name).GetComponent<TextMeshProUGUI>();
+    }
+
+    [Fact]
+    public void ReadyThenGoPlayAfterThePlayersSpawnAndThenTheRoundGoes()
+    {
+        Transform readySetGo = Canvas("ReadySetGo");
+        Broadcast(new RoundBeginPlayersSpawnedEvent());
+        Frames(1);
+        Assert.Equal(1f, readySetGo.GetComponent<CanvasGroup>().alpha);
+        Assert.True(readySetGo.Find("Ready").gameObject.activeSelf);
+        Assert.False(readySetGo.Find("Go").gameObject.activeSelf);
+
+        Frames(61);
+        Assert.False(readySetGo.Find("Ready").gameObject.activeSelf);
+        Assert.True(readySetGo.Find("Go").gameObject.activeSelf);
+        Assert.Empty(_events);
+
+        Frames(61);
+        Assert.IsType<RoundBeginGoEvent>(Assert.Single(_events));
+        Assert.Equal(0f, readySetGo.GetComponent<CanvasGroup>().alpha);
+        Assert.False(readySetGo.Find("Go").gameObject.activeSelf);
     }
 
     [Fact]
@@ -156,6 +186,77 @@ public class HudTests : GameTest
     }
 
     [Fact]
+    public void TheRoundWinnerIsDeclaredWithTheRoundsLeftUntilTheRoundCompletes()
+    {
+        Instance<MatchSingletonComponent>().RoundsPerMatch = 5;
+        Instance<MatchSingletonComponent>().RoundsPlayed = 1;
+        Player winner = Join(2);
+        Broadcast(new RoundWinnerDeclaredEvent(winner));
+        Frames(1);
+        Assert.True(Menu<DeclareWinner>().Enabled);
+        Assert.Equal("PLAYER 2 WINS!", WinnerText("WinnerText").text);
+        Assert.Equal(winner.VisualData.TextColor, WinnerText("WinnerText").color);
+        Assert.False(WinnerText("RoundsLeft").enabled);
+
+        Frames(80);
+        Assert.True(WinnerText("RoundsLeft").enabled);
+        Assert.Equal("3 rounds left", WinnerText("RoundsLeft").text);
+
+        Broadcast(new RoundCompleteEvent());
+        Assert.False(Menu<DeclareWinner>().Enabled);
+        Assert.False(Canvas("DeclareWinner/WinnerDisplay").gameObject.activeSelf);
+    }
+
+    [Theory]
+    [InlineData(3, "", "PLAYER 1 WINS!", "1 round left")]
+    [InlineData(4, "ACE", "ACE WINS!", "Match complete")]
+    [InlineData(0, null, "NO WINNER", "4 rounds left")]
+    public void TheBannerNamesTheWinnerAndCountsTheRoundsAfterThisOne(int played, string winnerTag, string shown, string left)
+    {
+        Instance<MatchSingletonComponent>().RoundsPerMatch = 5;
+        Instance<MatchSingletonComponent>().RoundsPlayed = played;
+        Player winner = winnerTag == null ? null : Join(1, 0f, winnerTag);
+        Broadcast(new RoundWinnerDeclaredEvent(winner));
+        Frames(80);
+        Assert.Equal(shown, WinnerText("WinnerText").text);
+        Assert.Equal(left, WinnerText("RoundsLeft").text);
+        Assert.True(WinnerText("RoundsLeft").enabled);
+    }
+
+    [Fact]
+    public void TheScoreboardRanksThePlayersAndStartReturnsToTheLobbyAfterTwoSeconds()
+    {
+        Join(1).Wins = 1;
+        Join(2).Kills = 3;
+        Join(3).Wins = 1;
+        Join(4);
+        Instance<SceneSingletonComponent>().ThanksForPlayingComplete = true;
+        Frames(1);
+
+        Assert.True(Menu<Scoreboard>().Enabled);
+        Assert.False(Instance<SceneSingletonComponent>().ThanksForPlayingComplete);
+        List<Player> players = Instance<PlayerStateSingletonComponent>().Players;
+        Assert.Equal(new[] { 0, 2, 0, 3 }, players.ConvertAll(p => p.Ranking));
+        Assert.Equal(new[] { Ranking.First, Ranking.Unranked, Ranking.First, Ranking.Unranked }, players.ConvertAll(p => p.WinsRanking));
+        Transform row = Canvas("Scoreboard/Content/PlayerScores/TopRow");
+        Assert.Equal(4, row.childCount);
+        Assert.Equal("Player 3", row.GetChild(2).Find("NameSign/Name").GetComponent<TextMeshProUGUI>().text);
+
+        Frames(100);
+        Press("START", 2);
+        Assert.True(Menu<Scoreboard>().Enabled);
+        Frames(300);
+        Assert.Equal("<size=85>3<size=70>rd", row.GetChild(1).Find("Card/Rank/Number").GetComponent<TextMeshProUGUI>().text);
+        Assert.Equal("<sprite=0> 1", row.GetChild(0).Find("Card/Stats").GetChild(1).GetComponent<PlayerStat>().StatValue.text);
+        Assert.Empty(_events);
+        Press("START", 2);
+        Assert.False(Menu<Scoreboard>().Enabled);
+        Assert.Equal(0, row.childCount);
+        Assert.True(Menu<AddPlayersMenu>().Enabled);
+        Assert.IsType<ShowAddPlayersMenuEvent>(Assert.Single(_events));
+    }
+
+    [Fact]
     public void AnEmptyCarShowsAnEnterPromptOverItWhileItIsThere()
     {
         ArenaCamera();
@@ -183,5 +284,25 @@ public class HudTests : GameTest
         ArenaCamera();
         Spawn(Join(1, 100f));
         Assert.Equal(960f, At(Markers<PlayerTag>()[0]).x, 2);
+    }
+
+    [Fact]
+    public void BackInTheLobbyWithTheArenaGoneTheHudLogsNothing()
+    {
+        GameObject camera = ArenaCamera();
+        Player winner = Join(1);
+        Player other = Join(2, 2f);
+        Spawn(winner, other);
+        winner.Wins = 1;
+        Frames(170);
+        Instance<SceneSingletonComponent>().ThanksForPlayingComplete = true;
+        Frames(125);
+        Press("START");
+        Assert.True(Menu<AddPlayersMenu>().Enabled);
+
+        Object.Destroy(camera);
+        Object.Destroy(winner.CurrentGameobject);
+        Object.Destroy(other.CurrentGameobject);
+        Assert.Equal("", FramesLogged(240));
     }
 }

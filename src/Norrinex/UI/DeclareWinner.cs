@@ -76,6 +76,7 @@ namespace Norrinex.UI
                 if (_timer >= TIME_UNTIL_TIME_SHOWN)
                 {
                     _timing = false;
+                    _roundsLeftText.enabled = true;
                 }
             }
         }
@@ -110,15 +111,15 @@ namespace Norrinex.UI
                 {
                     _winnerText.text = eventDelegate.Winner.CustomPlayerTag + " WINS!";
                 }
-
-                _timing = true;
-                _timer = 0;
             }
             else
             {
                 _winnerText.color = Color.gray;
                 _winnerText.text = "NO WINNER";
             }
+
+            _timing = true;
+            _timer = 0;
 
             // Show our rounds remaining, if we are in a match
             int ROUNDS_REMAINING = MonoSingleton<MatchSingletonComponent>.Instance.RoundsPerMatch - MonoSingleton<MatchSingletonComponent>.Instance.RoundsPlayed - 1;
