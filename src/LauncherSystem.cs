@@ -22,11 +22,11 @@ public struct LauncherSystemStruct
 /// </summary>
 public class LauncherSystem : Singleton<LauncherSystem>, IGameSystem
 {
-    private List<LauncherSystemStruct> _launchers;
+    // Made with the system, as a launcher of a level played directly registers before the boot scene is loaded
+    private readonly List<LauncherSystemStruct> _launchers = new List<LauncherSystemStruct>();
 
     public void Initialize()
     {
-        _launchers = new List<LauncherSystemStruct>();
     }
 
     public void RegisterLauncherSystemComponent(LauncherSystemStruct launcher)

@@ -74,9 +74,10 @@ public class MatchTests : GameTest
     [Fact]
     public void ALevelStartedDirectlyLoadsItsArenaAfterTheBootScene()
     {
-        Boot("Arena02");
+        SceneManager.LoadScene("Arena02");
+        Frames(1);
         Listen<ArenaLoadCompleteEvent>();
-        Frames(5);
+        Assert.DoesNotContain("Exception", FramesLogged(5));
 
         Assert.Equal("Arena02", SceneManager.GetActiveScene().name);
         Assert.Equal("Arena02", Match.CurrentArena.name);
