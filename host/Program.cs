@@ -43,8 +43,10 @@ public static class Program
     {
         SceneManager.RegisterBuilder(BOOT_SCENE, () =>
         {
-            Object.Instantiate(AssetFiles.Load("MenuCanvas"));
-            Object.Instantiate(AssetFiles.Load("Systems"));
+            foreach (string name in new[] { "MenuCanvas", "Systems", "MusicAudio" })
+            {
+                Object.Instantiate(AssetFiles.Load(name)).name = name;
+            }
         });
         var arenas = new System.Collections.Generic.Dictionary<string, System.Action>();
         GameObject systems = (GameObject)AssetFiles.Load("Systems");

@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine's AudioSource and AudioClip, and UnityEngine.Audio's AudioMixer and AudioMixerGroup:
 // state only, nothing is heard.
-using System.Collections.Generic;
 using UnityEngine.Audio;
 
 namespace UnityEngine
@@ -59,21 +58,33 @@ namespace UnityEngine
 
 namespace UnityEngine.Audio
 {
-    /// <summary>A mixer asset keeping its exposed parameters as they are set.</summary>
+    /// <summary>A mixer asset: the parameters it exposes, each with its value, which SetFloat changes.</summary>
     public class AudioMixer : Object
     {
-        private readonly Dictionary<string, float> _exposed = new Dictionary<string, float>();
+        public ExposedParameter[] exposedParameters = new ExposedParameter[0];
 
+        /// <summary>False, changing nothing, for a name the mixer does not expose.</summary>
         public bool SetFloat(string name, float value)
         {
-            _exposed[name] = value;
+            int index = System.Array.FindIndex(exposedParameters, p => p.name == name);
+            if (index < 0) return false;
+            exposedParameters[index].value = value;
             return true;
         }
 
-        /// <summary>Whether the parameter has been set; value is 0 when not.</summary>
+        /// <summary>False, with value 0, for a name the mixer does not expose.</summary>
         public bool GetFloat(string name, out float value)
         {
-            return _exposed.TryGetValue(name, out value);
+            int index = System.Array.FindIndex(exposedParameters, p => p.name == name);
+            value = index < 0 ? 0f : exposedParameters[index].value;
+            return index >= 0;
+        }
+
+        [System.Serializable]
+        public struct ExposedParameter
+        {
+            public string name;
+            public float value;
         }
     }
 

@@ -99,6 +99,11 @@ namespace UnityEngine
             EngineLoop.QueueDestroy(obj, t);
         }
 
+        public static void DestroyImmediate(Object obj)
+        {
+            EngineLoop.DestroyNow(obj);
+        }
+
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;

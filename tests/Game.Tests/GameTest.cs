@@ -110,4 +110,31 @@ public abstract class GameTest : IDisposable
     {
         return (T)Instance<UIStateSingletonComponent>().AllMenus[typeof(T)];
     }
+
+    // Boots the game; in the lobby pad 0 joins and readies, CPUs join, Start loads the first arena and a button starts the match.
+    protected static void StartMatch(int cpus)
+    {
+        Boot();
+        Press("CONFIRM");
+        Frames(120);
+        for (int i = 0; i < 5; i++)
+        {
+            Press("CONFIRM");
+        }
+        for (int i = 0; i < cpus; i++)
+        {
+            Press("ADD_CPU", 1);
+        }
+        Press("START", 1);
+        Frames(50);
+        Press("JUMP", 1);
+        Assert.Equal(GameState.StartingSequence, Instance<MatchSingletonComponent>().CurrentGameState);
+    }
+
+    // Runs until Ready-Set-Go is over and the round is played.
+    protected static void Go()
+    {
+        Frames(130);
+        Assert.Equal(GameState.Playing, Instance<MatchSingletonComponent>().CurrentGameState);
+    }
 }

@@ -33,33 +33,6 @@ public class MatchTests : GameTest
         return _events.FindAll(e => e is T).Count;
     }
 
-    // From the start menu: pad 0 joins and readies, CPUs join, Start loads the first arena and a button starts the match.
-    private void StartMatch(int cpus)
-    {
-        Boot();
-        Press("CONFIRM");
-        Frames(120);
-        for (int i = 0; i < 5; i++)
-        {
-            Press("CONFIRM");
-        }
-        for (int i = 0; i < cpus; i++)
-        {
-            Press("ADD_CPU", 1);
-        }
-        Press("START", 1);
-        Frames(50);
-        Press("JUMP", 1);
-        Assert.Equal(GameState.StartingSequence, Match.CurrentGameState);
-    }
-
-    // Runs until Ready-Set-Go is over and the round is played.
-    private static void Go()
-    {
-        Frames(130);
-        Assert.Equal(GameState.Playing, Match.CurrentGameState);
-    }
-
     private static void IntoThePit(Player player)
     {
         Assert.True(Program.Run("collide Car(Clone)#" + (System.Array.IndexOf(CarsInOrder(), player.CurrentGameobject) + 1) + " Pit"));

@@ -112,7 +112,7 @@ namespace Norrinex.UI
                 if (inputState.GetActionDown(Action.Start) && !inputState.IsKeyboard)    // Close the pause menu outright
                 {
                     Hide();
-                    if (MonoSingleton<MatchSingletonComponent>.Instance.CurrentGameState == MatchState.Paused)
+                    if (MonoSingleton<MatchSingletonComponent>.Instance.CurrentGameState == GameState.PauseMenu)
                     {
                         _uiState.AllMenus[typeof(StartMenu)].Show();
                     }

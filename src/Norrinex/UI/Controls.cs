@@ -48,7 +48,7 @@ namespace Norrinex.UI
             if (_uiState.AuthorityInput.GetActionDown(Action.Start))    // Close the pause menu outright
             {
                 Hide();
-                if (MonoSingleton<MatchSingletonComponent>.Instance.CurrentGameState == MatchState.Paused)
+                if (MonoSingleton<MatchSingletonComponent>.Instance.CurrentGameState == GameState.PauseMenu)
                 {
                     _uiState.AllMenus[typeof(StartMenu)].Show();
                 }

@@ -82,7 +82,7 @@ namespace Norrinex.UI
                 if (inputState.GetActionDown(Action.Start) && !inputState.IsKeyboard)    // Close the pause menu outright
                 {
                     Hide();
-                    if (MonoSingleton<MatchSingletonComponent>.Instance.CurrentGameState == MatchState.Paused)
+                    if (MonoSingleton<MatchSingletonComponent>.Instance.CurrentGameState == GameState.PauseMenu)
                     {
                         _uiState.AllMenus[typeof(StartMenu)].Show();
                     }
@@ -113,7 +113,7 @@ namespace Norrinex.UI
 
             if (selectedGameObject.GetComponent<Selectable>() is ToggleImageAndText selectedToggle && selectedToggle == _xInputToggle )
             {
-                if (MonoSingleton<MatchSingletonComponent>.Instance.CurrentGameState != MatchState.Paused)
+                if (MonoSingleton<MatchSingletonComponent>.Instance.CurrentGameState == GameState.PauseMenu)
                 {
                     return;
                 }

@@ -87,7 +87,7 @@ namespace Norrinex.UI
                 if (inputState.GetActionDown(Action.Start) && !inputState.IsKeyboard)    // Close the pause menu outright
                 {
                     Hide();
-                    if (MonoSingleton<MatchSingletonComponent>.Instance.CurrentGameState == MatchState.Paused)
+                    if (MonoSingleton<MatchSingletonComponent>.Instance.CurrentGameState == GameState.PauseMenu)
                     {
                         _uiState.AllMenus[typeof(StartMenu)].Show();
                     }
@@ -184,6 +184,7 @@ namespace Norrinex.UI
                     SaveData.Instance.ScreenShakeStrength = selectedSlider.value;
                 }
             }
+            PlayerPrefsUtility.SaveData();
         }
     }
 }

@@ -109,13 +109,13 @@ namespace Norrinex.UI
             {
                 _uiState.PreviousMenu.Push(this);
                 DialogMenu.DisplayDialog("End Match Now", "Are you sure?", "Yes", EndMatch, "No",
-                     delegate { _uiState.PreviousMenu.Pop().Show(); });
+                     delegate { });
             }
             else if (selectedButton == _mainMenuButton)
             {
                 _uiState.PreviousMenu.Push(this);
                 DialogMenu.DisplayDialog("Exit to Main Menu", "Are you sure?", "Yes", GoToMainMenu, "No",
-                    delegate { _uiState.PreviousMenu.Pop().Show(); });
+                    delegate { });
             }
         }
 
