@@ -7,4 +7,17 @@ using UnityEngine;
 public class CarStateSingletonComponent : MonoSingleton<CarStateSingletonComponent>
 {
     public List<Transform> UnoccupiedCars = new List<Transform>();
+
+    public void RegisterUnoccupiedCar(Transform car)
+    {
+        if (!UnoccupiedCars.Contains(car))
+        {
+            UnoccupiedCars.Add(car);
+        }
+    }
+
+    public void DeregisterUnoccupiedCar(Transform car)
+    {
+        UnoccupiedCars.Remove(car);
+    }
 }

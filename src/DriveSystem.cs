@@ -1,4 +1,3 @@
-using Cinemachine;
 using System.Collections.Generic;
 using UnityEngine;
 

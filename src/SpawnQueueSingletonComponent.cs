@@ -6,4 +6,5 @@ using UnityEngine;
 public class SpawnQueueSingletonComponent : MonoSingleton<SpawnQueueSingletonComponent>
 {
     public GameObject CarPrefab;
+    public GameObject DriverPrefab;
 }

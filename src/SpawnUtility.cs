@@ -17,6 +17,13 @@ public static class SpawnUtility
         return SpawnForPlayer(MonoSingleton<SpawnQueueSingletonComponent>.Instance.CarPrefab, player, position, rotation);
     }
 
+    /// <summary>The player on foot, where the player's current object is; the caller places it and moves the player to it.</summary>
+    public static GameObject SpawnDriver(Player player)
+    {
+        Transform current = player.CurrentGameobject.transform;
+        return SpawnGameObject(MonoSingleton<SpawnQueueSingletonComponent>.Instance.DriverPrefab, current.position, current.rotation);
+    }
+
     private static GameObject SpawnForPlayer(GameObject prefab, Player player, Vector3 position, Quaternion rotation)
     {
         GameObject spawned = SpawnGameObject(prefab, position, rotation);

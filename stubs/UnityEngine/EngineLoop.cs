@@ -1,4 +1,5 @@
-// The engine stand-in's player loop: life-cycle messages, fixed steps, coroutines, Invoke, Destroy and scene loads.
+// The engine stand-in's player loop: life-cycle messages, fixed steps (each moving the rigidbodies by their
+// velocities), coroutines, Invoke, Destroy and scene loads.
 // The host and the tests drive it with Frame(); Reset() empties the world.
 using System;
 using System.Collections;
@@ -49,6 +50,7 @@ namespace UnityEngine
                 Time.deltaTime = Time.fixedDeltaTime;
                 RunStarts();
                 Broadcast("FixedUpdate");
+                foreach (Rigidbody body in Object.FindObjectsOfType<Rigidbody>()) body.Step(Time.fixedDeltaTime);
             }
 
             Time.time = frameEnd;

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's Renderer and MaterialPropertyBlock: nothing is drawn.
+// Stand-in for UnityEngine's Renderer, MaterialPropertyBlock and the editor's Gizmos: nothing is drawn.
 namespace UnityEngine
 {
     public class Renderer : Component
@@ -7,5 +7,15 @@ namespace UnityEngine
 
     public class MaterialPropertyBlock
     {
+    }
+
+    /// <summary>The editor's scene-view drawing; there is no editor, so nothing is drawn.</summary>
+    public static class Gizmos
+    {
+        public static Color color;
+
+        public static void DrawCube(Vector3 center, Vector3 size)
+        {
+        }
     }
 }

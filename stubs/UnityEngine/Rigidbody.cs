@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Rigidbody: the body's state; physics is not simulated.
+// Stand-in for UnityEngine.Rigidbody: the body's state. Physics is not simulated: forces change the velocity
+// as their ForceMode says, and each fixed step moves a body that is not kinematic by its velocities.
 namespace UnityEngine
 {
     public class Rigidbody : Component
@@ -6,6 +7,11 @@ namespace UnityEngine
         public Vector3 velocity;
         public Vector3 angularVelocity;
         public float mass = 1f;
+        public bool isKinematic;
+        public bool useGravity = true;
+        public bool freezeRotation;
+        public bool detectCollisions = true;
+        public Vector3 centerOfMass;
 
         public Vector3 position
         {
@@ -19,13 +25,66 @@ namespace UnityEngine
             set { transform.rotation = value; }
         }
 
-        /// <summary>Changes the velocity by a force given in the body's own axes, over one fixed step.</summary>
+        public void MoveRotation(Quaternion rot)
+        {
+            transform.rotation = rot;
+        }
+
+        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
+        {
+            velocity += Change(force, mode);
+        }
+
+        /// <summary>Changes the velocity by a force given in the body's own axes.</summary>
         public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
-            Vector3 change = transform.rotation * force;
-            if (mode == ForceMode.Force || mode == ForceMode.Impulse) change /= mass;
-            if (mode == ForceMode.Force || mode == ForceMode.Acceleration) change *= Time.fixedDeltaTime;
-            velocity += change;
+            AddForce(transform.rotation * force, mode);
+        }
+
+        public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
+        {
+            if (!freezeRotation) angularVelocity += Change(torque, mode);
+        }
+
+        /// <summary>A force off the centre of mass also turns the body.</summary>
+        public void AddForceAtPosition(Vector3 force, Vector3 forcePosition, ForceMode mode = ForceMode.Force)
+        {
+            AddForce(force, mode);
+            AddTorque(Vector3.Cross(forcePosition - WorldCenterOfMass, force), mode);
+        }
+
+        /// <summary>Pushes the body away from the explosion, less the further it is, up to nothing at the radius.</summary>
+        public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier = 0f, ForceMode mode = ForceMode.Force)
+        {
+            Vector3 away = WorldCenterOfMass - (explosionPosition - Vector3.up * upwardsModifier);
+            float falloff = explosionRadius > 0f ? Mathf.Clamp01(1f - away.magnitude / explosionRadius) : 1f;
+            AddForce(away.normalized * (explosionForce * falloff), mode);
+        }
+
+        public Vector3 GetPointVelocity(Vector3 worldPoint)
+        {
+            return velocity + Vector3.Cross(angularVelocity, worldPoint - WorldCenterOfMass);
+        }
+
+        private Vector3 WorldCenterOfMass
+        {
+            get { return transform.TransformPoint(centerOfMass); }
+        }
+
+        private Vector3 Change(Vector3 amount, ForceMode mode)
+        {
+            if (mode == ForceMode.Force || mode == ForceMode.Impulse) amount /= mass;
+            if (mode == ForceMode.Force || mode == ForceMode.Acceleration) amount *= Time.fixedDeltaTime;
+            return amount;
+        }
+
+        /// <summary>One fixed step of motion: the body moves and turns by its velocities.</summary>
+        internal void Step(float deltaTime)
+        {
+            if (isKinematic) return;
+            transform.position += velocity * deltaTime;
+            float degrees = angularVelocity.magnitude * Mathf.Rad2Deg * deltaTime;
+            if (degrees > 0f) transform.rotation = Quaternion.AngleAxis(degrees, angularVelocity.normalized) * transform.rotation;
         }
     }
 }

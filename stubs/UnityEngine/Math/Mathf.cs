@@ -50,6 +50,11 @@ namespace UnityEngine
             return value < min ? min : value > max ? max : value;
         }
 
+        public static float Sign(float f)
+        {
+            return f >= 0f ? 1f : -1f;
+        }
+
         public static float Clamp01(float value)
         {
             return value < 0f ? 0f : value > 1f ? 1f : value;
