@@ -1,0 +1,126 @@
+using Rewired;
+using UnityEngine;
+using Xunit;
+
+public class CarTests : GameTest
+{
+    private readonly Player _player;
+    private readonly GameObject _car;
+
+    public CarTests()
+    {
+        StartMatch(1);
+        _player = Instance<PlayerStateSingletonComponent>().Players[0];
+        _car = _player.CurrentGameobject;
+    }
+
+    private SimpleDrive Drive
+    {
+        get { return _car.GetComponent<SimpleDrive>(); }
+    }
+
+    private CarStats Stats
+    {
+        get { return _car.GetComponent<CarStats>(); }
+    }
+
+    private static void Hold(string action, float value = 1f)
+    {
+        Assert.True(Program.Run($"axis 0 {action} {value.ToString(System.Globalization.CultureInfo.InvariantCulture)}"));
+        Frames(3);
+    }
+
+    [Fact]
+    public void ThePadDrivesTheCarOnlyWhileTheRoundIsPlayed()
+    {
+        Hold("GAS");
+        Assert.Equal(300f, Drive.BackLeftWheel.brakeTorque);
+        Assert.Equal(0f, Drive.BackLeftWheel.motorTorque);
+
+        Go();
+        Assert.Equal(600f, Drive.BackLeftWheel.motorTorque);
+        Assert.Equal(0f, Drive.FrontLeftWheel.motorTorque);
+        Assert.Equal(0f, Drive.BackLeftWheel.brakeTorque);
+        Assert.True(Stats.IsDrivingForward);
+
+        Hold("MOVE_HORIZONTAL", 0.5f);
+        Assert.Equal(15f, Drive.FrontRightWheel.steerAngle);
+        Assert.Equal(0f, Drive.BackRightWheel.steerAngle);
+
+        Hold("GAS", 0f);
+        Hold("REVERSE");
+        Assert.Equal(-600f, Drive.BackLeftWheel.motorTorque);
+        Hold("BRAKES");
+        Assert.Equal(3000f, Drive.BackLeftWheel.brakeTorque);
+        Assert.True(Stats.IsBraking);
+    }
+
+    [Fact]
+    public void HandbrakeDriftsOnlyAboveTheMinimumSidewaysSpeed()
+    {
+        Go();
+        Hold("HANDBRAKE");
+        Assert.False(Stats.IsDrifting);
+
+        Rigidbody body = _car.GetComponent<Rigidbody>();
+        body.velocity = _car.transform.right * 2f;
+        Frames(3);
+        Assert.False(Stats.IsDrifting);
+        body.velocity = _car.transform.right * 8f;
+        Frames(3);
+        Assert.True(Stats.IsDrifting);
+        Assert.True(_player.DistanceDriven > 8f);
+        Assert.Equal(0.3f, ReInput.players.GetPlayer(0).MotorLevels[0]);
+    }
+
+    [Fact]
+    public void ScreenSpaceSteeringTurnsTowardTheStickOnScreen()
+    {
+        Go();
+        _player.UseScreenSpaceSteering = true;
+        Vector3 facing = _car.transform.forward;
+        Hold("MOVE_HORIZONTAL", facing.x);
+        Hold("MOVE_VERTICAL", facing.z);
+        Assert.Equal(0f, Drive.FrontRightWheel.steerAngle, 3);
+
+        Vector3 right = _car.transform.right;
+        Hold("MOVE_HORIZONTAL", right.x);
+        Hold("MOVE_VERTICAL", right.z);
+        Assert.Equal(30f, Drive.FrontRightWheel.steerAngle, 3);
+    }
+
+    [Fact]
+    public void BrakingAsksForALowRumble()
+    {
+        Go();
+        Hold("BRAKES");
+        Assert.Equal(0.1f, ReInput.players.GetPlayer(0).MotorLevels[1]);
+        Hold("BRAKES", 0f);
+        Frames(20);
+        Assert.Equal(0f, ReInput.players.GetPlayer(0).MotorLevels[1]);
+    }
+
+    [Fact]
+    public void ExitCarAfterTheMountDelaySpawnsTheDriverBesideTheCar()
+    {
+        Go();
+        Press("DISMOUNT");
+        GameObject driver = _player.CurrentGameobject;
+        Assert.True(driver.CompareTag("Person"));
+        Assert.Same(_player, driver.GetComponent<PlayerProxy>().Player);
+        Assert.Null(_car.GetComponent<PlayerProxy>().Player);
+        Assert.Contains(_car.transform, Instance<CarStateSingletonComponent>().UnoccupiedCars);
+        Assert.Equal(1.65f, Vector3.Distance(driver.transform.position, _car.transform.position), 2);
+    }
+
+    [Fact]
+    public void ACarLyingUpsideDownPutsItsDriverOut()
+    {
+        Go();
+        _car.transform.rotation = Quaternion.Euler(0f, 0f, 180f) * _car.transform.rotation;
+        Frames(60);
+        Assert.Same(_car, _player.CurrentGameobject);
+        Frames(10);
+        Assert.True(_player.CurrentGameobject.CompareTag("Person"));
+    }
+}
