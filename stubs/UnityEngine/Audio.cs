@@ -10,13 +10,18 @@ namespace UnityEngine
         public float length;
     }
 
-    /// <summary>Plays its clip: isPlaying holds from Play until the clip's length has passed in unscaled time.</summary>
+    /// <summary>
+    /// Plays its clip: isPlaying holds from Play until the clip's length has passed in unscaled time, or until Stop
+    /// for a looping source. A source set to play on awake plays whenever it is enabled, and stops when disabled.
+    /// </summary>
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
         public AudioMixerGroup outputAudioMixerGroup;
         public float volume = 1f;
         public float pitch = 1f;
+        public bool loop;
+        public bool playOnAwake;
         [System.NonSerialized] private bool _playing;
         [System.NonSerialized] private bool _paused;
         [System.NonSerialized] private float _endTime;
@@ -24,7 +29,17 @@ namespace UnityEngine
 
         public bool isPlaying
         {
-            get { return _playing && !_paused && Time.unscaledTime < _endTime; }
+            get { return _playing && !_paused && (loop || Time.unscaledTime < _endTime); }
+        }
+
+        private void OnEnable()
+        {
+            if (playOnAwake) Play();
+        }
+
+        private void OnDisable()
+        {
+            Stop();
         }
 
         public void Play()

@@ -48,6 +48,12 @@ namespace UnityEngine
             _floats[nameID] = value;
         }
 
+        /// <summary>A float never set reads as 0.</summary>
+        public float GetFloat(int nameID)
+        {
+            return _floats.TryGetValue(nameID, out float value) ? value : 0f;
+        }
+
         public void SetTexture(string name, Texture value)
         {
             SetTexture(Shader.PropertyToID(name), value);
@@ -61,6 +67,17 @@ namespace UnityEngine
         public void SetTextureOffset(string name, Vector2 value)
         {
             _textureOffsets[Shader.PropertyToID(name)] = value;
+        }
+
+        /// <summary>A new material with the same properties, as Renderer.material makes it.</summary>
+        internal Material Copy()
+        {
+            var copy = new Material { name = name + " (Instance)" };
+            foreach (var pair in _colors) copy._colors[pair.Key] = pair.Value;
+            foreach (var pair in _floats) copy._floats[pair.Key] = pair.Value;
+            foreach (var pair in _textures) copy._textures[pair.Key] = pair.Value;
+            foreach (var pair in _textureOffsets) copy._textureOffsets[pair.Key] = pair.Value;
+            return copy;
         }
 
         /// <summary>Nothing is drawn; the pass always exists.</summary>

@@ -1,8 +1,48 @@
-// Stand-in for UnityEngine's Renderer, MaterialPropertyBlock and the editor's Gizmos: nothing is drawn.
+// Stand-in for UnityEngine's Renderer, MeshRenderer, MeshFilter, MaterialPropertyBlock and the editor's Gizmos:
+// a renderer keeps its material and whether it is enabled, a mesh filter its mesh; nothing is drawn.
 namespace UnityEngine
 {
     public class Renderer : Component
     {
+        public bool enabled = true;
+        public Material sharedMaterial;
+        [System.NonSerialized] private Material _ownMaterial;
+
+        /// <summary>The renderer's own copy of its shared material, made when first asked for and kept while it stays assigned.</summary>
+        public Material material
+        {
+            get { return OwnCopy.Of(ref sharedMaterial, ref _ownMaterial, m => m.Copy()); }
+        }
+    }
+
+    public class MeshRenderer : Renderer
+    {
+    }
+
+    public class MeshFilter : Component
+    {
+        public Mesh sharedMesh;
+        [System.NonSerialized] private Mesh _ownMesh;
+
+        /// <summary>The filter's own copy of its shared mesh, made when first asked for and kept while it stays assigned.</summary>
+        public Mesh mesh
+        {
+            get { return OwnCopy.Of(ref sharedMesh, ref _ownMesh, m => m.Copy()); }
+        }
+    }
+
+    /// <summary>What Renderer.material and MeshFilter.mesh do: a component that changes a shared asset changes a copy of its own.</summary>
+    internal static class OwnCopy
+    {
+        public static T Of<T>(ref T shared, ref T own, System.Func<T, T> copy) where T : Object
+        {
+            if (shared != null && shared != own)
+            {
+                own = copy(shared);
+                shared = own;
+            }
+            return shared;
+        }
     }
 
     public class MaterialPropertyBlock
