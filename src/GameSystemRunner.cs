@@ -3,8 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// Lives in the boot scene after the singleton components. Creates every game system and initializes it before
-/// any scene object registers with it, then ticks the input and UI systems every frame and the gameplay
-/// systems every fixed step.
+/// any scene object registers with it, then ticks the input, UI, scene and car-look systems every frame and the
+/// gameplay systems every fixed step.
 /// </summary>
 public class GameSystemRunner : MonoBehaviour
 {
@@ -20,6 +20,7 @@ public class GameSystemRunner : MonoBehaviour
         _frameSystems.Add(new InputSystem());
         _frameSystems.Add(new UISystem());
         _frameSystems.Add(new SceneSystem());
+        _frameSystems.Add(Singleton<CarMaterialSystem>.Instance);
 
         _gameplaySystems.Add(Singleton<HistorySystem>.Instance);
         _gameplaySystems.Add(new DeathProcessingSystem());

@@ -13,6 +13,11 @@ public class CarLooksTests : GameTest
         return Players[player].CurrentGameobject.GetComponent<T>();
     }
 
+    private static Material Paint(CarMaterialHandler looks)
+    {
+        return looks.PlayerRenderers[0].sharedMaterial;
+    }
+
     private static void Hold(string action, bool held = true)
     {
         Assert.True(Program.Run((held ? "press 0 " : "release 0 ") + action));
@@ -64,5 +69,57 @@ public class CarLooksTests : GameTest
         audio.isHonking = false;
         Frames(2);
         Assert.False(audio.HonkAudio.isPlaying);
+    }
+
+    [Fact]
+    public void EachCarAppearsAfterItsDelayInItsPlayersColoursAndBody()
+    {
+        StartMatch(1);
+        Assert.False(OnCar<CarMaterialHandler>().PlayerRenderers[0].enabled);
+        Go();
+        foreach (Player player in Players)
+        {
+            CarMaterialHandler looks = player.CurrentGameobject.GetComponent<CarMaterialHandler>();
+            CarVisualData variant = player.VisualData.CarVariants[player.CarBodyIndex];
+            Assert.True(looks.PlayerRenderers[0].enabled);
+            Assert.True(looks.PlayerShadow.enabled);
+            Assert.Equal(variant.MainCarColor, Paint(looks).GetColor(CarMaterialHandler.MainColorId));
+            Assert.Equal(variant.TrimCarColor, Paint(looks).GetColor(CarMaterialHandler.TrimColorId));
+            Assert.Same(Paint(looks), looks.PlayerRenderers[1].sharedMaterial);
+            Assert.Same(variant.CarBodyMesh, looks.CarBody.sharedMesh);
+        }
+        Assert.NotEqual(Paint(OnCar<CarMaterialHandler>(0)), Paint(OnCar<CarMaterialHandler>(1)));
+    }
+
+    [Fact]
+    public void BrakeAndReverseLightsFollowTheDriveAndTheGlowFollowsTheBurn()
+    {
+        StartMatch(1);
+        Go();
+        Material paint = Paint(OnCar<CarMaterialHandler>());
+        Hold("BRAKES");
+        Assert.Equal(1f, paint.GetFloat(CarMaterialHandler.BrakesOn));
+        Assert.Equal(0f, paint.GetFloat(CarMaterialHandler.InReverse));
+
+        Hold("BRAKES", false);
+        Hold("REVERSE");
+        Assert.Equal(0f, paint.GetFloat(CarMaterialHandler.BrakesOn));
+        Assert.Equal(1f, paint.GetFloat(CarMaterialHandler.InReverse));
+
+        OnCar<CarStats>().BurnedAmount = 1.75f;  // burning hits will raise it
+        Frames(1);
+        Assert.Equal(0.5f, paint.GetFloat(CarMaterialHandler.BurningGlow));
+    }
+
+    [Fact]
+    public void ACarLeftEmptyTakesTheUnownedLook()
+    {
+        StartMatch(1);
+        Go();
+        Material paint = Paint(OnCar<CarMaterialHandler>());
+        Press("DISMOUNT");
+        PlayerVisualsData unowned = Instance<PlayerStateSingletonComponent>().UnownedPlayerVisualData;
+        Assert.Equal(unowned.MainCarColor, paint.GetColor(CarMaterialHandler.MainColorId));
+        Assert.Equal(unowned.SecondaryCarColor, paint.GetColor(CarMaterialHandler.SecondaryColorId));
     }
 }
