@@ -87,8 +87,7 @@ public class Dentable : MonoBehaviour
 
                 _amountAlreadyDeformed[i] += currentMag;
                 
-                clampedLocalVelocity = DentableMesh.transform.InverseTransformDirection(clampedLocalVelocity);
-                _verts[i] += clampedLocalVelocity;
+                _verts[i] += DentableMesh.transform.InverseTransformDirection(clampedLocalVelocity);
                 SealSeams(i);
             }
         }

@@ -122,4 +122,29 @@ public class CarLooksTests : GameTest
         Assert.Equal(unowned.MainCarColor, paint.GetColor(CarMaterialHandler.MainColorId));
         Assert.Equal(unowned.SecondaryCarColor, paint.GetColor(CarMaterialHandler.SecondaryColorId));
     }
+
+    [Fact]
+    public void AHitOnTheFrontDentsTheFrontOfThisCarOnlyAndBreaksTheWindshield()
+    {
+        StartMatch(1);
+        Go();
+        Dentable dentable = OnCar<Dentable>();
+        Transform car = dentable.transform;
+        Vector3[] box = dentable.DentableMesh.sharedMesh.vertices;
+
+        dentable.SphereImpact(car.position + car.forward * 2f + car.up * 1.3f, -car.forward, 1.5f, 0.2f);
+        dentable.SphereImpact(car.position + car.forward * 2f, -car.forward, 1.5f, 0.2f);     // too soon: no dent
+        Vector3[] dented = dentable.DentableMesh.mesh.vertices;
+        for (int i = 0; i < box.Length; i++)
+        {
+            Vector3 moved = box[i].z > 0f ? new Vector3(0f, 0f, -0.2f) : Vector3.zero;
+            Assert.Equal(0f, Vector3.Distance(box[i] + moved, dented[i]), 4);
+        }
+        Assert.Equal(box, Players[0].VisualData.CarVariants[Players[0].CarBodyIndex].CarBodyMesh.vertices);
+
+        Assert.True(dentable.WindshieldBroken);
+        Assert.False(dentable.RearBroken);
+        Assert.True(dentable.WindshieldParticles.isPlaying);
+        Assert.Equal(1f, Paint(OnCar<CarMaterialHandler>()).GetColor(Shader.PropertyToID("_BrokenGlass")).r);
+    }
 }
