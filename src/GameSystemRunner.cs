@@ -28,6 +28,7 @@ public class GameSystemRunner : MonoBehaviour
         _gameplaySystems.Add(new DeathPlaySystem());
         _gameplaySystems.Add(Singleton<LauncherSystem>.Instance);
         _gameplaySystems.Add(Singleton<DriveSystem>.Instance);
+        _gameplaySystems.Add(Singleton<PowerupUserSystem>.Instance);
         _gameplaySystems.Add(Singleton<CarAudioSystem>.Instance);
         _gameplaySystems.Add(new ControllerRumbleSystem());
         _gameplaySystems.AddRange(ScriptableSystems);

@@ -59,15 +59,15 @@ public class CarLooksTests : GameTest
         Go();
         CarAudio audio = OnCar<CarAudio>();
         OnCar<CarStats>().Skidding = 0.5f;      // the tire effects will set it
-        audio.isHonking = true;                 // the powerup button without a powerup will set it
+        Assert.True(Program.Run("press 0 POWERUP"));
         Frames(60);
         Assert.True(audio.tireAudio.isPlaying);
         Assert.Equal(0.5f, audio.tireAudio.volume);
         Assert.Equal(0.75f, audio.tireAudio.pitch);
         Assert.True(audio.HonkAudio.isPlaying);
 
-        audio.isHonking = false;
-        Frames(2);
+        Assert.True(Program.Run("release 0 POWERUP"));
+        Frames(3);
         Assert.False(audio.HonkAudio.isPlaying);
     }
 
