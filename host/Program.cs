@@ -118,7 +118,7 @@ public static class Program
     }
 
     // Delivers the contact of two objects to both as the physics engine would: a trigger if either collider is one,
-    // else a collision in which they meet head on at SPEED.
+    // else a collision in which A, moving at SPEED, runs into B where their bounds are nearest.
     private static bool Collide(GameObject a, GameObject b, string speedText)
     {
         Collider colliderA = a?.GetComponentInChildren<Collider>();
@@ -134,8 +134,13 @@ public static class Program
             return true;
         }
         Vector3 towardsB = (b.transform.position - a.transform.position).normalized;
-        a.SendMessage("OnCollisionEnter", new Collision { collider = colliderB, relativeVelocity = towardsB * speed });
-        b.SendMessage("OnCollisionEnter", new Collision { collider = colliderA, relativeVelocity = towardsB * -speed });
+        Rigidbody bodyA = colliderA.attachedRigidbody;
+        Rigidbody bodyB = colliderB.attachedRigidbody;
+        if (bodyA != null) bodyA.velocity = towardsB * speed;
+        Vector3 relative = (bodyA != null ? bodyA.velocity : Vector3.zero) - (bodyB != null ? bodyB.velocity : Vector3.zero);
+        Vector3 point = (colliderA.bounds.ClosestPoint(b.transform.position) + colliderB.bounds.ClosestPoint(a.transform.position)) * 0.5f;
+        a.SendMessage("OnCollisionEnter", new Collision { collider = colliderB, relativeVelocity = relative, contacts = new[] { new ContactPoint { point = point, normal = -towardsB } } });
+        b.SendMessage("OnCollisionEnter", new Collision { collider = colliderA, relativeVelocity = -relative, contacts = new[] { new ContactPoint { point = point, normal = towardsB } } });
         return true;
     }
 

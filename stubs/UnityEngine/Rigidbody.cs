@@ -1,5 +1,6 @@
-// Stand-in for UnityEngine.Rigidbody: the body's state. Physics is not simulated: forces change the velocity
-// as their ForceMode says, and each fixed step moves a body that is not kinematic by its velocities.
+// Stand-in for UnityEngine.Rigidbody: the body's state. Physics is not simulated: forces added during a step
+// change the velocity at the end of it, as their ForceMode says, and each fixed step then moves a body that is
+// not kinematic by its velocities.
 namespace UnityEngine
 {
     public class Rigidbody : Component
@@ -12,6 +13,8 @@ namespace UnityEngine
         public bool freezeRotation;
         public bool detectCollisions = true;
         public Vector3 centerOfMass;
+        [System.NonSerialized] private Vector3 _velocityChange;
+        [System.NonSerialized] private Vector3 _angularVelocityChange;
 
         public Vector3 position
         {
@@ -32,7 +35,7 @@ namespace UnityEngine
 
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
-            velocity += Change(force, mode);
+            _velocityChange += Change(force, mode);
         }
 
         /// <summary>Changes the velocity by a force given in the body's own axes.</summary>
@@ -43,7 +46,7 @@ namespace UnityEngine
 
         public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
         {
-            if (!freezeRotation) angularVelocity += Change(torque, mode);
+            if (!freezeRotation) _angularVelocityChange += Change(torque, mode);
         }
 
         /// <summary>A force off the centre of mass also turns the body.</summary>
@@ -78,10 +81,16 @@ namespace UnityEngine
             return amount;
         }
 
-        /// <summary>One fixed step of motion: the body moves and turns by its velocities.</summary>
+        /// <summary>One fixed step of motion: the forces change the velocities, and the body moves and turns by them.</summary>
         internal void Step(float deltaTime)
         {
+            Vector3 velocityChange = _velocityChange;
+            Vector3 angularVelocityChange = _angularVelocityChange;
+            _velocityChange = Vector3.zero;
+            _angularVelocityChange = Vector3.zero;
             if (isKinematic) return;
+            velocity += velocityChange;
+            angularVelocity += angularVelocityChange;
             transform.position += velocity * deltaTime;
             float degrees = angularVelocity.magnitude * Mathf.Rad2Deg * deltaTime;
             if (degrees > 0f) transform.rotation = Quaternion.AngleAxis(degrees, angularVelocity.normalized) * transform.rotation;
