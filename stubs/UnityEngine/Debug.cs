@@ -24,5 +24,9 @@ namespace UnityEngine
         {
             System.Console.WriteLine("Exception: " + exception);
         }
+
+        public static void DrawLine(Vector3 start, Vector3 end, Color color)
+        {
+        }
     }
 }

@@ -1,5 +1,5 @@
 // The engine stand-in's player loop: life-cycle messages, fixed steps (each moving the rigidbodies by their
-// velocities), coroutines, Invoke, Destroy and scene loads.
+// velocities), coroutines, Invoke, Destroy, scene loads and the cameras' OnPostRender.
 // The host and the tests drive it with Frame(); Reset() empties the world.
 using System;
 using System.Collections;
@@ -62,6 +62,7 @@ namespace UnityEngine
             RunInvokes();
             Broadcast("LateUpdate");
             ProcessDestroys();
+            Render();
 
             InEndOfFrame = true;
             ResumeCoroutines(true);
@@ -138,6 +139,20 @@ namespace UnityEngine
             foreach (Behaviour b in _behaviours.ToList())
             {
                 if (b.Live && b.Started && !b.Destroyed) Send(b, name);
+            }
+        }
+
+        // Each enabled camera renders nothing, then the scripts on its object get OnPostRender with its target active
+        private static void Render()
+        {
+            foreach (Camera camera in _behaviours.OfType<Camera>().Where(c => c.Live && !c.Destroyed).ToList())
+            {
+                RenderTexture.active = camera.targetTexture;
+                foreach (Behaviour b in camera.gameObject.Components.OfType<Behaviour>().ToList())
+                {
+                    if (b.Live && b.Started && !b.Destroyed) Send(b, "OnPostRender");
+                }
+                RenderTexture.active = null;
             }
         }
 

@@ -3,6 +3,12 @@ namespace UnityEngine
 {
     public class Renderer : Component
     {
+        public bool enabled = true;
+        public Material[] materials = new Material[0];
+    }
+
+    public class MeshRenderer : Renderer
+    {
     }
 
     public class MaterialPropertyBlock
