@@ -65,6 +65,12 @@ namespace UnityEngine
             return a + (b - a) * Clamp01(t);
         }
 
+        /// <summary>Where value lies from a (0) to b (1), clamped.</summary>
+        public static float InverseLerp(float a, float b, float value)
+        {
+            return a != b ? Clamp01((value - a) / (b - a)) : 0f;
+        }
+
         public static float Sqrt(float f)
         {
             return MathF.Sqrt(f);
