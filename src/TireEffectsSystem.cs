@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// The cars' tire effects: smoke from skidding wheels, fire from the heat of drifting, the fire burst of a drift
-/// hit, and skid marks drawn into the tire camera's texture of the arena.
+/// hit, and skid marks drawn into the arena's ground texture by the tire camera.
 /// </summary>
 public class TireEffectsSystem : Singleton<TireEffectsSystem>, IGameSystem
 {
@@ -27,13 +27,13 @@ public class TireEffectsSystem : Singleton<TireEffectsSystem>, IGameSystem
 
     private SkidmarksSingletonComponent _skidmarks;
 
-    private Camera _tireCamera;
+    private MatchSingletonComponent _match;
 
     public void Initialize()
     {
         _tireEffectsSystemComponents = new List<TireEffectsSystemStruct>();
         _skidmarks = MonoSingleton<SkidmarksSingletonComponent>.Instance;
-        _tireCamera = _skidmarks.TireCamera.GetComponent<Camera>();
+        _match = MonoSingleton<MatchSingletonComponent>.Instance;
     }
 
     public void RegisterTireEffectsComponent(TireEffectsSystemStruct inputStruct)
@@ -139,10 +139,10 @@ public class TireEffectsSystem : Singleton<TireEffectsSystem>, IGameSystem
         return true;
     }
 
-    // Marks the ground under the wheel, where the tire camera sees it, on from where it skidded the tick before
+    // Marks the arena's ground texture under the wheel, on from where it skidded the tick before
     private void DrawSkidmarks(WheelEffectsGroup wheel, Vector3 groundPoint, float skid)
     {
-        Vector2 skidPoint = _tireCamera.WorldToViewportPoint(groundPoint);
+        Vector2 skidPoint = GroundTextureCoord(groundPoint);
         float rotation = wheel.transform.eulerAngles.y;
         Material[] materials = _carEffects.SkidmarkMaterials;
         int materialIndex = Mathf.Clamp(Mathf.RoundToInt((materials.Length - 1) * skid), 0, materials.Length - 1);
@@ -157,6 +157,13 @@ public class TireEffectsSystem : Singleton<TireEffectsSystem>, IGameSystem
         wheel.skiddedLastFrame = true;
         wheel.lastSkidPoint = skidPoint;
         wheel.LastBloodSkid = skidPoint;
+    }
+
+    // The arena's ground is textured once across its bounds, which reach as far each way from the world's origin
+    private Vector2 GroundTextureCoord(Vector3 groundPoint)
+    {
+        Vector3 bounds = _match.CurrentArena.ArenaBounds;
+        return new Vector2(0.5f + groundPoint.x / bounds.x * 0.5f, 0.5f + groundPoint.z / bounds.z * 0.5f);
     }
 
     private void DrawSkidmark(bool continued, Vector2 from, Vector2 to, float intensity, float rotation, Material material)

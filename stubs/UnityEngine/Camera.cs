@@ -1,6 +1,6 @@
-// Stand-in for UnityEngine's Camera and GeometryUtility: a perspective or orthographic camera that projects onto
-// the whole screen (Screen.width x Screen.height) and gives its view frustum's planes; nothing is rendered, but
-// each enabled camera's scripts get OnPostRender every frame with its target texture active (EngineLoop).
+// Stand-in for UnityEngine's Camera and GeometryUtility: a perspective camera that projects onto the whole
+// screen (Screen.width x Screen.height) and gives its view frustum's planes; nothing is rendered, but each
+// enabled camera's scripts get OnPostRender every frame with its target texture active (EngineLoop).
 using System.Linq;
 
 namespace UnityEngine
@@ -10,7 +10,6 @@ namespace UnityEngine
         public float fieldOfView = 60f;
         public float nearClipPlane = 0.3f;
         public float farClipPlane = 1000f;
-        public bool orthographic;
         public float orthographicSize = 5f;
         public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
         public DepthTextureMode depthTextureMode;
@@ -39,17 +38,10 @@ namespace UnityEngine
         /// <summary>Pixels from the screen's lower left corner; z is the distance in front of the camera.</summary>
         public Vector3 WorldToScreenPoint(Vector3 position)
         {
-            Vector3 viewport = WorldToViewportPoint(position);
-            return new Vector3(viewport.x * Screen.width, viewport.y * Screen.height, viewport.z);
-        }
-
-        /// <summary>0 to 1 across the camera's view from its lower left corner; z is the distance in front of the camera.</summary>
-        public Vector3 WorldToViewportPoint(Vector3 position)
-        {
             Vector3 local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
-            float halfHeight = orthographic ? orthographicSize : local.z * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+            float halfHeight = local.z * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
             float halfWidth = halfHeight * aspect;
-            return new Vector3((1f + local.x / halfWidth) * 0.5f, (1f + local.y / halfHeight) * 0.5f, local.z);
+            return new Vector3((1f + local.x / halfWidth) * 0.5f * Screen.width, (1f + local.y / halfHeight) * 0.5f * Screen.height, local.z);
         }
     }
 

@@ -41,7 +41,7 @@ namespace UnityEngine
 
     public static class Graphics
     {
-        /// <summary>Draws the texture through the material over the whole active texture.</summary>
+        /// <summary>Would draw the texture through the material over the whole active texture; nothing is kept of it.</summary>
         public static void Blit(Texture source, Material mat)
         {
         }
