@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine's Camera and GeometryUtility: a perspective camera that projects onto the whole
-// screen (Screen.width x Screen.height) and gives its view frustum's planes; nothing is rendered.
+// screen (Screen.width x Screen.height) and gives its view frustum's planes; nothing is rendered, but each
+// enabled camera's scripts get OnPostRender every frame with its target texture active (EngineLoop).
 using System.Linq;
 
 namespace UnityEngine
@@ -9,6 +10,11 @@ namespace UnityEngine
         public float fieldOfView = 60f;
         public float nearClipPlane = 0.3f;
         public float farClipPlane = 1000f;
+        public float orthographicSize = 5f;
+        public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
+        public DepthTextureMode depthTextureMode;
+        public RenderTexture targetTexture;
+        private float _aspect;
 
         /// <summary>The first enabled camera on an active object tagged "MainCamera", or null.</summary>
         public static Camera main
@@ -22,9 +28,11 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>The screen's width over its height, unless set.</summary>
         public float aspect
         {
-            get { return (float)Screen.width / Screen.height; }
+            get { return _aspect > 0f ? _aspect : (float)Screen.width / Screen.height; }
+            set { _aspect = value; }
         }
 
         /// <summary>Pixels from the screen's lower left corner; z is the distance in front of the camera.</summary>
@@ -35,6 +43,18 @@ namespace UnityEngine
             float halfWidth = halfHeight * aspect;
             return new Vector3((1f + local.x / halfWidth) * 0.5f * Screen.width, (1f + local.y / halfHeight) * 0.5f * Screen.height, local.z);
         }
+    }
+
+    public enum CameraClearFlags
+    {
+        Skybox = 1,
+        Nothing = 4
+    }
+
+    [System.Flags]
+    public enum DepthTextureMode
+    {
+        None = 0
     }
 
     public static class GeometryUtility

@@ -25,7 +25,7 @@ namespace UnityEngine
             System.Console.WriteLine("Exception: " + exception);
         }
 
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration)
+        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f)
         {
         }
     }

@@ -5,6 +5,7 @@ namespace UnityEngine
     public class Renderer : Component
     {
         public bool enabled = true;
+        public Material[] materials = new Material[0];
         public Material sharedMaterial;
         [System.NonSerialized] private Material _ownMaterial;
 

@@ -58,12 +58,16 @@ public class CarLooksTests : GameTest
         StartMatch(1);
         Go();
         CarAudio audio = OnCar<CarAudio>();
-        OnCar<CarStats>().Skidding = 0.5f;      // the tire effects will set it
+        SimpleDrive drive = OnCar<SimpleDrive>();
+        foreach (WheelCollider wheel in new[] { drive.FrontRightWheel, drive.FrontLeftWheel, drive.BackRightWheel, drive.BackLeftWheel })
+        {
+            wheel.sidewaysSlip = 0.6f;
+        }
         Assert.True(Program.Run("press 0 POWERUP"));
         Frames(60);
         Assert.True(audio.tireAudio.isPlaying);
-        Assert.Equal(0.5f, audio.tireAudio.volume);
-        Assert.Equal(0.75f, audio.tireAudio.pitch);
+        Assert.Equal(0.5f, audio.tireAudio.volume, 3);
+        Assert.Equal(0.75f, audio.tireAudio.pitch, 3);
         Assert.True(audio.HonkAudio.isPlaying);
 
         Assert.True(Program.Run("release 0 POWERUP"));
