@@ -118,7 +118,8 @@ public static class Program
     }
 
     // Delivers the contact of two objects to both as the physics engine would: a trigger if either collider is one,
-    // else a collision in which A, moving at SPEED, runs into B where their bounds are nearest.
+    // else a collision in which A, moving at SPEED, runs into B where their bounds are nearest, and which ends after
+    // the next frame.
     private static bool Collide(GameObject a, GameObject b, string speedText)
     {
         Collider colliderA = a?.GetComponentInChildren<Collider>();
@@ -139,8 +140,22 @@ public static class Program
         if (bodyA != null) bodyA.velocity = towardsB * speed;
         Vector3 relative = (bodyA != null ? bodyA.velocity : Vector3.zero) - (bodyB != null ? bodyB.velocity : Vector3.zero);
         Vector3 point = (colliderA.bounds.ClosestPoint(b.transform.position) + colliderB.bounds.ClosestPoint(a.transform.position)) * 0.5f;
-        a.SendMessage("OnCollisionEnter", new Collision { collider = colliderB, relativeVelocity = relative, contacts = new[] { new ContactPoint { point = point, normal = -towardsB } } });
-        b.SendMessage("OnCollisionEnter", new Collision { collider = colliderA, relativeVelocity = -relative, contacts = new[] { new ContactPoint { point = point, normal = towardsB } } });
+        var collisionA = new Collision { collider = colliderB, relativeVelocity = relative, contacts = new[] { new ContactPoint { point = point, normal = -towardsB } } };
+        var collisionB = new Collision { collider = colliderA, relativeVelocity = -relative, contacts = new[] { new ContactPoint { point = point, normal = towardsB } } };
+        a.SendMessage("OnCollisionEnter", collisionA);
+        b.SendMessage("OnCollisionEnter", collisionB);
+
+        // The two part again after the next frame
+        int framesLeft = 2;
+        System.Action part = null;
+        part = () =>
+        {
+            if (--framesLeft > 0) return;
+            EngineLoop.FrameStarting -= part;
+            if (a != null) a.SendMessage("OnCollisionExit", collisionA);
+            if (b != null) b.SendMessage("OnCollisionExit", collisionB);
+        };
+        EngineLoop.FrameStarting += part;
         return true;
     }
 

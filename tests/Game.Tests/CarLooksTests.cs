@@ -136,12 +136,14 @@ public class CarLooksTests : GameTest
         Transform car = dentable.transform;
         Vector3[] box = dentable.DentableMesh.sharedMesh.vertices;
 
-        dentable.SphereImpact(car.position + car.forward * 2f + car.up * 1.3f, -car.forward, 1.5f, 0.2f);
+        Vector3 hit = car.position + car.forward * 2f + car.up * 1.3f;
+        dentable.SphereImpact(hit, -car.forward, 1.5f, 0.2f);
         dentable.SphereImpact(car.position + car.forward * 2f, -car.forward, 1.5f, 0.2f);     // too soon: no dent
         Vector3[] dented = dentable.DentableMesh.mesh.vertices;
         for (int i = 0; i < box.Length; i++)
         {
-            Vector3 moved = box[i].z > 0f ? new Vector3(0f, 0f, -0.2f) : Vector3.zero;
+            bool near = Vector3.Distance(car.TransformPoint(box[i]), hit) < 1.5f;
+            Vector3 moved = near ? new Vector3(0f, 0f, -0.2f) : Vector3.zero;
             Assert.Equal(0f, Vector3.Distance(box[i] + moved, dented[i]), 4);
         }
         Assert.Equal(box, Players[0].VisualData.CarVariants[Players[0].CarBodyIndex].CarBodyMesh.vertices);

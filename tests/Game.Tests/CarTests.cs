@@ -123,4 +123,61 @@ public class CarTests : GameTest
         Frames(10);
         Assert.True(_player.CurrentGameobject.CompareTag("Person"));
     }
+
+    [Fact]
+    public void ACarRunIntoAnotherHitsItByTheSpeedPushesItAndRumbles()
+    {
+        var impacts = new System.Collections.Generic.List<VehicleImpactedEvent>();
+        var shakes = new System.Collections.Generic.List<CameraShakeEvent>();
+        Singleton<EventManager>.Instance.Subscribe<VehicleImpactedEvent>(impacts.Add);
+        Singleton<EventManager>.Instance.Subscribe<CameraShakeEvent>(shakes.Add);
+        Go();
+        Player other = Instance<PlayerStateSingletonComponent>().Players[1];
+        Rigidbody otherBody = other.CurrentGameobject.GetComponent<Rigidbody>();
+        Vector3 away = (other.CurrentGameobject.transform.position - _car.transform.position).normalized;
+
+        Assert.True(Program.Run("collide Car(Clone) Car(Clone)#2 20"));
+        Frames(1);
+        Assert.Equal(1, _player.Hits);
+        Assert.Same(_player, other.LastPlayerThatTouchedMe);
+        Assert.Contains(impacts, impact => Mathf.Abs(impact.HitMagnitude - 20f) < 0.01f);
+        Assert.Single(shakes);
+        Assert.Single(System.Array.FindAll(Object.FindObjectsOfType<Transform>(), t => t.name == "MajorHit(Clone)"));
+        Assert.True(Vector3.Dot(otherBody.velocity, away) > 20f);
+        Assert.True(Stats.Collided);
+        Frames(2);
+        Assert.False(Stats.Collided);
+        Assert.Equal(1f, ReInput.players.GetPlayer(0).MotorLevels[0]);
+
+        otherBody.velocity = Vector3.zero;
+        Assert.True(Program.Run("collide Car(Clone) Car(Clone)#2 5"));
+        Frames(1);
+        Assert.Equal(2, _player.Hits);
+        Assert.Single(shakes);
+        Assert.Single(System.Array.FindAll(Object.FindObjectsOfType<Transform>(), t => t.name == "MinorHit(Clone)"));
+    }
+
+    [Fact]
+    public void AnExplosionDentsTheCarAndHeatPastItsLimitExplodesIt()
+    {
+        Go();
+        Player attacker = Instance<PlayerStateSingletonComponent>().Players[1];
+        var interaction = _car.GetComponent<VehicleInteraction>();
+        Vector3[] before = _car.GetComponent<Dentable>().DentableMesh.mesh.vertices;
+
+        interaction.Exploded(_car.GetComponent<Rigidbody>(), 500f, _car.transform.position + _car.transform.forward * 2f, 10f, 1f, attacker);
+        Frames(1);
+        Assert.NotEqual(before, _car.GetComponent<Dentable>().DentableMesh.mesh.vertices);
+        Assert.True(_car.GetComponent<Rigidbody>().velocity.magnitude > 0f);
+        Assert.Same(attacker, _player.LastPlayerThatTouchedMe);
+
+        interaction.Burned(200f);
+        Frames(1);
+        Assert.True(_car.activeSelf);
+        interaction.Burned(400f);
+        Frames(3);
+        Assert.False(_car.activeSelf);
+        Assert.True(_player.IsDead);
+        Assert.Equal(1, attacker.Kills);
+    }
 }
