@@ -60,6 +60,13 @@ namespace UnityEngine
     {
         public bool isTrigger;
         public bool enabled = true;
+        public PhysicMaterial sharedMaterial;
+
+        public PhysicMaterial material
+        {
+            get { return sharedMaterial; }
+            set { sharedMaterial = value; }
+        }
 
         public Rigidbody attachedRigidbody
         {
@@ -87,6 +94,11 @@ namespace UnityEngine
             center = Vector3.zero;
             size = Vector3.one;
         }
+    }
+
+    /// <summary>How a collider's surface rubs and bounces; kept, not simulated.</summary>
+    public class PhysicMaterial : Object
+    {
     }
 
     public class BoxCollider : Collider
