@@ -29,6 +29,7 @@ public class GameSystemRunner : MonoBehaviour
         _gameplaySystems.Add(Singleton<LauncherSystem>.Instance);
         _gameplaySystems.Add(Singleton<DriveSystem>.Instance);
         _gameplaySystems.Add(Singleton<TireEffectsSystem>.Instance);
+        _gameplaySystems.Add(new PowerupCrateSystem());
         _gameplaySystems.Add(Singleton<PowerupUserSystem>.Instance);
         _gameplaySystems.Add(Singleton<CarAudioSystem>.Instance);
         _gameplaySystems.Add(new ControllerRumbleSystem());

@@ -8,4 +8,6 @@ public class GenericParticlesSingletonComponent : MonoSingleton<GenericParticles
     public ParticleSystem TireSmoke;
     public ParticleSystem TireSnow;
     public ParticleSystem TireFire;
+    public ParticleSystem CrateShards;
+    public ParticleSystem MissileSmoke;
 }

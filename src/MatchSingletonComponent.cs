@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 /// <summary>
 /// The state of the match being played.
 /// </summary>
@@ -7,6 +9,7 @@ public class MatchSingletonComponent : MonoSingleton<MatchSingletonComponent>
     public int RoundsPerMatch;
     public int RoundsPlayed;
     public Arena CurrentArena;
+    public List<PowerupCrate> PowerupCrates = new List<PowerupCrate>();
 
     // Time since the current round started
     public float RoundDuration;

@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// Runs a match: StartNewMatchEvent clears the players' stats and starts a round in the arena that is loaded.
-/// A round spawns every player in a car and is played once Ready-Set-Go is over; when one player or none is
+/// A round spawns every player in a car and the crates, and is played once Ready-Set-Go is over; when one player or none is
 /// left alive, the survivor wins it, and after the winner's banner the next level of the list is loaded for the
 /// next round, until RoundsPerMatch rounds have been played and the scoreboard ends the match.
 /// </summary>
@@ -85,7 +85,33 @@ public class MatchSystem : IGameSystem
             Singleton<EventManager>.Instance.Broadcast(new PlayerSpawnedEvent { SpawnedPlayer = player });
         }
 
+        SpawnCrates();
         Singleton<EventManager>.Instance.Broadcast(new RoundBeginPlayersSpawnedEvent());
+    }
+
+    // A crate at each of the arena's powerup spawn points, holding a powerup from the game's pool; one of them,
+    // picked at random, is a super crate when the pool has super powerups.
+    private void SpawnCrates()
+    {
+        SpawnQueueSingletonComponent spawnables = MonoSingleton<SpawnQueueSingletonComponent>.Instance;
+        PowerupList pool = MonoSingleton<GameStateSingletonComponent>.Instance.GameVersion.PowerupList;
+        Transform[] points = _match.CurrentArena.PowerupSpawnPoints;
+        int superPoint = pool.SuperPowerups.Count > 0 ? Random.Range(0, points.Length) : -1;
+
+        _match.PowerupCrates.Clear();
+        for (int i = 0; i < points.Length; i++)
+        {
+            List<GameObject> powerups = i == superPoint ? pool.SuperPowerups : pool.Powerups;
+            if (powerups.Count == 0)
+            {
+                continue;
+            }
+
+            GameObject crate = SpawnUtility.SpawnGameObject(i == superPoint ? spawnables.SuperCratePrefab : spawnables.CratePrefab, points[i].position, points[i].rotation);
+            PowerupCrate powerupCrate = crate.GetComponent<PowerupCrate>();
+            powerupCrate.SetPowerup(powerups[Random.Range(0, powerups.Count)]);
+            _match.PowerupCrates.Add(powerupCrate);
+        }
     }
 
     private void RoundBeginGo(RoundBeginGoEvent eventArguments)

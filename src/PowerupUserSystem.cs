@@ -2,8 +2,9 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Runs the powerups cars carry: hands a car the powerup queued for it, takes a spent one away, and feeds the
-/// Powerup button to the powerup, or to the horn when the car has none.
+/// Runs the powerups cars carry: hands a car the powerup queued for it, takes a spent one away, feeds the
+/// Powerup button to the powerup, or to the horn when the car has none, and says whether the powerup takes over
+/// the car's collisions.
 /// </summary>
 public class PowerupUserSystem : Singleton<PowerupUserSystem>, IGameSystem
 {
@@ -52,8 +53,10 @@ public class PowerupUserSystem : Singleton<PowerupUserSystem>, IGameSystem
         if (_powerupUser.activePowerupObject == null)
         {
             _powerupUser.activePowerup = null;
-            _powerupUser.PowerupOverridesCollisions = false;
         }
+
+        // Invincibility handles the car's collisions itself, in its ProcessCollision
+        _powerupUser.PowerupOverridesCollisions = _powerupUser.activePowerup is InvincibilityPowerup;
 
         bool buttonHeld = _proxy.Player?.InputState != null && _proxy.Player.InputState.GetAction(Norrinex.Action.Powerup);
 

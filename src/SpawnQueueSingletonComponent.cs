@@ -7,4 +7,7 @@ public class SpawnQueueSingletonComponent : MonoSingleton<SpawnQueueSingletonCom
 {
     public GameObject CarPrefab;
     public GameObject DriverPrefab;
+    public GameObject CratePrefab;
+    public GameObject SuperCratePrefab;
+    public GameObject PowerupPropPrefab;
 }

@@ -5,7 +5,7 @@
 // Prefab: { "name", "tag", "layer", "active", "position", "rotation" (euler), "scale",
 //           "components": [ { "type": "TypeName", "<field>": value, ... } ], "children": [ prefab, ... ] }
 // Data file: { "type": "TypeName", "<field>": value, ... }
-// Values: numbers, strings, bools, enum names, vectors and colours as arrays, arrays and lists, nested objects
+// Values: numbers (layer masks too), strings, bools, enum names, vectors and colours as arrays, arrays and lists, nested objects
 // for structs, { "path": "Child/Grandchild" } for a part of the same prefab ("" is its root) and
 // { "asset": "Name" } for another asset file.
 using System;
@@ -195,6 +195,11 @@ namespace UnityEngine
             if (type == typeof(Quaternion) && json.GetArrayLength() == 3)
             {
                 return Quaternion.Euler((Vector3)Convert(json, typeof(Vector3), root));
+            }
+            if (json.ValueKind == JsonValueKind.Number)
+            {
+                // A struct written as a number, such as a layer mask: made by its conversion from int
+                return type.GetMethod("op_Implicit", new[] { typeof(int) }).Invoke(null, new object[] { json.GetInt32() });
             }
             object value = Activator.CreateInstance(type, true);
             if (json.ValueKind == JsonValueKind.Array)

@@ -22,6 +22,14 @@ namespace UnityEngine
     }
 
     [AttributeUsage(AttributeTargets.Field)]
+    public sealed class ColorUsageAttribute : Attribute
+    {
+        public ColorUsageAttribute(bool showAlpha, bool hdr)
+        {
+        }
+    }
+
+    [AttributeUsage(AttributeTargets.Field)]
     public sealed class RangeAttribute : Attribute
     {
         public RangeAttribute(float min, float max)

@@ -23,6 +23,11 @@ namespace UnityEngine
             _playing = false;
         }
 
+        public void Emit(int count)
+        {
+            EmittedCount += count;
+        }
+
         public void Emit(EmitParams emitParams, int count)
         {
             EmittedCount += count;
@@ -35,6 +40,7 @@ namespace UnityEngine
             public Vector3 velocity;
             public float rotation;
             public float startLifetime;
+            public float startSize;
         }
     }
 }

@@ -205,6 +205,7 @@ namespace UnityEngine
             {
                 Bounds box = collider.bounds;
                 box.Expand(radius * 2f);
+                if (box.Contains(ray.origin)) continue;   // as in the engine, a cast does not see what it starts in
                 if (box.IntersectRay(ray, out float distance) && distance <= maxDistance)
                 {
                     Vector3 point = ray.GetPoint(distance);

@@ -29,6 +29,7 @@ namespace UnityEngine
         public Mesh mesh
         {
             get { return OwnCopy.Of(ref sharedMesh, ref _ownMesh, m => m.Copy()); }
+            set { sharedMesh = _ownMesh = value; }
         }
     }
 

@@ -3,6 +3,7 @@ using Norrinex;
 using Norrinex.UI;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 public class LobbyTests : GameTest
@@ -219,19 +220,21 @@ public class LobbyTests : GameTest
     [Fact]
     public void ThePowerupSelectionTakesPowerupsOutOfThePoolAndPutsThemBack()
     {
-        List<GameObject> pool = Instance<GameStateSingletonComponent>().GameVersion.PowerupList.Powerups;
-        GameObject jumpJet = Assert.Single(pool);
+        PowerupList pool = Instance<GameStateSingletonComponent>().GameVersion.PowerupList;
+        int count = pool.Powerups.Count + pool.SuperPowerups.Count;
 
         Press("SELECT");
         Assert.True(Menu<PowerupSelectionUI>().Enabled);
         Assert.False(Menu<AddPlayersMenu>().Enabled);
         Press("MENU_UP");
+        GameObject powerup = EventSystem.current.currentSelectedGameObject.GetComponent<PowerupActivationUtility>().Powerup;
         Press("CONFIRM");
-        Assert.Empty(pool);
+        Assert.DoesNotContain(powerup, pool.Powerups);
+        Assert.DoesNotContain(powerup, pool.SuperPowerups);
         Press("CONFIRM", 3);
-        Assert.Same(jumpJet, Assert.Single(pool));
+        Assert.Equal(count, pool.Powerups.Count + pool.SuperPowerups.Count);
         Press("CONFIRM");
-        Assert.Empty(pool);
+        Assert.Equal(count - 1, pool.Powerups.Count + pool.SuperPowerups.Count);
 
         Press("MENU_DOWN");
         Press("MENU_LEFT");
