@@ -27,6 +27,7 @@ public class GameSystemRunner : MonoBehaviour
         _gameplaySystems.Add(new MatchSystem());
         _gameplaySystems.Add(new DeathPlaySystem());
         _gameplaySystems.Add(Singleton<LauncherSystem>.Instance);
+        _gameplaySystems.Add(Singleton<ExplosiveBarrelSystem>.Instance);
         _gameplaySystems.Add(Singleton<DriveSystem>.Instance);
         _gameplaySystems.Add(Singleton<TireEffectsSystem>.Instance);
         _gameplaySystems.Add(new PowerupCrateSystem());

@@ -10,4 +10,7 @@ public class SpawnQueueSingletonComponent : MonoSingleton<SpawnQueueSingletonCom
     public GameObject CratePrefab;
     public GameObject SuperCratePrefab;
     public GameObject PowerupPropPrefab;
+
+    // The barrels launchers fire, by the player's barrel upgrade
+    public GameObject[] BarrelPrefabs;
 }

@@ -10,10 +10,32 @@ namespace UnityEngine
         public float length;
     }
 
-    /// <summary>A curve of values over time.</summary>
+    /// <summary>A curve of values over time, straight between its keys.</summary>
     [System.Serializable]
     public class AnimationCurve
     {
+        public Keyframe[] keys = new Keyframe[0];
+
+        public float Evaluate(float time)
+        {
+            if (keys.Length == 0) return 0f;
+            if (time <= keys[0].time) return keys[0].value;
+            for (int i = 1; i < keys.Length; i++)
+            {
+                if (time <= keys[i].time)
+                {
+                    return Mathf.Lerp(keys[i - 1].value, keys[i].value, Mathf.InverseLerp(keys[i - 1].time, keys[i].time, time));
+                }
+            }
+            return keys[keys.Length - 1].value;
+        }
+    }
+
+    [System.Serializable]
+    public struct Keyframe
+    {
+        public float time;
+        public float value;
     }
 
     /// <summary>Plays its clip: isPlaying holds from Play until the clip's length has passed in scaled time.</summary>

@@ -68,9 +68,17 @@ namespace UnityEngine
             set { sharedMaterial = value; }
         }
 
+        /// <summary>The rigidbody on this object or the nearest parent holding one.</summary>
         public Rigidbody attachedRigidbody
         {
-            get { return gameObject.GetComponentInParent<Rigidbody>(); }
+            get
+            {
+                for (Transform t = transform; t != null; t = t.parent)
+                {
+                    if (t.gameObject.GetComponent<Rigidbody>() is Rigidbody body) return body;
+                }
+                return null;
+            }
         }
 
         /// <summary>The world box around the collider's local box.</summary>

@@ -14,6 +14,14 @@ namespace UnityEngine
         {
             get { return OwnCopy.Of(ref sharedMaterial, ref _ownMaterial, m => m.Copy()); }
         }
+
+        /// <summary>The property block it draws with.</summary>
+        [System.NonSerialized] public MaterialPropertyBlock PropertyBlock;
+
+        public void SetPropertyBlock(MaterialPropertyBlock properties)
+        {
+            PropertyBlock = properties;
+        }
     }
 
     public class MeshRenderer : Renderer
@@ -47,7 +55,39 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>Values a renderer draws with in place of its material's, as set.</summary>
     public class MaterialPropertyBlock
+    {
+        private readonly System.Collections.Generic.Dictionary<int, object> _values = new System.Collections.Generic.Dictionary<int, object>();
+
+        public void SetColor(int nameID, Color value)
+        {
+            _values[nameID] = value;
+        }
+
+        public void SetFloat(int nameID, float value)
+        {
+            _values[nameID] = value;
+        }
+
+        /// <summary>The engine takes a Vector4; the game only passes positions.</summary>
+        public void SetVector(int nameID, Vector3 value)
+        {
+            _values[nameID] = value;
+        }
+
+        public Color GetColor(int nameID)
+        {
+            return _values.TryGetValue(nameID, out object value) ? (Color)value : new Color(0f, 0f, 0f, 0f);
+        }
+
+        public float GetFloat(int nameID)
+        {
+            return _values.TryGetValue(nameID, out object value) ? (float)value : 0f;
+        }
+    }
+
+    public class ParticleSystemRenderer : Renderer
     {
     }
 

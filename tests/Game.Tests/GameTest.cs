@@ -111,15 +111,21 @@ public abstract class GameTest : IDisposable
         return (T)Instance<UIStateSingletonComponent>().AllMenus[typeof(T)];
     }
 
-    // Boots the game; in the lobby pad 0 joins and readies, CPUs join, Start loads the first arena and a button starts the match.
-    protected static void StartMatch(int cpus)
+    // Boots the game; in the lobby pads 0 to humans - 1 join and ready, CPUs join, Start loads the first arena and
+    // a button starts the match.
+    protected static void StartMatch(int cpus, int humans = 1)
     {
         Boot();
         Press("CONFIRM");
         Frames(120);
-        for (int i = 0; i < 5; i++)
+        Press("CONFIRM");
+        Press("CONFIRM");
+        for (int pad = 0; pad < humans; pad++)
         {
-            Press("CONFIRM");
+            for (int i = 0; i < 3; i++)
+            {
+                Press("CONFIRM", pad);
+            }
         }
         for (int i = 0; i < cpus; i++)
         {
