@@ -8,4 +8,5 @@ public class GenericParticlesSingletonComponent : MonoSingleton<GenericParticles
     public ParticleSystem TireSmoke;
     public ParticleSystem TireSnow;
     public ParticleSystem TireFire;
+    public ParticleSystem DriverFire;
 }

@@ -23,6 +23,11 @@ namespace UnityEngine
             _playing = false;
         }
 
+        public void Emit(int count)
+        {
+            EmittedCount += count;
+        }
+
         public void Emit(EmitParams emitParams, int count)
         {
             EmittedCount += count;
