@@ -1,7 +1,4 @@
-using Dreamteck.Splines;
 using UnityEngine;
-using KrillAudio.Krilloud;
-using Cinemachine;
 
 public class DriverInteraction : MonoBehaviour, IObjectInteraction
 {
