@@ -10,4 +10,5 @@ public class GenericParticlesSingletonComponent : MonoSingleton<GenericParticles
     public ParticleSystem TireFire;
     public ParticleSystem CrateShards;
     public ParticleSystem MissileSmoke;
+    public ParticleSystem DriverFire;
 }

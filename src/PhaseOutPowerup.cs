@@ -92,7 +92,7 @@ public class PhaseOutPowerup : Powerup
 
         _carStats.IsPhasedOut = false;
 
-        int overlapsCount = Physics.OverlapBoxNonAlloc(transform.position, _overlapSize, _collisionResults, transform.rotation, DriverLayer);
+        int overlapsCount = Physics.OverlapBoxNonAlloc(transform.position, _overlapSize, _collisionResults, transform.rotation, 1 << DriverLayer);
 
         // Check for overlaps with people
         for (int i = 0; i < overlapsCount; i++)

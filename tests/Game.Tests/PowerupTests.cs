@@ -64,15 +64,20 @@ public class PowerupTests : GameTest
     public void APunchedOpenCrateThrowsItsPowerupToTheNextCarThatTouchesIt()
     {
         PowerupCrate crate = Crates[0];
-        var interaction = crate.GetComponent<PowerupCrateInteraction>();
-        interaction.Punched(crate.GetComponent<Rigidbody>(), Vector3.right, crate.transform.position, 1f, 1f, _player);
-        Frames(2);
+        Frames(60);
+        Press("DISMOUNT");
+        Transform driver = _player.CurrentGameobject.transform;
+        crate.transform.position = driver.position + driver.forward * 1.5f;
+        Press("PUNCH");
+        Frames(10);
         Assert.True(crate.gameObject.activeSelf);
-        interaction.Punched(crate.GetComponent<Rigidbody>(), Vector3.right, crate.transform.position, 1f, 1f, _player);
-        Frames(2);
+        Frames(30);
+        crate.transform.position = driver.position + driver.forward * 1.5f;
+        Press("PUNCH");
+        Frames(10);
         Assert.False(crate.gameObject.activeSelf);
         Rigidbody prop = Object.FindObjectOfType<PowerupProp>().GetComponent<Rigidbody>();
-        Assert.True(prop.velocity.x > 0f);
+        Assert.True(Vector3.Dot(prop.velocity, driver.forward) > 0f);
 
         Assert.True(Program.Run("collide PowerupProp(Clone) Car(Clone)#2"));
         Frames(2);
@@ -204,5 +209,26 @@ public class PowerupTests : GameTest
         Frames(2);
         Assert.Equal(1, Count("LightningLine(Clone)"));
         Assert.Same(_player, Instance<PlayerStateSingletonComponent>().Players[1].LastPlayerThatTouchedMe);
+    }
+
+    [Fact]
+    public void PhaseOutHidesTheCarWhileHeldAndShootsAwayADriverInsideWhenItComesBack()
+    {
+        Give<PhaseOutPowerup>();
+        Player other = Instance<PlayerStateSingletonComponent>().Players[1];
+        ((Norrinex.AiInputBehavior)other.InputState.InputBehavior).BButton = Norrinex.AiInputBehavior.FakeKeyState.Pressed;
+        Frames(70);
+        Assert.True(Program.Run("press 0 POWERUP"));
+        Frames(3);
+        Assert.True(_car.GetComponent<CarStats>().IsPhasedOut);
+        Assert.Equal(14, _car.layer);
+        Assert.False(_car.GetComponent<CarMaterialHandler>().CarShouldBeVisible);
+
+        other.CurrentGameobject.transform.position = _car.transform.position;
+        Assert.True(Program.Run("release 0 POWERUP"));
+        Frames(3);
+        Assert.Equal(11, _car.layer);
+        Assert.True(_car.GetComponent<CarMaterialHandler>().CarShouldBeVisible);
+        Assert.True(other.IsDead);
     }
 }
