@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's Renderer, MeshRenderer, MeshFilter, MaterialPropertyBlock and the editor's Gizmos:
+// Stand-in for UnityEngine's Renderer, MeshRenderer, SkinnedMeshRenderer, MeshFilter, MaterialPropertyBlock and the editor's Gizmos:
 // a renderer keeps its material and whether it is enabled, a mesh filter its mesh; nothing is drawn.
 namespace UnityEngine
 {
@@ -9,14 +9,21 @@ namespace UnityEngine
         public Material sharedMaterial;
         [System.NonSerialized] private Material _ownMaterial;
 
-        /// <summary>The renderer's own copy of its shared material, made when first asked for and kept while it stays assigned.</summary>
+        /// <summary>The renderer's own copy of its shared material, made when first asked for and kept while it stays assigned;
+        /// a material set here is shared until it is asked for.</summary>
         public Material material
         {
             get { return OwnCopy.Of(ref sharedMaterial, ref _ownMaterial, m => m.Copy()); }
+            set { sharedMaterial = value; }
         }
     }
 
     public class MeshRenderer : Renderer
+    {
+    }
+
+    /// <summary>A renderer of a mesh bent by bones; nothing is bent or drawn.</summary>
+    public class SkinnedMeshRenderer : Renderer
     {
     }
 
