@@ -1,5 +1,4 @@
 using ECM.Components;
-using ECM.Helpers;
 using UnityEngine;
 
 /// <summary>

@@ -7,4 +7,5 @@ public class SpawnQueueSingletonComponent : MonoSingleton<SpawnQueueSingletonCom
 {
     public GameObject CarPrefab;
     public GameObject DriverPrefab;
+    public GameObject MechPrefab;
 }

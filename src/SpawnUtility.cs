@@ -24,6 +24,17 @@ public static class SpawnUtility
         return SpawnGameObject(MonoSingleton<SpawnQueueSingletonComponent>.Instance.DriverPrefab, current.position, current.rotation);
     }
 
+    /// <summary>The player's mech, which the player moves to; the caller places it. An empty car's mech belongs to no one.</summary>
+    public static GameObject SpawnMech(Player player)
+    {
+        GameObject prefab = MonoSingleton<SpawnQueueSingletonComponent>.Instance.MechPrefab;
+        if (player == null)
+        {
+            return SpawnGameObject(prefab, Vector3.zero, Quaternion.identity);
+        }
+        return SpawnForPlayer(prefab, player, Vector3.zero, Quaternion.identity);
+    }
+
     private static GameObject SpawnForPlayer(GameObject prefab, Player player, Vector3 position, Quaternion rotation)
     {
         GameObject spawned = SpawnGameObject(prefab, position, rotation);
