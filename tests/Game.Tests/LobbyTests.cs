@@ -226,6 +226,7 @@ public class LobbyTests : GameTest
         Assert.True(Menu<PowerupSelectionUI>().Enabled);
         Assert.False(Menu<AddPlayersMenu>().Enabled);
         Press("MENU_UP");
+        Press("MENU_LEFT");
         Press("CONFIRM");
         Assert.Empty(pool);
         Press("CONFIRM", 3);
