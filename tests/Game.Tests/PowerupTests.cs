@@ -35,6 +35,12 @@ public class PowerupTests : GameTest
         return Assert.IsType<T>(User.activePowerup);
     }
 
+    // The first crate of the kind in the scene, the one the host's collide line names
+    private static PowerupCrate FirstCrate(string tag)
+    {
+        return System.Array.Find(Object.FindObjectsOfType<PowerupCrate>(), c => c.CompareTag(tag));
+    }
+
     private static int Count(string name)
     {
         return System.Array.FindAll(Object.FindObjectsOfType<Transform>(), t => t.name == name).Length;
@@ -44,7 +50,7 @@ public class PowerupTests : GameTest
     public void EachPowerupSpawnPointHoldsACrateAndACarThatBreaksOneGetsItsPowerup()
     {
         Assert.Equal(Instance<MatchSingletonComponent>().CurrentArena.PowerupSpawnPoints.Length, Crates.Count);
-        PowerupCrate crate = Crates.Find(c => c.name == "Crate(Clone)" && c.transform.position == Crates[0].transform.position);
+        PowerupCrate crate = FirstCrate("Crate");
         GameObject powerup = crate.Powerup;
 
         Assert.True(Program.Run("collide Car(Clone) Crate(Clone) 5"));
@@ -63,7 +69,7 @@ public class PowerupTests : GameTest
     [Fact]
     public void APunchedOpenCrateThrowsItsPowerupToTheNextCarThatTouchesIt()
     {
-        PowerupCrate crate = Crates[0];
+        PowerupCrate crate = FirstCrate("Crate");
         Frames(60);
         Press("DISMOUNT");
         Transform driver = _player.CurrentGameobject.transform;
@@ -86,11 +92,25 @@ public class PowerupTests : GameTest
     }
 
     [Fact]
+    public void TheSuperCrateOpensOnlyToAStrongImpact()
+    {
+        PowerupCrate super = FirstCrate("SuperCrate");
+        Assert.True(Program.Run("collide Car(Clone) SuperCrate(Clone) 10"));
+        Frames(2);
+        Assert.True(super.gameObject.activeSelf);
+        Assert.True(Program.Run("collide Car(Clone) SuperCrate(Clone) 20"));
+        Frames(2);
+        Assert.False(super.gameObject.activeSelf);
+        Assert.IsType<RobotPowerup>(User.activePowerup);
+    }
+
+    [Fact]
     public void ExplosionsAndLasersBreakCratesForNobody()
     {
-        PowerupCrate first = Crates[0];
+        List<PowerupCrate> crates = Crates.FindAll(c => c.CompareTag("Crate"));
+        PowerupCrate first = crates[0];
         first.GetComponent<PowerupCrateInteraction>().Exploded(first.GetComponent<Rigidbody>(), 100f, first.transform.position + Vector3.right, 10f, 1f, _player);
-        PowerupCrate second = Crates[1];
+        PowerupCrate second = crates[1];
         for (int i = 0; i < 150 && second.gameObject.activeSelf; i++)
         {
             second.GetComponent<PowerupCrateInteraction>().Lasered();
