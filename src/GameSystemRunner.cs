@@ -26,6 +26,7 @@ public class GameSystemRunner : MonoBehaviour
         _gameplaySystems.Add(new DeathProcessingSystem());
         _gameplaySystems.Add(new MatchSystem());
         _gameplaySystems.Add(new DeathPlaySystem());
+        _gameplaySystems.Add(new AiSystem());
         _gameplaySystems.Add(Singleton<LauncherSystem>.Instance);
         _gameplaySystems.Add(Singleton<ExplosiveBarrelSystem>.Instance);
         _gameplaySystems.Add(Singleton<DriveSystem>.Instance);

@@ -1,4 +1,5 @@
 using System;
+using Norrinex;
 using UnityEngine;
 
 public class MechAi : IAiMode

@@ -1,4 +1,5 @@
 using Rewired;
+using Norrinex;
 using UnityEngine;
 
 public class VehicleAi : IAiMode
