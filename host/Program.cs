@@ -85,6 +85,11 @@ public static class Program
                 return SetAction(words[1], words[2], "0");
             case "axis" when words.Length == 4:
                 return SetAction(words[1], words[2], words[3]);
+            case "keydown" when words.Length == 2:
+            case "keyup" when words.Length == 2:
+                if (!System.Enum.TryParse(words[1], out KeyCode key)) return false;
+                Input.SetKey(key, words[0] == "keydown");
+                return true;
             case "collide" when words.Length == 3 || words.Length == 4:
                 return Collide(FindObject(words[1]), FindObject(words[2]), words.Length == 4 ? words[3] : "10");
             case "inspect" when words.Length == 2:
@@ -159,7 +164,8 @@ public static class Program
         return true;
     }
 
-    // Prints an object's place and the public fields of its components, as the editor's inspector shows them.
+    // Prints an object's place and the public fields of its components, as the editor's inspector shows them, with
+    // what an engine component shows while playing: whether it plays, and an animator's state in brackets.
     private static bool Inspect(GameObject go)
     {
         if (go == null) return false;
@@ -168,8 +174,15 @@ public static class Program
         foreach (Component component in go.GetComponents<Component>())
         {
             if (component is Transform) continue;
-            FieldInfo[] fields = component.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance);
-            System.Console.WriteLine($"  {component.GetType().Name}: " + string.Join(", ", fields.Select(f => f.Name + " " + Show(f.GetValue(component), 0))));
+            System.Type type = component.GetType();
+            var shown = type.GetFields(BindingFlags.Public | BindingFlags.Instance).Select(f => f.Name + " " + Show(f.GetValue(component), 0));
+            if (type.Namespace == "UnityEngine")
+            {
+                PropertyInfo[] playing = type.GetProperties(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly);
+                shown = shown.Concat(playing.Where(p => p.PropertyType.IsPrimitive).Select(p => p.Name + " " + Show(p.GetValue(component), 0)));
+            }
+            string state = component is Animator animator && animator.State != "" ? $" [{animator.State}]" : "";
+            System.Console.WriteLine($"  {type.Name}{state}: " + string.Join(", ", shown));
         }
         return true;
     }
