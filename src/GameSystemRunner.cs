@@ -33,6 +33,7 @@ public class GameSystemRunner : MonoBehaviour
         _gameplaySystems.Add(Singleton<PowerupUserSystem>.Instance);
         _gameplaySystems.Add(Singleton<CarAudioSystem>.Instance);
         _gameplaySystems.Add(new ControllerRumbleSystem());
+        _gameplaySystems.Add(Singleton<BoundingBoxDestructionSystem>.Instance);
         _gameplaySystems.AddRange(ScriptableSystems);
 
         foreach (IGameSystem system in _frameSystems)
