@@ -123,9 +123,15 @@ namespace UnityEngine
             Send(behaviour, name, null);
         }
 
+        // A message sent with an argument also reaches a method declared without its parameter, as in the engine
         internal static void Send(Behaviour behaviour, string name, object argument)
         {
             MethodInfo method = Message(behaviour.GetType(), name, argument == null ? 0 : 1);
+            if (method == null && argument != null)
+            {
+                method = Message(behaviour.GetType(), name, 0);
+                argument = null;
+            }
             if (method == null) return;
             Guard(() =>
             {
