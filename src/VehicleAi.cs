@@ -269,6 +269,6 @@ public class VehicleAi : IAiMode
 
     public void UseHandbrake(bool useHandbrake)
     {
-        AiBrain.AiInputBehavior.RightTrigger = useHandbrake ? 1f : 0f;
+        AiBrain.AiInputBehavior.RightBumper = useHandbrake ? AiInputBehavior.FakeKeyState.Held : AiInputBehavior.FakeKeyState.None;
     }
 }

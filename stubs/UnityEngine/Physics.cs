@@ -212,8 +212,9 @@ namespace UnityEngine
             foreach (Collider collider in Colliders(layerMask))
             {
                 Bounds box = collider.bounds;
+                // as in the engine, a cast does not see what its sphere starts in
+                if ((box.ClosestPoint(ray.origin) - ray.origin).sqrMagnitude <= radius * radius) continue;
                 box.Expand(radius * 2f);
-                if (box.Contains(ray.origin)) continue;   // as in the engine, a cast does not see what it starts in
                 if (box.IntersectRay(ray, out float distance) && distance <= maxDistance)
                 {
                     Vector3 point = ray.GetPoint(distance);
