@@ -90,6 +90,10 @@ public static class Program
                 if (!System.Enum.TryParse(words[1], out KeyCode key)) return false;
                 Input.SetKey(key, words[0] == "keydown");
                 return true;
+            case "key" when words.Length == 2:
+                return PressKey(words[1]);
+            case "type" when words.Length >= 2:
+                return InputField.Type(line.Trim().Substring(5));
             case "collide" when words.Length == 3 || words.Length == 4:
                 return Collide(FindObject(words[1]), FindObject(words[2]), words.Length == 4 ? words[3] : "10");
             case "inspect" when words.Length == 2:
@@ -97,6 +101,17 @@ public static class Program
             default:
                 return false;
         }
+    }
+
+    // Presses a keyboard key, named as in KeyCode, for one frame: it goes down in the next frame and up in the one after.
+    private static bool PressKey(string name)
+    {
+        if (!System.Enum.TryParse(name, out KeyCode key)) return false;
+        Input.SetKey(key, true);
+        EngineLoop.Frame(FRAME_TIME);
+        Input.SetKey(key, false);
+        EngineLoop.Frame(FRAME_TIME);
+        return true;
     }
 
     // Sets a Rewired player's action, named as in RewiredConsts.Action, to a value (1 pressed, 0 released).

@@ -6,7 +6,14 @@ namespace UnityEngine
 {
     public enum KeyCode
     {
+        Tab = 9,
+        Return = 13,
+        BackQuote = 96,
         P = 112,
+        Home = 278,
+        End = 279,
+        PageUp = 280,
+        PageDown = 281,
         F5 = 286
     }
 

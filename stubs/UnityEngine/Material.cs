@@ -108,5 +108,10 @@ namespace UnityEngine
         {
             _globalVectors[nameID] = value;
         }
+
+        internal static Vector3 GetGlobalVector(string name)
+        {
+            return _globalVectors.TryGetValue(PropertyToID(name), out Vector3 value) ? value : Vector3.zero;
+        }
     }
 }

@@ -1,4 +1,6 @@
-// Stand-in for UnityEngine.UI's Button, Slider, Scrollbar and InputField: their values.
+// Stand-in for UnityEngine.UI's Button, Slider, Scrollbar and InputField: their values; an input field takes typed
+// text at its caret while it is active and selected. Also the layout's AspectRatioFitter, which only keeps whether it
+// is enabled.
 namespace UnityEngine.UI
 {
     public class Button : Selectable
@@ -39,6 +41,7 @@ namespace UnityEngine.UI
     {
         [SerializeField] private string m_Text = "";
         [System.NonSerialized] private int _caretPosition;
+        [System.NonSerialized] private bool _focused;
 
         public string text
         {
@@ -54,10 +57,28 @@ namespace UnityEngine.UI
 
         public void ActivateInputField()
         {
+            _focused = true;
         }
 
         public void DeactivateInputField()
         {
+            _focused = false;
         }
+
+        /// <summary>Types text into the selected input field at its caret if it is active; false if none takes it.</summary>
+        internal static bool Type(string typed)
+        {
+            GameObject selected = EventSystems.EventSystem.current?.currentSelectedGameObject;
+            InputField field = selected != null ? selected.GetComponent<InputField>() : null;
+            if (field == null || !field._focused || !field.enabled || !selected.activeInHierarchy) return false;
+            int caret = Mathf.Clamp(field._caretPosition, 0, field.m_Text.Length);
+            field.text = field.m_Text.Insert(caret, typed);
+            field._caretPosition = caret + typed.Length;
+            return true;
+        }
+    }
+
+    public class AspectRatioFitter : EventSystems.UIBehaviour
+    {
     }
 }
