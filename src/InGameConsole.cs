@@ -23,7 +23,7 @@ public class MakePlayerWin : ConsoleCommand
     public override string RunCommand(string input)
     {
         string[] splitInput = input.Split(' ');
-        if (int.TryParse(splitInput[1], out int playerNumber) == false || playerNumber >= MonoSingleton<PlayerStateSingletonComponent>.Instance.Players.Count)
+        if (int.TryParse(splitInput[1], out int playerNumber) == false || MonoSingleton<PlayerStateSingletonComponent>.Instance.Players.Exists(p => p.PlayerNumber == playerNumber) == false)
         {
             return splitInput[1] + " is an invalid player number.";
         }
@@ -96,7 +96,7 @@ public class ShowLevelList : ConsoleCommand
         string returnString = "";
         for (int i = MonoSingleton<SceneSingletonComponent>.Instance.CurrentSceneIndex; i < MonoSingleton<MatchSingletonComponent>.Instance.RoundsPerMatch; i++)
         {
-            returnString += MonoSingleton<SceneSingletonComponent>.Instance.Scenes[i].DisplayName;
+            returnString += MonoSingleton<SceneSingletonComponent>.Instance.ActiveScenes[i % MonoSingleton<SceneSingletonComponent>.Instance.ActiveScenes.Length].DisplayName;
             returnString += "\n";
         }
 

@@ -7,12 +7,12 @@ using UnityEngine.UI;
 public class MainCanvasAspectRatioFitter : MonoBehaviour
 {
     // References
-    private AspectRatioFitter _aspectRatioFitter;
+    private UnityEngine.UI.AspectRatioFitter _aspectRatioFitter;
     private RectTransform     _rectTransform;
 
     private void Awake()
     {
-        _aspectRatioFitter = GetComponent<AspectRatioFitter>();
+        _aspectRatioFitter = GetComponent<UnityEngine.UI.AspectRatioFitter>();
         _rectTransform     = GetComponent<RectTransform>();
     }
 
