@@ -96,8 +96,8 @@ public static class Program
                 return InputField.Type(line.Trim().Substring(5));
             case "collide" when words.Length == 3 || words.Length == 4:
                 return Collide(FindObject(words[1]), FindObject(words[2]), words.Length == 4 ? words[3] : "10");
-            case "inspect" when words.Length == 2:
-                return Inspect(FindObject(words[1]));
+            case "inspect" when words.Length >= 2:
+                return Inspect(FindObject(string.Join(" ", words.Skip(1))));
             default:
                 return false;
         }
