@@ -7,8 +7,10 @@ public class AiTests : GameTest
     private readonly Player _cpu;
     private readonly AiInputBehavior _input;
 
+    // The CPUs choose at random: the seed makes each test's run repeat
     public AiTests()
     {
+        Random.InitState(7);
         StartMatch(1);
         _cpu = Instance<PlayerStateSingletonComponent>().Players[1];
         _input = (AiInputBehavior)_cpu.InputState.InputBehavior;
@@ -58,7 +60,7 @@ public class AiTests : GameTest
     }
 
     [Fact]
-    public void ACpuOnFootRunsToTheNearestEmptyCarAndTriesToGetIn()
+    public void ACpuOnFootRunsToTheNearestEmptyCarAndGetsIn()
     {
         Go();
         GameObject car = _cpu.CurrentGameobject;
@@ -73,14 +75,15 @@ public class AiTests : GameTest
         driver.transform.position = car.transform.position + car.transform.right * 6f;
 
         float start = Vector3.Distance(driver.transform.position, car.transform.position);
-        bool triedNearTheCar = false;
-        for (int i = 0; i < 300 && !triedNearTheCar; i++)
+        Frames(20);
+        Assert.True(Vector3.Distance(driver.transform.position, car.transform.position) < start);
+
+        // it walks round to the back of the car, then gets in
+        for (int i = 0; i < 1200 && _cpu.CurrentGameobject == driver; i++)
         {
             Frames(1);
-            triedNearTheCar = _input.BButton == AiInputBehavior.FakeKeyState.Pressed
-                && Vector3.Distance(driver.transform.position, car.transform.position) < start - 1f;
         }
-        Assert.True(triedNearTheCar);
+        Assert.Same(car, _cpu.CurrentGameobject);
     }
 
     [Fact]

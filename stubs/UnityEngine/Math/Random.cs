@@ -3,7 +3,13 @@ namespace UnityEngine
 {
     public static class Random
     {
-        private static readonly System.Random Generator = new System.Random();
+        private static System.Random Generator = new System.Random();
+
+        /// <summary>Starts the sequence again from the seed, so that what follows repeats.</summary>
+        public static void InitState(int seed)
+        {
+            Generator = new System.Random(seed);
+        }
 
         // 0..1, both ends included.
         public static float value
