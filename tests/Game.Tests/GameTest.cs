@@ -47,6 +47,8 @@ public abstract class GameTest : IDisposable
             }
         }
         Program.RegisterScenes(_level);
+        // CPUs and spawns choose at random: each test's run repeats
+        UnityEngine.Random.InitState(1);
     }
 
     // Sets the type's static fields back to the values their initializers gave them, as a new start of the player
