@@ -24,11 +24,9 @@ public class AiBrain
     public AiInputBehavior AiInputBehavior;
     public float AllowedCarEntryTime;
 
-    public readonly VehicleAi VehicleAi;
-    public readonly DriverAi DriverAi;
-    public readonly MechAi MechAi;
-
     private readonly Player _player;
+    private readonly DriverAi _driverAi;
+    private readonly MechAi _mechAi;
     private readonly IAiMode[] _modes;
     private readonly Dictionary<GameObject, float> _carsToAvoid = new Dictionary<GameObject, float>();
     private IAiMode _currentMode;
@@ -38,15 +36,14 @@ public class AiBrain
         _player = player;
         AiInputBehavior = (AiInputBehavior)player.InputState.InputBehavior;
 
-        VehicleAi = new VehicleAi { AiBrain = this, EnvironmentLayer = ENVIRONMENT_LAYERS, DangerLayer = DANGER_LAYERS, EnemyLayer = ENEMY_LAYERS, RaycastSpeedModifier = LOOK_AHEAD_TIME };
-        DriverAi = new DriverAi { AiBrain = this, EnvironmentLayer = ENVIRONMENT_LAYERS, DangerLayer = DANGER_LAYERS };
-        MechAi = new MechAi { AiBrain = this, EnvironmentLayer = ENVIRONMENT_LAYERS, DangerLayer = DANGER_LAYERS };
-        _modes = new IAiMode[] { VehicleAi, DriverAi, MechAi };
-    }
-
-    public IAiMode CurrentMode
-    {
-        get { return _currentMode; }
+        _driverAi = new DriverAi { AiBrain = this, EnvironmentLayer = ENVIRONMENT_LAYERS, DangerLayer = DANGER_LAYERS };
+        _mechAi = new MechAi { AiBrain = this, EnvironmentLayer = ENVIRONMENT_LAYERS, DangerLayer = DANGER_LAYERS };
+        _modes = new IAiMode[]
+        {
+            new VehicleAi { AiBrain = this, EnvironmentLayer = ENVIRONMENT_LAYERS, DangerLayer = DANGER_LAYERS, EnemyLayer = ENEMY_LAYERS, RaycastSpeedModifier = LOOK_AHEAD_TIME },
+            _driverAi,
+            _mechAi
+        };
     }
 
     public void Tick()
@@ -62,8 +59,8 @@ public class AiBrain
         {
             _currentMode?.EndMode();
             AiTransform = body.transform;
-            DriverAi.AiRigidbody = null;
-            MechAi.AiRigidbody = null;
+            _driverAi.AiRigidbody = null;
+            _mechAi.AiRigidbody = null;
             _currentMode = mode;
             _currentMode?.BeginMode();
         }

@@ -7,26 +7,26 @@ namespace UnityEngine
     {
         public float widthMultiplier = 1f;
         public Gradient colorGradient = new Gradient();
-        public List<Vector3> positions = new List<Vector3> { Vector3.zero, Vector3.zero };
+        private readonly List<Vector3> _positions = new List<Vector3> { Vector3.zero, Vector3.zero };
 
         public int positionCount
         {
-            get { return positions.Count; }
+            get { return _positions.Count; }
             set
             {
-                while (positions.Count < value) positions.Add(Vector3.zero);
-                if (positions.Count > value) positions.RemoveRange(value, positions.Count - value);
+                while (_positions.Count < value) _positions.Add(Vector3.zero);
+                if (_positions.Count > value) _positions.RemoveRange(value, _positions.Count - value);
             }
         }
 
         public void SetPosition(int index, Vector3 position)
         {
-            positions[index] = position;
+            _positions[index] = position;
         }
 
         public Vector3 GetPosition(int index)
         {
-            return positions[index];
+            return _positions[index];
         }
     }
 

@@ -49,7 +49,7 @@ namespace UnityEngine
         }
 
         /// <summary>A float never set reads as 0.</summary>
-        public float GetFloat(int nameID)
+        internal float GetFloat(int nameID)
         {
             return _floats.TryGetValue(nameID, out float value) ? value : 0f;
         }

@@ -11,7 +11,7 @@ namespace UnityEngine
         }
 
         /// <summary>How many particles it has emitted.</summary>
-        public int EmittedCount { get; private set; }
+        internal int EmittedCount { get; private set; }
 
         public void Play(bool withChildren = true)
         {

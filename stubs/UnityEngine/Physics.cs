@@ -39,16 +39,6 @@ namespace UnityEngine
         public Vector3 relativeVelocity;
         public ContactPoint[] contacts = new ContactPoint[0];
 
-        public GameObject gameObject
-        {
-            get { return collider.gameObject; }
-        }
-
-        public Transform transform
-        {
-            get { return collider.transform; }
-        }
-
         public Rigidbody rigidbody
         {
             get { return collider.attachedRigidbody; }
@@ -142,13 +132,6 @@ namespace UnityEngine
         Acceleration,
         Impulse,
         VelocityChange
-    }
-
-    public enum QueryTriggerInteraction
-    {
-        UseGlobal,
-        Ignore,
-        Collide
     }
 
     /// <summary>A set of layers, one bit each.</summary>

@@ -18,7 +18,7 @@ namespace UnityEngine
         }
 
         /// <summary>The property block it draws with.</summary>
-        [System.NonSerialized] public MaterialPropertyBlock PropertyBlock;
+        [System.NonSerialized] internal MaterialPropertyBlock PropertyBlock;
 
         public void SetPropertyBlock(MaterialPropertyBlock properties)
         {
@@ -83,15 +83,6 @@ namespace UnityEngine
             _values[nameID] = value;
         }
 
-        public Color GetColor(int nameID)
-        {
-            return _values.TryGetValue(nameID, out object value) ? (Color)value : new Color(0f, 0f, 0f, 0f);
-        }
-
-        public float GetFloat(int nameID)
-        {
-            return _values.TryGetValue(nameID, out object value) ? (float)value : 0f;
-        }
     }
 
     public class ParticleSystemRenderer : Renderer
