@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Screen: the game's window, always 1920 x 1080 pixels.
+// Stand-in for UnityEngine.Screen: the game's window, always 1920 x 1080 pixels; fullScreen is kept as state only.
 namespace UnityEngine
 {
     public static class Screen
@@ -12,5 +12,7 @@ namespace UnityEngine
         {
             get { return 1080; }
         }
+
+        public static bool fullScreen { get; set; } = true;
     }
 }

@@ -262,6 +262,9 @@ public class LobbyTests : GameTest
         Press("CONFIRM");
         Assert.Equal(PlayerSlot.MenuState.Ready, slot.SlotState);
         Press("START", 4);
+        TextMeshProUGUI loading = Menu<LoadingScreen>().StatusText;
+        Assert.True(Menu<LoadingScreen>().Enabled);
+        Assert.Equal("Loading...", loading.text);
         Frames(40);
         Assert.Null(Instance<MatchSingletonComponent>().CurrentArena);
         Frames(10);
@@ -269,9 +272,11 @@ public class LobbyTests : GameTest
         Assert.Equal(0, Instance<SceneSingletonComponent>().CurrentSceneIndex);
         Assert.IsType<ArenaLoadCompleteEvent>(Assert.Single(_events));
         Assert.True(Menu<AddPlayersMenu>().Enabled);
+        Assert.Equal("Press any button", loading.text);
 
         Press("JUMP", 6);
         Assert.IsType<StartNewMatchEvent>(_events[1]);
         Assert.False(Menu<AddPlayersMenu>().Enabled);
+        Assert.False(Menu<LoadingScreen>().Enabled);
     }
 }

@@ -36,6 +36,11 @@ public class PauseTests : GameTest
         Assert.True(Menu<PauseMenu>().Enabled);
     }
 
+    private static TextMeshProUGUI FpsText()
+    {
+        return Object.FindObjectOfType<FpsCounter>().GetComponent<TextMeshProUGUI>();
+    }
+
     // Boots to the start menu and opens its settings
     private static void OpenSettingsFromTheStartMenu()
     {
@@ -140,6 +145,9 @@ public class PauseTests : GameTest
         Choose(0);
         Assert.True(Menu<AudioSettingsMenu>().Enabled);
         Press("BACK");
+        Choose(1);
+        Assert.True(Menu<VideoSettingsMenu>().Enabled);
+        Press("BACK");
         Choose(2);
         Assert.True(Menu<ControlsSettingsMenu>().Enabled);
         Press("BACK");
@@ -149,6 +157,27 @@ public class PauseTests : GameTest
         Assert.True(Menu<SettingsParentMenu>().Enabled);
         Press("BACK");
         Assert.True(Menu<StartMenu>().Enabled);
+    }
+
+    [Fact]
+    public void TheVideoMenuSwitchesTheDisplayModeAndTheMatchResumesWithItsSound()
+    {
+        PauseAMatch();
+        bool fullScreen = Screen.fullScreen;
+        Choose(2, 3);
+        Choose(1, 3);
+        TextMeshProUGUI mode = Menu<VideoSettingsMenu>().GetComponentInChildren<TextMeshProUGUI>();
+        Assert.Equal(fullScreen ? "Fullscreen" : "Windowed", mode.text);
+        Press("CONFIRM", 3);
+        Assert.Equal(!fullScreen, Screen.fullScreen);
+        Assert.Equal(fullScreen ? "Windowed" : "Fullscreen", mode.text);
+
+        Press("BACK", 3);
+        Assert.True(Menu<SettingsParentMenu>().Enabled);
+        Press("BACK", 3);
+        Choose(0, 3);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Equal(0f, Mixer("GameplayVolume"));
     }
 
     [Fact]
@@ -180,6 +209,8 @@ public class PauseTests : GameTest
         OpenSettingsFromTheStartMenu();
         bool fps = Instance<GameStateSingletonComponent>().ShowFps;
         bool tags = Instance<GameStateSingletonComponent>().ShowPlayerTags;
+        Frames(1);
+        Assert.Equal(fps, FpsText().enabled);
         Choose(3);
         Choose(1, 8);
         Assert.Equal(!fps, Instance<GameStateSingletonComponent>().ShowFps);
@@ -190,10 +221,14 @@ public class PauseTests : GameTest
         Press("MENU_LEFT");
         Assert.Equal(0.8f, Instance<GameStateSingletonComponent>().ScreenShakeStrength, 3);
 
+        Assert.Equal(!fps, FpsText().enabled);
+        Assert.Equal("60 FPS", FpsText().text);
+
         Restart();
         Boot();
         Assert.Equal(0.8f, Instance<GameStateSingletonComponent>().ScreenShakeStrength, 3);
         Assert.Equal(!fps, Instance<GameStateSingletonComponent>().ShowFps);
+        Assert.Equal(!fps, FpsText().enabled);
         Assert.Equal(!tags, Instance<GameStateSingletonComponent>().ShowPlayerTags);
     }
 
