@@ -89,6 +89,7 @@ public class MatchTests : GameTest
         Launcher[] launchers = Match.CurrentArena.Launchers;
 
         IntoThePit(Players[1]);
+        Assert.Contains(Object.FindObjectsOfType<Transform>(), t => t.name == "Explosion(Clone)");
         Assert.True(Players[1].IsDead);
         Assert.Equal(1, Players[1].Deaths);
         Assert.Same(launchers[0].gameObject, Players[1].CurrentGameobject);

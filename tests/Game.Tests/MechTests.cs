@@ -75,6 +75,10 @@ public class MechTests : GameTest
     {
         Frames(60);
         Rigidbody otherCar = OtherCarAt(Ahead(5f));
+        foreach (WheelCollider wheel in _other.CurrentGameobject.GetComponentsInChildren<WheelCollider>())
+        {
+            wheel.enabled = false;      // only the car's body is there to punch
+        }
         Press("PUNCH");
         Assert.True(Stats.IsPunching);
         Assert.Equal(Vector3.zero, otherCar.velocity);
@@ -84,6 +88,18 @@ public class MechTests : GameTest
         Assert.Same(_player, _other.LastPlayerThatTouchedMe);
         Frames(30);
         Assert.False(Stats.IsPunching);
+
+        ((Norrinex.AiInputBehavior)_other.InputState.InputBehavior).BButton = Norrinex.AiInputBehavior.FakeKeyState.Pressed;
+        Frames(70);
+        GameObject driver = _other.CurrentGameobject;
+        driver.transform.position = Ahead(3f);
+        PowerupCrate crate = System.Array.Find(Object.FindObjectsOfType<PowerupCrate>(), c => c.CompareTag("Crate"));
+        crate.transform.position = Ahead(3f) + _mech.transform.right;
+        Press("PUNCH");
+        Frames(20);
+        Assert.False(driver.activeSelf);
+        Assert.True(_other.ShouldDie || _other.IsDead);
+        Assert.False(crate.gameObject.activeSelf);
     }
 
     [Fact]

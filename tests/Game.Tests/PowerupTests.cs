@@ -144,12 +144,21 @@ public class PowerupTests : GameTest
     }
 
     [Fact]
-    public void JetsPushTheCarForward()
+    public void JetsPushTheCarForwardAndBurnADriverBehindIt()
     {
+        Player other = Instance<PlayerStateSingletonComponent>().Players[1];
+        ((Norrinex.AiInputBehavior)other.InputState.InputBehavior).BButton = Norrinex.AiInputBehavior.FakeKeyState.Pressed;
+        Frames(70);
+        Transform driver = other.CurrentGameobject.transform;
         Give<JetPowerup>();
+        driver.position = _car.transform.position + _car.transform.forward * 6f;
         Assert.True(Program.Run("press 0 POWERUP"));
         Frames(10);
         Assert.True(Vector3.Dot(_car.GetComponent<Rigidbody>().velocity, _car.transform.forward) > 0f);
+        Assert.Equal(0f, driver.GetComponent<DriverStats>().BurnedAmount);
+        driver.position = _car.transform.position - _car.transform.forward * 6f;
+        Frames(5);
+        Assert.True(driver.GetComponent<DriverStats>().BurnedAmount > 0f);
 
         Assert.True(Program.Run("release 0 POWERUP"));
         Frames(2);
@@ -199,6 +208,7 @@ public class PowerupTests : GameTest
         Assert.True(Program.Run("collide Landmine(Clone) Car(Clone)#2"));
         Frames(180);
         Assert.Equal(0, Count("Landmine(Clone)"));
+        Assert.Equal(2, Count("Explosion(Clone)"));
         Assert.True(_otherCar.GetComponent<Rigidbody>().velocity.magnitude > 0f);
     }
 
@@ -216,6 +226,7 @@ public class PowerupTests : GameTest
         Assert.True(Program.Run("collide Missile(Clone) Car(Clone)#2"));
         Frames(2);
         Assert.False(missile.activeSelf);
+        Assert.Equal(1, Count("Explosion(Clone)"));
         Assert.True(_otherCar.GetComponent<Rigidbody>().velocity.magnitude > 0f);
     }
 
