@@ -12,7 +12,7 @@ public class AutoSystemLoader : MonoBehaviour
         if (MonoSingleton<PlayerStateSingletonComponent>.Instance != null)
         {
             Destroy(this);
-            yield return null;
+            yield break;
         }
 
         DontDestroyOnLoad(this.gameObject);

@@ -25,6 +25,7 @@ public class DeathPlaySystem : IGameSystem
             player.PlayingAsDead = false;
             foreach (var launcher in _match.CurrentArena.Launchers)
             {
+                if (launcher == null) continue;
                 if (launcher.PlayerProxy.Player != player) continue;
                 
                 CustomLogger.LogDebug($"P{player.PlayerNumber} was removed from launcher {launcher.gameObject.name}.");

@@ -336,7 +336,7 @@ public class DriverCharacterController : BaseCharacterController {
             FlipOrEnterCar();
         }
 
-        if (_rollRequested.Current()) {
+        if (_rollRequested.Current() && _rollRequested.Previous() == false) {
             StartFlailing();
             _rigidbody.AddForce(new Vector3(_inputDirection.Current().x, 0, _inputDirection.Current().z) * 10f);
         }
@@ -345,6 +345,7 @@ public class DriverCharacterController : BaseCharacterController {
     }
 
     private void FlailingUpdate() {
+        HandleInput();
         FlailingInput();
         if ((_rigidbody.velocity.magnitude < _velocityToRecoverFromFlail && _timeSpentFlailing > MinimumFlailTime) || _timeSpentFlailing > MaximumFlailTime) {
             StopFlailing();

@@ -10,7 +10,6 @@ public class DriverDeathAudio : MonoBehaviour
         _audioSource = GetComponent<AudioSource>();
 
         float pitch = _audioSource.pitch;
-        randomPitchRange = 0.2f;
         _audioSource.pitch = pitch + Random.Range(-randomPitchRange, randomPitchRange);
         
         _audioSource.Play();

@@ -54,6 +54,10 @@ public class DriverInteraction : MonoBehaviour, IObjectInteraction
         float dot = Mathf.Clamp01(Vector3.Dot(direction, -contactNormal) * 4.0f);
 
         float velocity = otherRigidbody.velocity.magnitude * dot;
+        if (velocity > MinVelocityForBleed)
+        {
+            Instantiate(DamageParticles, collision.contacts[0].point, Quaternion.LookRotation(direction));
+        }
         if (Vector3.Dot(contactNormal, Vector3.up) > 0.85f)
         {
             if (velocity > MinVelocityForDeath)
@@ -65,16 +69,11 @@ public class DriverInteraction : MonoBehaviour, IObjectInteraction
                 _driverScript.StartFlailing();
             }
         }
-
-        if (velocity > MinVelocityForBleed)
-        {
-            Instantiate(DamageParticles, collision.contacts[0].point, Quaternion.LookRotation(direction));
-        }
-        if (velocity > MinVelocityForDeath)
+        else if (velocity > MinVelocityForDeath)
         {
             Death(collision.contacts[0].point, Quaternion.LookRotation(direction));
         }
-        if (velocity > MinVelocityForFlail)
+        else if (velocity > MinVelocityForFlail)
         {
             _driverScript.StartFlailing();
         }

@@ -75,8 +75,8 @@ public static class GameUtility
 
 		foreach (Transform t in MonoSingleton<CarStateSingletonComponent>.Instance.UnoccupiedCars)
 		{
-			CarStats stats = t.GetComponent<CarStats>();
-			if (t == null || !t.gameObject.activeSelf || stats.IsStuck)
+			CarStats stats = t == null ? null : t.GetComponent<CarStats>();
+			if (stats == null || !t.gameObject.activeSelf || stats.IsStuck)
 			{
 				continue;
 			}

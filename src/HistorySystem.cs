@@ -71,7 +71,7 @@ public class HistorySystem : Singleton<HistorySystem>, IGameSystem
             if (_history.RewindFramesRemaining == 0)
             {
                 _history.InResimulateMode = false;
-                _history.RewindRequest = 120;
+                _history.RewindRequest = 0;
             }
         }
 

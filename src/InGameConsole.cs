@@ -23,9 +23,9 @@ public class MakePlayerWin : ConsoleCommand
     public override string RunCommand(string input)
     {
         string[] splitInput = input.Split(' ');
-        if (int.TryParse(splitInput[1], out int playerNumber) == false || MonoSingleton<PlayerStateSingletonComponent>.Instance.Players.Exists(p => p.PlayerNumber == playerNumber) == false)
+        if (int.TryParse(splitInput.ElementAtOrDefault(1), out int playerNumber) == false || MonoSingleton<PlayerStateSingletonComponent>.Instance.Players.Exists(p => p.PlayerNumber == playerNumber) == false)
         {
-            return splitInput[1] + " is an invalid player number.";
+            return splitInput.ElementAtOrDefault(1) + " is an invalid player number.";
         }
         
         foreach (Player player in MonoSingleton<PlayerStateSingletonComponent>.Instance.Players)
@@ -73,9 +73,9 @@ public class SetRoundCount : ConsoleCommand
     {
         string[] splitInput = input.Split(' ');
 
-        if (int.TryParse(splitInput[1], out int roundCount) == false)
+        if (int.TryParse(splitInput.ElementAtOrDefault(1), out int roundCount) == false)
         {
-            return splitInput[1] + " is an invalid round count.";
+            return splitInput.ElementAtOrDefault(1) + " is an invalid round count.";
         }
 
         MonoSingleton<MatchSingletonComponent>.Instance.RoundsPerMatch = roundCount;

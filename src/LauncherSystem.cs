@@ -65,6 +65,8 @@ public class LauncherSystem : Singleton<LauncherSystem>, IGameSystem
             if (_player == null)
             {
                 _launcher.timeActive = 0f;
+                _launcher.chargeNormalized = 0f;
+                _launcher.armAngle = _launcher.startRot;
                 continue;
             }
 
@@ -89,6 +91,7 @@ public class LauncherSystem : Singleton<LauncherSystem>, IGameSystem
         if (_player.BarrelType != _launcher.lastBarrelType)
         {
             _launcher.lastBarrelType = _player.BarrelType;
+            _launcher.SuperBarrelRenderer.enabled = _player.BarrelType == 2;
             if (_player.BarrelType == 1)
             {
                 _launcher.StrongBarrelParticles.Play();
@@ -96,7 +99,6 @@ public class LauncherSystem : Singleton<LauncherSystem>, IGameSystem
             else if (_player.BarrelType == 2)
             {
                 _launcher.SuperBarrelParticles.Play();
-                _launcher.SuperBarrelRenderer.enabled = true;
             }
             _stats.Upgraded = true;
         }

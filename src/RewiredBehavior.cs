@@ -534,6 +534,9 @@ public class RewiredBehavior : ControllerBehavior
                 case GenericInput.Start:
                     value = Player.GetButton(71) ? 1 : 0;
                     break;
+                case GenericInput.Pause:
+                    value = Player.GetButton(93) ? 1 : 0;
+                    break;
                 case GenericInput.Back:
                     value = Player.GetButton(88) ? 1 : 0;
                     break;

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -86,5 +87,31 @@ public class CatapultTests : GameTest
         ExplosiveBarrel strong = Fire(20);
         Assert.Equal("StrongBarrel(Clone)", strong.name);
         Assert.True(strong.explosionRadius > barrel.explosionRadius);
+    }
+
+    [Fact]
+    public void AtTheRoundsEndTheDeadLeaveTheirLauncherPastAnUnassignedLauncherSlot()
+    {
+        Arena arena = Instance<MatchSingletonComponent>().CurrentArena;
+        arena.Launchers = new Launcher[] { null }.Concat(arena.Launchers).ToArray();
+        _dead.QueuedForRespawn = true;
+        string log = FramesLogged(2);
+        Assert.Contains("P2 was removed from launcher Launcher1.", log);
+        Assert.DoesNotContain("Exception", log);
+    }
+
+    [Fact]
+    public void APlayerLeavingMidChargeLeavesNoChargeToTheNextPlayerSeated()
+    {
+        Assert.True(Program.Run("press 1 CATAPULT_FIRE"));
+        Frames(20);
+        _launcher.PlayerProxy.Player = null;
+        Assert.True(Program.Run("release 1 CATAPULT_FIRE"));
+        Frames(2);
+
+        Assert.True(Program.Run("collide Car(Clone) Pit"));
+        Frames(5);
+        Assert.Same(_driver, _launcher.PlayerProxy.Player);
+        Assert.Null(Object.FindObjectOfType<ExplosiveBarrel>());
     }
 }

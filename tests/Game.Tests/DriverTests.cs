@@ -132,6 +132,26 @@ public class DriverTests : GameTest
     }
 
     [Fact]
+    public void MashingJumpWhileFlailingGetsTheDriverUpAtAHigherSpeedAndAHeldRollRollsOnce()
+    {
+        Axis("RUN_HORIZONTAL", 0.4f);
+        Frames(5);
+        Press("FLAIL");
+        Axis("RUN_HORIZONTAL", 0f);
+        for (int i = 0; i < 6; i++)
+        {
+            Press("JUMP");
+        }
+        Frames(50);
+        Assert.False(Stats.IsFlailing);
+
+        Assert.True(Program.Run("press 0 FLAIL"));
+        Frames(70);
+        Assert.False(Stats.IsFlailing);
+        Assert.True(Program.Run("release 0 FLAIL"));
+    }
+
+    [Fact]
     public void MountBesideAnEmptyCarEntersIt()
     {
         TurnToTheCar();
@@ -183,6 +203,16 @@ public class DriverTests : GameTest
         Assert.False(_driver.activeSelf);
         Assert.True(_player.IsDead);
         Assert.Equal(1, _cpu.Kills);
+    }
+
+    [Fact]
+    public void ACarLandingOnTheDriverKillsItOnce()
+    {
+        _cpu.CurrentGameobject.transform.position = _driver.transform.position + Vector3.up * 3f;
+        Assert.True(Program.Run("collide Car(Clone)#2 Driver(Clone) 15"));
+        Frames(2);
+        Assert.Equal(1, Count("DriverDeathParticles(Clone)"));
+        Assert.True(_player.IsDead);
     }
 
     [Theory]

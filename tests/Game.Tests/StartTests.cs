@@ -24,6 +24,11 @@ public class StartTests : GameTest
         Frames(2);
         Assert.Equal(0, Instance<HistorySingletonComponent>().RewindRequest);
         Assert.True(Instance<HistorySingletonComponent>().InResimulateMode);
+
+        // The resimulation ends once its frames are run, and asks for no other rewind
+        Frames(20);
+        Assert.False(Instance<HistorySingletonComponent>().InResimulateMode);
+        Assert.Equal(0, Instance<HistorySingletonComponent>().RewindRequest);
     }
 
     [Fact]
