@@ -28,7 +28,7 @@ public class CarVibration : MonoBehaviour
 
     private void Update()
     {
-        if (_carStats == null || _playerProxy.Player == null || _playerProxy.Player.InputState == null)
+        if (_carStats == null || _playerProxy == null || _playerProxy.Player == null || _playerProxy.Player.InputState == null)
         {
             return;
         }

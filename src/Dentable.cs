@@ -80,14 +80,15 @@ public class Dentable : MonoBehaviour
                 }
                     
                 
-                if (_amountAlreadyDeformed[i] + currentMag > MaxDentDistance)
+                float dent = currentMag;
+                if (_amountAlreadyDeformed[i] + dent > MaxDentDistance)
                 {
-                    currentMag = Mathf.Clamp(_amountAlreadyDeformed[i] - currentMag, 0f, MaxDentDistance);
+                    dent = Mathf.Clamp(MaxDentDistance - _amountAlreadyDeformed[i], 0f, MaxDentDistance);
                 }
 
-                _amountAlreadyDeformed[i] += currentMag;
+                _amountAlreadyDeformed[i] += dent;
                 
-                _verts[i] += DentableMesh.transform.InverseTransformDirection(clampedLocalVelocity);
+                _verts[i] += DentableMesh.transform.InverseTransformDirection(clampedLocalVelocity.normalized * dent);
                 SealSeams(i);
             }
         }
@@ -126,15 +127,15 @@ public class Dentable : MonoBehaviour
                 }
                     
                 
-                if (_amountAlreadyDeformed[i] + currentMag > MaxDentDistance)
+                float dent = currentMag;
+                if (_amountAlreadyDeformed[i] + dent > MaxDentDistance)
                 {
-                    currentMag = Mathf.Clamp(_amountAlreadyDeformed[i] - currentMag, 0f, MaxDentDistance);
+                    dent = Mathf.Clamp(MaxDentDistance - _amountAlreadyDeformed[i], 0f, MaxDentDistance);
                 }
 
-                _amountAlreadyDeformed[i] += currentMag;
+                _amountAlreadyDeformed[i] += dent;
                 
-                clampedLocalVelocity = DentableMesh.transform.InverseTransformVector(clampedLocalVelocity * currentMag);
-                _verts[i] += clampedLocalVelocity;
+                _verts[i] += DentableMesh.transform.InverseTransformVector(clampedLocalVelocity.normalized * dent);
                 SealSeams(i);
             }
         }

@@ -35,7 +35,7 @@ public class Destroyable : MonoBehaviour
     {
         if (_hasBeenDestroyed) return;
         
-        if (Explosion != null) Instantiate(Explosion, transform.position + transform.InverseTransformVector(SpawnOffset), Quaternion.identity);
+        if (Explosion != null) Instantiate(Explosion, transform.position + transform.TransformVector(SpawnOffset), Quaternion.identity);
         if (ExplosionShakeIntensity > 0)
         {
             Singleton<EventManager>.Instance.Broadcast(new CameraShakeEvent(ExplosionShakeIntensity));

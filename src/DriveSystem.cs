@@ -106,7 +106,7 @@ public class DriveSystem : Singleton<DriveSystem>, IGameSystem
 
         if (_carStats.BackLeftWheelGrounded || _carStats.BackRightWheelGrounded || _carStats.FrontLeftWheelGrounded || _carStats.FrontRightWheelGrounded)
         {
-            _proxy.Player.DistanceDriven += _rigidbody.velocity.magnitude;
+            _proxy.Player.DistanceDriven += _rigidbody.velocity.magnitude * Time.fixedDeltaTime;
         }
     }
 

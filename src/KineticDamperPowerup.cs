@@ -47,9 +47,9 @@ public class KineticDamperPowerup : Powerup
         else if (_dampingRequested)
         {
             Animator.SetBool(IsActive, true);
+            if (!_dampingActive) DampingAudio.Play();
             _dampingActive = true;
             DampingCharge -= Time.deltaTime;
-            DampingAudio.Play();
             ParentRigidbody.velocity *= 0.001f;
             ParentRigidbody.angularVelocity *= 0.02f;
             _carStats.IsKineticallyDamped = true;

@@ -76,7 +76,6 @@ public class MachineGunPowerup : Powerup
         for (int i = 0; i < 3; i++)
         {
             muzzleFlash.Emit(3);
-            PlayAudioSource(GunshotAudio);
         }
     }
 

@@ -44,5 +44,9 @@ public class ManualTireMarker : MonoBehaviour
             _skiddedLastFrame = true;
             _lastSkidPoint = hit.textureCoord;
         }
+        else
+        {
+            _skiddedLastFrame = false;
+        }
     }
 }

@@ -146,7 +146,7 @@ public class MechInteraction : MonoBehaviour, IObjectInteraction
         Instantiate(MinorHitEffect, punchPoint, Quaternion.LookRotation(punchDirection));
         _mechStats.StumbleForce += punchPower * MechPunchPowerMultiplier * punchDirection;
         _mechStats.Damage += 50f;
-        PunchedAudio.PlayRandomClip();
+        MechPunchedAudio.PlayRandomClip();
         UpdateLastTouch(attackingPlayer);
     }
 

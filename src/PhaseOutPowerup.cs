@@ -78,8 +78,8 @@ public class PhaseOutPowerup : Powerup
 
         _materialHandler.CarShouldBeVisible = false;
         EffectsAnimator.SetBool(IsActive, true);
+        if (!_phaseOutActive) PhaseOutAudio.Play();
         _phaseOutActive = true;
-        PhaseOutAudio.Play();
         PhaseOutCharge -= Time.deltaTime;
     }
 

@@ -55,9 +55,8 @@ public class SmokeLine : MonoBehaviour
             {
                 _lineRenderer.positionCount++;
                 _lineRenderer.SetPosition(_lineRenderer.positionCount-1, smokePosition);
+                _lastFramePosition = smokePosition;
             }
-            
-            _lastFramePosition = smokePosition;
         }
         else
         {

@@ -47,6 +47,7 @@ public class VehicleAi : IAiMode
         AiBrain.AiInputBehavior.BButton = AiInputBehavior.FakeKeyState.None;
         AiBrain.AiInputBehavior.LeftTrigger = 0f;
         AiBrain.AiInputBehavior.LeftBumper = AiInputBehavior.FakeKeyState.None;
+        AiBrain.AiInputBehavior.RightBumper = AiInputBehavior.FakeKeyState.None;
     }
 
     public void Tick()

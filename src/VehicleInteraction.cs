@@ -95,7 +95,7 @@ public class VehicleInteraction : MonoBehaviour, IObjectInteraction
         
         otherRigidbody.AddForce(-otherRigidbody.velocity * impactDot, ForceMode.VelocityChange);
         
-        var lever = (avgContactPoint - (collision.rigidbody.position + collision.rigidbody.centerOfMass)) * impactLeverage;
+        var lever = (avgContactPoint - collision.rigidbody.worldCenterOfMass) * impactLeverage;
         var kartForce = otherRigidbody.velocity * impactPower;
 
         collision.rigidbody.AddForceAtPosition(kartForce * impactDot, avgContactPoint + lever, ForceMode.VelocityChange);

@@ -53,23 +53,23 @@ namespace UnityEngine
         public void AddForceAtPosition(Vector3 force, Vector3 forcePosition, ForceMode mode = ForceMode.Force)
         {
             AddForce(force, mode);
-            AddTorque(Vector3.Cross(forcePosition - WorldCenterOfMass, force), mode);
+            AddTorque(Vector3.Cross(forcePosition - worldCenterOfMass, force), mode);
         }
 
         /// <summary>Pushes the body away from the explosion, less the further it is, up to nothing at the radius.</summary>
         public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier = 0f, ForceMode mode = ForceMode.Force)
         {
-            Vector3 away = WorldCenterOfMass - (explosionPosition - Vector3.up * upwardsModifier);
+            Vector3 away = worldCenterOfMass - (explosionPosition - Vector3.up * upwardsModifier);
             float falloff = explosionRadius > 0f ? Mathf.Clamp01(1f - away.magnitude / explosionRadius) : 1f;
             AddForce(away.normalized * (explosionForce * falloff), mode);
         }
 
         public Vector3 GetPointVelocity(Vector3 worldPoint)
         {
-            return velocity + Vector3.Cross(angularVelocity, worldPoint - WorldCenterOfMass);
+            return velocity + Vector3.Cross(angularVelocity, worldPoint - worldCenterOfMass);
         }
 
-        private Vector3 WorldCenterOfMass
+        public Vector3 worldCenterOfMass
         {
             get { return transform.TransformPoint(centerOfMass); }
         }

@@ -182,6 +182,12 @@ namespace UnityEngine
             return Quaternion.Inverse(rotation) * direction;
         }
 
+        public Vector3 TransformVector(Vector3 vector)
+        {
+            Vector3 inParent = localRotation * Vector3.Scale(localScale, vector);
+            return _parent == null ? inParent : _parent.TransformVector(inParent);
+        }
+
         public Vector3 InverseTransformVector(Vector3 vector)
         {
             Vector3 inParent = _parent == null ? vector : _parent.InverseTransformVector(vector);

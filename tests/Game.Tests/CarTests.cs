@@ -158,6 +158,28 @@ public class CarTests : GameTest
     }
 
     [Fact]
+    public void AHitInLineWithTheCentreOfMassOfACarLyingOnItsSideDoesNotSpinIt()
+    {
+        Go();
+        GameObject other = Instance<PlayerStateSingletonComponent>().Players[1].CurrentGameobject;
+        other.transform.rotation = Quaternion.AngleAxis(90f, Vector3.forward);
+        Rigidbody body = other.GetComponent<Rigidbody>();
+        Rigidbody hitter = _car.GetComponent<Rigidbody>();
+        hitter.velocity = Vector3.right * 20f;
+        var hit = new Collision
+        {
+            collider = other.GetComponentInChildren<Collider>(),
+            relativeVelocity = hitter.velocity,
+            contacts = new[] { new ContactPoint { point = body.worldCenterOfMass - Vector3.right, normal = -Vector3.right } }
+        };
+
+        other.GetComponent<VehicleInteraction>().Impacted(1.5f, 1f, hitter, hit, _player);
+        Frames(1);
+        Assert.True(body.velocity.x > 20f);
+        Assert.Equal(0f, body.angularVelocity.magnitude, 3);
+    }
+
+    [Fact]
     public void AnExplosionDentsTheCarAndHeatPastItsLimitExplodesIt()
     {
         Go();
@@ -179,5 +201,28 @@ public class CarTests : GameTest
         Assert.False(_car.activeSelf);
         Assert.True(_player.IsDead);
         Assert.Equal(1, attacker.Kills);
+    }
+
+    [Fact]
+    public void MechPunchesDentTheBodyNoDeeperThanTheDentLimit()
+    {
+        Go();
+        Player mech = Instance<PlayerStateSingletonComponent>().Players[1];
+        Dentable dentable = _car.GetComponent<Dentable>();
+        Vector3[] before = (Vector3[])dentable.DentableMesh.mesh.vertices.Clone();
+        for (int i = 0; i < 2; i++)
+        {
+            Transform car = _car.transform;
+            _car.GetComponent<VehicleInteraction>().MechPunched(_car.GetComponent<Rigidbody>(), -car.right, car.position + car.right * 2f, 10f, 0f, mech);
+            Frames(10);
+        }
+
+        Vector3[] after = dentable.DentableMesh.mesh.vertices;
+        float deepest = 0f;
+        for (int i = 0; i < after.Length; i++)
+        {
+            deepest = Mathf.Max(deepest, (after[i] - before[i]).magnitude);
+        }
+        Assert.Equal(dentable.MaxDentDistance, deepest, 3);
     }
 }

@@ -172,12 +172,19 @@ public class PowerupTests : GameTest
     [Fact]
     public void TheKineticDamperStopsTheCarWhileHeld()
     {
-        Give<KineticDamperPowerup>();
+        AudioSource audio = Give<KineticDamperPowerup>().DampingAudio;
+        audio.clip = new AudioClip { length = 0.5f };
         Rigidbody body = _car.GetComponent<Rigidbody>();
         body.velocity = Vector3.forward * 10f;
         Assert.True(Program.Run("press 0 POWERUP"));
         Frames(3);
         Assert.True(body.velocity.magnitude < 0.1f);
+        Assert.True(_car.GetComponent<CarStats>().IsKineticallyDamped);
+
+        // The damping sound plays through once while held
+        Assert.True(audio.isPlaying);
+        Frames(30);
+        Assert.False(audio.isPlaying);
         Assert.True(_car.GetComponent<CarStats>().IsKineticallyDamped);
     }
 
@@ -245,7 +252,8 @@ public class PowerupTests : GameTest
     [Fact]
     public void PhaseOutHidesTheCarWhileHeldAndShootsAwayADriverInsideWhenItComesBack()
     {
-        Give<PhaseOutPowerup>();
+        AudioSource audio = Give<PhaseOutPowerup>().PhaseOutAudio;
+        audio.clip = new AudioClip { length = 0.5f };
         Player other = Instance<PlayerStateSingletonComponent>().Players[1];
         ((Norrinex.AiInputBehavior)other.InputState.InputBehavior).BButton = Norrinex.AiInputBehavior.FakeKeyState.Pressed;
         Frames(70);
@@ -254,6 +262,10 @@ public class PowerupTests : GameTest
         Assert.True(_car.GetComponent<CarStats>().IsPhasedOut);
         Assert.Equal(14, _car.layer);
         Assert.False(_car.GetComponent<CarMaterialHandler>().CarShouldBeVisible);
+        Assert.True(audio.isPlaying);
+        Frames(30);
+        Assert.False(audio.isPlaying);
+        Assert.True(_car.GetComponent<CarStats>().IsPhasedOut);
 
         other.CurrentGameobject.transform.position = _car.transform.position;
         Assert.True(Program.Run("release 0 POWERUP"));
