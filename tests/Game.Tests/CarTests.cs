@@ -63,13 +63,15 @@ public class CarTests : GameTest
         Assert.False(Stats.IsDrifting);
 
         Rigidbody body = _car.GetComponent<Rigidbody>();
+        Vector3 start = body.position;
+        float driven = _player.DistanceDriven;
         body.velocity = _car.transform.right * 2f;
         Frames(3);
         Assert.False(Stats.IsDrifting);
         body.velocity = _car.transform.right * 8f;
         Frames(3);
         Assert.True(Stats.IsDrifting);
-        Assert.True(_player.DistanceDriven > 8f);
+        Assert.Equal(Vector3.Distance(start, body.position), _player.DistanceDriven - driven, 1);
         Assert.Equal(0.3f, ReInput.players.GetPlayer(0).MotorLevels[0]);
     }
 
