@@ -14,7 +14,7 @@ public class PlayerTagMenuUI : MonoBehaviour
 	/// <summary>
 	/// 9 keypad buffons plus 1 delete button plus 1 charator button
 	/// </summary>
-	private const int PLAYER_TAG_MENU_ENTRY_COUNT = 10;
+	private const int PLAYER_TAG_MENU_ENTRY_COUNT = 11;
 
 	/// <summary>
 	/// enable and diable menu true->enable flase->disable
@@ -71,8 +71,8 @@ public class PlayerTagMenuUI : MonoBehaviour
 		// Get the game object of the player tag color menu as a sibling.
 		_customPlayerTagMenu = transform.Find("Content/CustomPlayerTagMenu").gameObject;
 
-		// Detecting an empty entryText list or the size does not match the char entry array in LoadoutConfigurationUI.cs
-		if (entryTextCharList != null || entryTextCharList.CharElement[0].charSet.Length != PLAYER_TAG_MENU_ENTRY_COUNT)
+		// Only an assigned entryText list whose size matches the char entry array in LoadoutConfigurationUI.cs builds the keypad
+		if (entryTextCharList != null && entryTextCharList.CharElement[0].charSet.Length == PLAYER_TAG_MENU_ENTRY_COUNT)
 		{
 			// Find the text entry component of player tag menu to store the text selected
 			entryFieldText = transform.Find("Content/CustomPlayerTagMenu/Row0/EntryField/SignPanel/Text").GetComponent<TextMeshProUGUI>();
@@ -169,7 +169,7 @@ public class PlayerTagMenuUI : MonoBehaviour
 		}
 		else // invaild size or default constructor used without the array assigned from the ASGO
 		{
-			Debug.LogError($"Entry Text Array is empty OR entryText count:{entryTextCharList.CharElement[0].charSet.Length} does not equal: {PLAYER_TAG_MENU_ENTRY_COUNT}");
+			Debug.LogError($"Entry Text Array is empty OR entryText count:{entryTextCharList?.CharElement[0].charSet.Length} does not equal: {PLAYER_TAG_MENU_ENTRY_COUNT}");
 		}
 	}
 

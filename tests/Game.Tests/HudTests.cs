@@ -183,6 +183,11 @@ public class HudTests : GameTest
         Frames(1);
         Assert.True(image.enabled);
         Assert.True(At(crown).x > 0f);
+
+        // Back in the lobby the crown is taken off
+        Broadcast(new ShowAddPlayersMenuEvent());
+        Assert.DoesNotContain("Exception", FramesLogged(2));
+        Assert.False(image.enabled);
     }
 
     [Fact]

@@ -154,6 +154,36 @@ public class LobbyTests : GameTest
     }
 
     [Fact]
+    public void BackWithADirectionInTheSameFrameLeavesTheSlot()
+    {
+        Press("CONFIRM");
+        Assert.True(Program.Run("press 0 BACK"));
+        Assert.True(Program.Run("press 0 MENU_RIGHT"));
+        Assert.DoesNotContain("Exception", FramesLogged(1));
+        Assert.Null(Slot(0).CurrentPlayer);
+    }
+
+    [Fact]
+    public void ANameKeypadWithACharListOfTheWrongSizeSaysSo()
+    {
+        CharListSGO chars = (CharListSGO)AssetFiles.Load("CharList");
+        chars.CharElement[0].charSet = chars.CharElement[0].charSet[..10];
+        System.IO.TextWriter standardOutput = System.Console.Out;
+        var log = new System.IO.StringWriter();
+        System.Console.SetOut(log);
+        try
+        {
+            Object.Instantiate(Resources.Load<GameObject>("PlayerSlot"));
+        }
+        finally
+        {
+            System.Console.SetOut(standardOutput);
+        }
+        Assert.Contains("entryText count:10 does not equal: 11", log.ToString());
+        Assert.DoesNotContain("Exception", log.ToString());
+    }
+
+    [Fact]
     public void TheNameKeypadTypesByMultiTapAndKeepsTheAcceptedTag()
     {
         PlayerSlot slot = OpenNameKeypad();

@@ -130,6 +130,20 @@ public class MenuTests : GameTest
         Assert.False(ui.IsBlackedOut);
         Frames(30);
         Assert.InRange(Blackness(), 0.01f, 0.9f);
+
+        // A fade asked for during the other one takes its place
+        Singleton<EventManager>.Instance.Broadcast(new FadeToBlackEvent());
+        Frames(240);
+        Assert.Equal(1f, Blackness());
+        Assert.True(ui.IsBlackedOut);
+        Singleton<EventManager>.Instance.Broadcast(new FadeFromBlackEvent());
+        Frames(240);
+        Singleton<EventManager>.Instance.Broadcast(new FadeToBlackEvent());
+        Frames(30);
+        Singleton<EventManager>.Instance.Broadcast(new FadeFromBlackEvent());
+        Frames(240);
+        Assert.Equal(0f, Blackness());
+        Assert.False(ui.IsBlackedOut);
     }
 
     [Fact]
@@ -162,6 +176,16 @@ public class MenuTests : GameTest
         Press("CONFIRM");
         Assert.Equal("yes", chosen);
         Assert.False(Menu<DialogMenu>().Enabled);
+
+        // A callback that opens the next dialog leaves that dialog's buttons working
+        DialogMenu.DisplayDialog("Exit", "Are you sure?", "Yes", () => DialogMenu.DisplayDialog("Exit", "Really?", "Yes", () => chosen = "really", "No", () => chosen = "no"), "No", () => chosen = "no");
+        Frames(1);
+        Press("MENU_LEFT");
+        Press("CONFIRM");
+        Assert.True(Menu<DialogMenu>().Enabled);
+        Press("MENU_LEFT");
+        Press("CONFIRM");
+        Assert.Equal("really", chosen);
     }
 
     [Fact]

@@ -96,6 +96,24 @@ public class PauseTests : GameTest
     }
 
     [Fact]
+    public void TheShowPauseMenuEventPausesAndConfirmWithNothingSelectedDoesNothing()
+    {
+        StartMatch(1);
+        Go();
+        Singleton<EventManager>.Instance.Broadcast(new ShowPauseMenuEvent());
+        Assert.True(Menu<PauseMenu>().Enabled);
+        Assert.Equal(GameState.PauseMenu, Match.CurrentGameState);
+
+        Instance<UIStateSingletonComponent>().AuthorityInput = Instance<InputSingletonComponent>().ControllerStates[0];
+        Frames(1);
+        UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(null);
+        Assert.True(Program.Run("press 0 CONFIRM"));
+        Assert.DoesNotContain("Exception", FramesLogged(2));
+        Assert.True(Program.Run("release 0 CONFIRM"));
+        Assert.True(Menu<PauseMenu>().Enabled);
+    }
+
+    [Fact]
     public void EndMatchAsksThenDestroysEveryCarAndMakesThisTheLastRound()
     {
         PauseAMatch();
@@ -199,6 +217,22 @@ public class PauseTests : GameTest
             Press("MENU_LEFT");
         }
         Assert.Equal(-80f, Mixer("SFXVolume"));
+        Press("MENU_RIGHT");
+        Assert.Equal(-18f, Mixer("SFXVolume"), 3);
+    }
+
+    [Fact]
+    public void AudioSlidersStartAtTheMixerVolumes()
+    {
+        var mixer = (AudioMixer)AssetFiles.Load("MasterMixer");
+        mixer.SetFloat("MusicVolume", -10f);
+        mixer.SetFloat("SFXVolume", -80f);
+        OpenSettingsFromTheStartMenu();
+        Choose(0);
+        Press("MENU_LEFT");
+        Assert.Equal(-12f, Mixer("MusicVolume"), 3);
+        Press("MENU_DOWN");
+        Press("MENU_DOWN");
         Press("MENU_RIGHT");
         Assert.Equal(-18f, Mixer("SFXVolume"), 3);
     }

@@ -180,7 +180,7 @@ namespace Norrinex.UI
 						Hide(true);
 					}
 				}
-				else
+				else if(!_controlsScreenUp)
 				{
 					if(!PlayerUtility.IsPlayer(inputState))
 					{

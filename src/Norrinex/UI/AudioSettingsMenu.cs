@@ -73,13 +73,13 @@ namespace Norrinex.UI
                 _masterMixer.GetFloat(MUSIC_VOLUME_PARAM, out float musicVolume);
                 if (!float.IsNegativeInfinity(musicVolume))
                 {
-                    _musicVolume.value = 1.0f;
+                    _musicVolume.value = Mathf.InverseLerp(MIN_VOLUME, MAX_VOLUME, musicVolume);
                 }
 
                 _masterMixer.GetFloat(SFX_VOLUME_PARAM, out float sfxVolume);
                 if (!float.IsNegativeInfinity(sfxVolume))
                 {
-                    _sfxVolume.value = 1.0f;
+                    _sfxVolume.value = Mathf.InverseLerp(MIN_VOLUME, MAX_VOLUME, sfxVolume);
                 }
             }
 
@@ -108,6 +108,7 @@ namespace Norrinex.UI
                 {
                     Hide();
                     _uiState.PreviousMenu.Pop().Show();
+                    return;
                 }
                 if (inputState.GetActionDown(Action.Start) && !inputState.IsKeyboard)    // Close the pause menu outright
                 {
@@ -116,6 +117,7 @@ namespace Norrinex.UI
                     {
                         _uiState.AllMenus[typeof(StartMenu)].Show();
                     }
+                    return;
                 }
                 if (inputState.GetActionRepeating(Action.MenuLeft))      // Move a slider left
                 {
@@ -128,6 +130,7 @@ namespace Norrinex.UI
                 if (inputState.GetActionDown(Action.Choose))
                 {
                     Confirm();
+                    return;
                 }
             }
         }

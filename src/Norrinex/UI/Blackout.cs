@@ -114,6 +114,7 @@ namespace Norrinex.UI
 
             _timer = 0.0f;
             _fadingIn = true;
+            _fadingOut = false;
         }
 
         /// <summary>
@@ -128,6 +129,7 @@ namespace Norrinex.UI
 
             _timer = 0.0f;
             _fadingOut = true;
+            _fadingIn = false;
             MonoSingleton<UIStateSingletonComponent>.Instance.IsBlackedOut = false;
         }
 

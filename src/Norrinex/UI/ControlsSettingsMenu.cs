@@ -77,6 +77,7 @@ namespace Norrinex.UI
                 {
                     Hide();
                     _uiState.PreviousMenu.Pop().Show();
+                    return;
                 }
 
                 if (inputState.GetActionDown(Action.Start) && !inputState.IsKeyboard)    // Close the pause menu outright
@@ -86,11 +87,13 @@ namespace Norrinex.UI
                     {
                         _uiState.AllMenus[typeof(StartMenu)].Show();
                     }
+                    return;
                 }
 
                 if (inputState.GetActionDown(Action.Choose))
                 {
                     Confirm();
+                    return;
                 }
             }
         }

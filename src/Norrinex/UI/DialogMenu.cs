@@ -176,7 +176,11 @@ namespace Norrinex.UI
                 NegativeButtonPressed();
             }
 
-            ClearCalls();
+            // A callback may have opened the next dialog, whose calls stay
+            if (!_dialogActive)
+            {
+                ClearCalls();
+            }
         }
     }
 }

@@ -82,6 +82,7 @@ namespace Norrinex.UI
                 {
                     Hide();
                     _uiState.PreviousMenu.Pop().Show();
+                    return;
                 }
 
                 if (inputState.GetActionDown(Action.Start) && !inputState.IsKeyboard)    // Close the pause menu outright
@@ -91,6 +92,7 @@ namespace Norrinex.UI
                     {
                         _uiState.AllMenus[typeof(StartMenu)].Show();
                     }
+                    return;
                 }
 
                 if (inputState.GetActionRepeating(Action.MenuLeft))
@@ -105,6 +107,7 @@ namespace Norrinex.UI
                 if (inputState.GetActionDown(Action.Choose))
                 {
                     Confirm();
+                    return;
                 }
             }
         }

@@ -48,6 +48,7 @@ namespace Norrinex.UI
                     if (_inputState.ControllerStates[i].AnyInputDetected())
                     {
                         Confirm();
+                        break;
                     }
                 }
             }

@@ -87,7 +87,11 @@ namespace Norrinex.UI
         }
         private void Confirm()
         {
-            Button selectedButton = _eventSystem.currentSelectedGameObject.GetComponent<Button>();
+            Button selectedButton = _eventSystem?.currentSelectedGameObject?.GetComponent<Button>();
+            if (selectedButton == null)
+            {
+                return;
+            }
 
             Hide();
 
@@ -149,7 +153,7 @@ namespace Norrinex.UI
 
         void GamePaused(ShowPauseMenuEvent eventDelegate)
         {
-            if (enabled)
+            if (_enabled)
             {
                 return;
             }

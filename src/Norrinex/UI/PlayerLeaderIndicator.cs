@@ -53,6 +53,8 @@ namespace Norrinex.UI
         {
             _player = null;
             _bestScore = 0;
+            StopAllCoroutines();
+            Hide();
         }
 
         void OnGoEvent(RoundBeginGoEvent eventdelegate)

@@ -176,7 +176,7 @@ namespace Norrinex.UI
             _timeAliveStat = timeAliveStatPanel.GetComponent<PlayerStat>();
             _timeAliveStat.StatName.text = "Time alive";
             var minutes = Mathf.FloorToInt(player.TotalTimeAlive / 60f);
-            var seconds = Mathf.RoundToInt(player.TotalTimeAlive % 60);
+            var seconds = Mathf.FloorToInt(player.TotalTimeAlive % 60);
             _timeAliveStat.StatValue.text = $"{GetRankingStar(player.TimeAliveRanking)}{minutes.ToString()}:{seconds:D2}";
 
             float animationLength = player.Ranking * 0.125f + 1.5f;
@@ -270,7 +270,7 @@ namespace Norrinex.UI
             yield return _winsWait;
             yield return _winsWait;
 
-            string rNumberString = $"<size={_largeText * 1.4f}>{player.Ranking + 1}<size={_smallText * 1.4f}>{_rankingNumberString}";
+            string rNumberString = System.FormattableString.Invariant($"<size={_largeText * 1.4f}>{player.Ranking + 1}<size={_smallText * 1.4f}>{_rankingNumberString}");
             RankingNumber.text = rNumberString;
             RankingNumberUnderlay.text = rNumberString;
             RankingNumberShine.text = rNumberString;

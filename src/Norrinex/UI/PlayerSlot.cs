@@ -152,6 +152,7 @@ public class PlayerSlot : MonoBehaviour
             MonoSingleton<PlayerStateSingletonComponent>.Instance.Players.Remove(CurrentPlayer);
             Singleton<EventManager>.Instance.Broadcast(new PlayerLeftEvent(CurrentPlayer));
             Clear();
+            return;
         }
 
         if (InputState.GetActionDown(Action.Choose))

@@ -121,6 +121,7 @@ namespace Norrinex.UI
                 
                 first.Activate(true);
                 _currentOption = first;
+                return;
             }
 
             if (_options.Count <= 1)

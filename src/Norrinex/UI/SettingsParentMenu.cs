@@ -52,6 +52,7 @@ namespace Norrinex.UI
                 {
                     Hide();
                     _uiState.PreviousMenu.Pop().Show();
+                    return;
                 }
                 
                 if (state.GetActionRepeating(Action.MenuLeft))
@@ -66,13 +67,18 @@ namespace Norrinex.UI
                 if (state.GetActionDown(Action.Choose))
                 {
                     Confirm();
+                    return;
                 }
             }
         }
         
         private void Confirm()
         {
-            Button button = _eventSystem.currentSelectedGameObject.GetComponent<Button>();
+            Button button = _eventSystem?.currentSelectedGameObject?.GetComponent<Button>();
+            if (button == null)
+            {
+                return;
+            }
             Hide();
             if (button == _audioButton)
             {

@@ -68,11 +68,13 @@ namespace Norrinex.UI
                 {
                     Hide();
                     _uiState.PreviousMenu.Pop().Show();
+                    return;
                 }
 
                 if (inputState.GetActionDown(Action.Choose))
                 {
                     Confirm();
+                    return;
                 }
             }
         }
