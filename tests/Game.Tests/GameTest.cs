@@ -80,12 +80,18 @@ public abstract class GameTest : IDisposable
     /// <summary>Runs frames and returns what the game logged meanwhile.</summary>
     protected static string FramesLogged(int count)
     {
+        return Logged(() => Frames(count));
+    }
+
+    /// <summary>Runs the action and returns what the game logged meanwhile.</summary>
+    protected static string Logged(Action action)
+    {
         System.IO.TextWriter standardOutput = System.Console.Out;
         var log = new System.IO.StringWriter();
         System.Console.SetOut(log);
         try
         {
-            Frames(count);
+            action();
         }
         finally
         {

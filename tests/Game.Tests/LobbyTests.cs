@@ -168,19 +168,9 @@ public class LobbyTests : GameTest
     {
         CharListSGO chars = (CharListSGO)AssetFiles.Load("CharList");
         chars.CharElement[0].charSet = chars.CharElement[0].charSet[..10];
-        System.IO.TextWriter standardOutput = System.Console.Out;
-        var log = new System.IO.StringWriter();
-        System.Console.SetOut(log);
-        try
-        {
-            Object.Instantiate(Resources.Load<GameObject>("PlayerSlot"));
-        }
-        finally
-        {
-            System.Console.SetOut(standardOutput);
-        }
-        Assert.Contains("entryText count:10 does not equal: 11", log.ToString());
-        Assert.DoesNotContain("Exception", log.ToString());
+        string log = Logged(() => Object.Instantiate(Resources.Load<GameObject>("PlayerSlot")));
+        Assert.Contains("entryText count:10 does not equal: 11", log);
+        Assert.DoesNotContain("Exception", log);
     }
 
     [Fact]
