@@ -4,7 +4,7 @@ using UnityEngine.UI;
 
 namespace Rewired {
     /// <summary>
-    /// The Custom Controller Template Interface.
+    /// The Flight Pedals Template Interface.
     /// </summary>
     public interface IFlightPedalsTemplate : IControllerTemplate {
     /// <summary>

@@ -5,7 +5,7 @@ namespace Rewired.Integration.UnityUI {
     /// </summary>
     public enum PointerEventType {
         /// <summary>
-        /// Events events are from the Mouse device.
+        /// The pointer events are from the Mouse device.
         /// </summary>
         Mouse = 0,
         /// <summary>
