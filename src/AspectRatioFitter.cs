@@ -27,8 +27,7 @@ public class AspectRatioFitter : MonoBehaviour
         if (_camera.aspect < 1.7778f)
         {
             float tan = Mathf.Tan(fixedHorizontalFOV * Mathf.Deg2Rad * 0.5f);
-            float result = (2 * Mathf.Atan(tan / _camera.aspect) * Mathf.Rad2Deg);
-            _camera.fieldOfView = result;
+            _camera.fieldOfView = 2 * Mathf.Atan(tan / _camera.aspect) * Mathf.Rad2Deg;
         }
         else
         {

@@ -32,9 +32,9 @@ public class AssignPlayerToProxy : MonoBehaviour
             return;
         }
 
-        InputSingletonComponent inputState = MonoSingleton<InputSingletonComponent>.Instance;
+        InputSingletonComponent inputSingleton = MonoSingleton<InputSingletonComponent>.Instance;
 
-        foreach (InputState inputStateComponent in inputState.ControllerStates)
+        foreach (InputState inputStateComponent in inputSingleton.ControllerStates)
         {
             //Check for any non-null input.
             if (inputStateComponent.GetAction(Action.Select))

@@ -40,10 +40,10 @@ public class BoundingBoxDestructionSystem : Singleton<BoundingBoxDestructionSyst
 
         while (_toDestroy.Count > 0)
         {
-            var down = _toDestroy.Dequeue();
+            var destructable = _toDestroy.Dequeue();
             
-            _boundsDestructables.Remove(down);
-            var destroyable = down.GetComponent<Destroyable>();
+            _boundsDestructables.Remove(destructable);
+            var destroyable = destructable.GetComponent<Destroyable>();
             
             if (destroyable != null)
             {
@@ -51,7 +51,7 @@ public class BoundingBoxDestructionSystem : Singleton<BoundingBoxDestructionSyst
                 continue;
             }
             
-            Object.Destroy(down.gameObject);
+            Object.Destroy(destructable.gameObject);
         }
     }
 

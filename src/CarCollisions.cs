@@ -52,11 +52,11 @@ public class CarCollisions : MonoBehaviour
         }
 
         // If players gets collided with a powerup, make sure the dent is stopped.
-        var powerupOverrideCollisions = true;
+        var applyImpact = true;
         
         if (_powerupUser != null)
         {
-            powerupOverrideCollisions = !_powerupUser.PowerupOverridesCollisions;
+            applyImpact = !_powerupUser.PowerupOverridesCollisions;
 
             if (_powerupUser.activePowerup != null)
             {
@@ -78,7 +78,7 @@ public class CarCollisions : MonoBehaviour
 
             var driftMultiplier = _carStats.IsDrifting ? DriftingMultiplier : 1f;
             
-            if (powerupOverrideCollisions)
+            if (applyImpact)
             {
                 iObjectInteraction.Impacted(ImpactPower * driftMultiplier, ImpactLeverage, _thisRigidbody, collision, _playerProxy.Player);
             }

@@ -42,12 +42,12 @@ public class CarMaterialSystem : Singleton<CarMaterialSystem>, IGameSystem
 
         foreach (GameObject acc in visualDataOfPlayer.Accessories)
         {
-            Transform b = Object.Instantiate(acc).transform;
-            inputStruct.CarMaterialHandler.AccessoryRenderers.Add(b.GetComponent<Renderer>());
+            Transform accessoryTransform = Object.Instantiate(acc).transform;
+            inputStruct.CarMaterialHandler.AccessoryRenderers.Add(accessoryTransform.GetComponent<Renderer>());
 
-            b.parent = inputStruct.CarMaterialHandler.transform;
-            b.localPosition = Vector3.zero;
-            b.localRotation = Quaternion.identity;
+            accessoryTransform.parent = inputStruct.CarMaterialHandler.transform;
+            accessoryTransform.localPosition = Vector3.zero;
+            accessoryTransform.localRotation = Quaternion.identity;
         }
 
         foreach (Renderer r in inputStruct.CarMaterialHandler.PlayerRenderers)

@@ -48,9 +48,9 @@ public class CinemachineTargetManager : MonoBehaviour
                     }
                 }
                 
-                float weight = _matchState.CurrentGameState == GameState.EndingSequence ? 3 : 16;
+                float radius = _matchState.CurrentGameState == GameState.EndingSequence ? 3 : 16;
                 _cinemachineTargetGroup.m_Targets[index].target = playerGameObject.transform;
-                _cinemachineTargetGroup.m_Targets[index].radius = _playerState.Players[index].PlayingAsDead ? 0 : weight;
+                _cinemachineTargetGroup.m_Targets[index].radius = _playerState.Players[index].PlayingAsDead ? 0 : radius;
                 validPlayersFound++;
             }
             else

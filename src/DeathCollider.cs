@@ -4,7 +4,7 @@ public class DeathCollider : MonoBehaviour
 {
     private void OnTriggerEnter(Collider other)
     {
-        Destroyable destroyable = other.transform.root.gameObject.gameObject.GetComponent<Destroyable>();
+        Destroyable destroyable = other.transform.root.gameObject.GetComponent<Destroyable>();
         if (destroyable != null && !destroyable.IgnoreDeathCollider)
         {
             destroyable.SpawnEffectAndDestroySelf(true);

@@ -70,7 +70,7 @@ public class DeathColliderGrinder : MonoBehaviour
             Destroy(_springJoint);
         }
 
-        Destroyable destroyable = _trappedObject.gameObject.GetComponent<Destroyable>();
+        Destroyable destroyable = _trappedObject.GetComponent<Destroyable>();
         if (destroyable != null)
         {
             destroyable.SpawnEffectAndDestroySelf(true);
@@ -84,7 +84,7 @@ public class DeathColliderGrinder : MonoBehaviour
             return;
         }
 
-        GameObject gameObject = other.transform.root.gameObject;
+        GameObject rootObject = other.transform.root.gameObject;
 
         if (other.attachedRigidbody == null || GrinderRigidbody == other.attachedRigidbody)
         {
@@ -104,7 +104,7 @@ public class DeathColliderGrinder : MonoBehaviour
         _springJoint.spring = 1000000;
         _springJoint.damper = 10000;
 
-        _trappedObject = gameObject;
+        _trappedObject = rootObject;
 
         _grindingTimeout = rb.mass * 0.00036f;
         _hasCaughtSomething = true;

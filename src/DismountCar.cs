@@ -60,14 +60,14 @@ private void Dismount()
     //Getting Right and Up from Cached Transform
     Vector3 right = cachedTransform.right;
     Vector3 up = cachedTransform.up;
-    Vector3 mechPosition = cachedTransform.position;
+    Vector3 carPosition = cachedTransform.position;
 
     // if velocity is going opposite direction
     // of right, negate right
     if (Vector3.Dot(rigidBodyVelocity, right) < 0f) right *= -1;
 
     // Do a raycast and if it hit something, negate right one more time
-    if (Physics.Raycast(mechPosition, -right, 2.2f))
+    if (Physics.Raycast(carPosition, -right, 2.2f))
     {
         right *= -1;
     }
@@ -77,22 +77,21 @@ private void Dismount()
 
     //Checking if the dot product is less than .999
     var yDotProduct = Mathf.Abs(Vector3.Dot(right,Vector3.up));
-    var dotGreater = yDotProduct < 0.999f;
     
     //Conditional Assignment
-    if (dotGreater) lookVector = Vector3.Scale(-right, new Vector3(1, 0, 1)).normalized;
+    if (yDotProduct < 0.999f) lookVector = Vector3.Scale(-right, new Vector3(1, 0, 1)).normalized;
     
-    GameObject mech = SpawnUtility.SpawnDriver(this._proxy.Player);
+    GameObject driver = SpawnUtility.SpawnDriver(this._proxy.Player);
     
-    mech.transform.SetPositionAndRotation(base.transform.position - (right * 1.65f), Quaternion.LookRotation(lookVector, Vector3.up));
+    driver.transform.SetPositionAndRotation(base.transform.position - (right * 1.65f), Quaternion.LookRotation(lookVector, Vector3.up));
     
-    _rigidbody.AddForceAtPosition(up * 1,  mechPosition-right, ForceMode.VelocityChange);
+    _rigidbody.AddForceAtPosition(up * 1,  carPosition-right, ForceMode.VelocityChange);
     CustomLogger.LogDebug("P" + _proxy.Player.PlayerNumber + " just exited " + gameObject.name);
     _carStats.IsCarOccupied = false;
     _carState.RegisterUnoccupiedCar(_proxy.Player.CurrentGameobject.transform);
-    var proxyTemp = mech.GetComponent<PlayerProxy>();
-    proxyTemp.Player = _proxy.Player;
-    proxyTemp.Player.CurrentGameobject = mech;
+    var driverProxy = driver.GetComponent<PlayerProxy>();
+    driverProxy.Player = _proxy.Player;
+    driverProxy.Player.CurrentGameobject = driver;
     _proxy.Player = null;
 }
 }

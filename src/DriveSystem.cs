@@ -154,10 +154,10 @@ public class DriveSystem : Singleton<DriveSystem>, IGameSystem
         _drive.brake.AddValue(inputState.GetAction(Norrinex.Action.Brake) ? 1 : 0);
     }
 
-    private float HandleAccelerationInput(InputState InputState)
+    private float HandleAccelerationInput(InputState inputState)
     {
-        _drive.gas.AddValue(InputState.GetAction(Norrinex.Action.Accelerate));
-        _drive.reverse.AddValue(InputState.GetAction(Norrinex.Action.Reverse));
+        _drive.gas.AddValue(inputState.GetAction(Norrinex.Action.Accelerate));
+        _drive.reverse.AddValue(inputState.GetAction(Norrinex.Action.Reverse));
         Vector3 groundVelocity = Vector3.zero;
         WheelHit hit = new WheelHit();
         _drive.FrontRightWheel.GetGroundHit(out hit);

@@ -72,20 +72,20 @@ public class DriverAi : IAiMode
 
     private void RunPerson(Transform aiPlayerTransform) {
 
-        var d_currentPosition = aiPlayerTransform.position;
+        var currentPosition = aiPlayerTransform.position;
 
-        var emptyCar = GameUtility.FindClosestUnoccupiedCar(d_currentPosition, out var emptyCarDistance);
-        var normalCrate = GameUtility.FindClosestNormalCrate(d_currentPosition, out var crateDistance);
+        var emptyCar = GameUtility.FindClosestUnoccupiedCar(currentPosition, out var emptyCarDistance);
+        var normalCrate = GameUtility.FindClosestNormalCrate(currentPosition, out var crateDistance);
 
         Vector3 direction;
 
         if (emptyCar != null && emptyCarDistance * 0.5f < crateDistance)
         {
-            direction = RunTowardsNearestEmptyCar(d_currentPosition, emptyCar);
+            direction = RunTowardsNearestEmptyCar(currentPosition, emptyCar);
         }
         else
         {
-            var fightTarget = GameUtility.FindClosestEnemy(d_currentPosition, out var fightTargetDistance);
+            var fightTarget = GameUtility.FindClosestEnemy(currentPosition, out var fightTargetDistance);
         
             if (crateDistance * 0.5f < fightTargetDistance)
             {
@@ -101,8 +101,8 @@ public class DriverAi : IAiMode
         var verticalAxis = Vector3.Dot(direction * _runSpeed, Vector3.forward);
 
         var lookDistance = 3f;
-        var leftBlocked = Physics.Raycast(d_currentPosition + lookDistance * horizontalAxis * Vector3.right + Vector3.up * 2f, Vector3.down, 12f, EnvironmentLayer);
-        var forwardBlocked = Physics.Raycast(d_currentPosition + lookDistance * verticalAxis * Vector3.forward + Vector3.up * 2f, Vector3.down, 12f, EnvironmentLayer);
+        var leftBlocked = Physics.Raycast(currentPosition + lookDistance * horizontalAxis * Vector3.right + Vector3.up * 2f, Vector3.down, 12f, EnvironmentLayer);
+        var forwardBlocked = Physics.Raycast(currentPosition + lookDistance * verticalAxis * Vector3.forward + Vector3.up * 2f, Vector3.down, 12f, EnvironmentLayer);
         
         //Try strafing if only one direction is blocked
         if (!forwardBlocked && leftBlocked)
@@ -148,12 +148,12 @@ public class DriverAi : IAiMode
         if (targetTransform == null)
             return Vector3.up;
         
-        var d_currentPosition = aiPlayerTransform.position;
-        var crushDirection = (d_currentPosition - targetTransform.position).normalized * 3f;
+        var currentPosition = aiPlayerTransform.position;
+        var crushDirection = (currentPosition - targetTransform.position).normalized * 3f;
         var closestPointBehindTheCar = targetTransform.position - targetTransform.forward + Vector3.Project(crushDirection, targetTransform.forward);
-        var distance = Vector3.Distance(closestPointBehindTheCar, d_currentPosition);
-        var direction = (closestPointBehindTheCar - d_currentPosition).normalized;
-        Debug.DrawLine(d_currentPosition, closestPointBehindTheCar, Color.red);
+        var distance = Vector3.Distance(closestPointBehindTheCar, currentPosition);
+        var direction = (closestPointBehindTheCar - currentPosition).normalized;
+        Debug.DrawLine(currentPosition, closestPointBehindTheCar, Color.red);
         
         if (distance < 3.5f)
         {
@@ -174,10 +174,10 @@ public class DriverAi : IAiMode
             return Vector3.up;
         
         var cratePosition = crate.position;
-        var d_currentPosition = aiPlayerTransform.position;
-        var distance = Vector3.Distance(cratePosition, d_currentPosition);
-        var direction = (cratePosition - d_currentPosition).normalized;
-        Debug.DrawLine(d_currentPosition, cratePosition, Color.red);
+        var currentPosition = aiPlayerTransform.position;
+        var distance = Vector3.Distance(cratePosition, currentPosition);
+        var direction = (cratePosition - currentPosition).normalized;
+        Debug.DrawLine(currentPosition, cratePosition, Color.red);
         
         if (distance < 2.5f)
         {

@@ -140,9 +140,9 @@ public class DriverCharacterController : BaseCharacterController {
                 throw new ArgumentOutOfRangeException();
         }
 
-        int num = 0;
+        int punchedCount = 0;
         foreach (Collider punchedObject in punchColliders) {
-            if (num >= _objectsBeingPunched.Length) {
+            if (punchedCount >= _objectsBeingPunched.Length) {
                 break;
             }
 
@@ -150,9 +150,9 @@ public class DriverCharacterController : BaseCharacterController {
                 continue;
             }
             
-            _objectsBeingPunched[num] = punchedObject.attachedRigidbody;
-            _objectsBeingPunched[num].GetComponent<IObjectInteraction>()?.Punched(_objectsBeingPunched[num], transform.forward, transform.position + transform.up * 1.5f + transform.forward, PunchPower, PunchUpPower, _playerProxy.Player);
-            num++;
+            _objectsBeingPunched[punchedCount] = punchedObject.attachedRigidbody;
+            _objectsBeingPunched[punchedCount].GetComponent<IObjectInteraction>()?.Punched(_objectsBeingPunched[punchedCount], transform.forward, transform.position + transform.up * 1.5f + transform.forward, PunchPower, PunchUpPower, _playerProxy.Player);
+            punchedCount++;
             
         }
 

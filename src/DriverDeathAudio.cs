@@ -9,8 +9,7 @@ public class DriverDeathAudio : MonoBehaviour
     {
         _audioSource = GetComponent<AudioSource>();
 
-        float pitch = _audioSource.pitch;
-        _audioSource.pitch = pitch + Random.Range(-randomPitchRange, randomPitchRange);
+        _audioSource.pitch = _audioSource.pitch + Random.Range(-randomPitchRange, randomPitchRange);
         
         _audioSource.Play();
     }

@@ -103,7 +103,7 @@ public class ExplosiveBarrelSystem : Singleton<ExplosiveBarrelSystem>, IGameSyst
         }
         _barrel.isExplodingHistory.AddValue(true);
         Vector3 explosionPos = _barrel.transform.position;
-        Collider[] colliders = Physics.OverlapSphere(explosionPos, _barrel.explosionRadius, (int)_barrel.LayersAffectedByExplosion);
+        Collider[] colliders = Physics.OverlapSphere(explosionPos, _barrel.explosionRadius, _barrel.LayersAffectedByExplosion);
         foreach (Collider hit in colliders)
         {
             Rigidbody rb = hit.attachedRigidbody;
@@ -137,10 +137,10 @@ public class ExplosiveBarrelSystem : Singleton<ExplosiveBarrelSystem>, IGameSyst
 
                 if (_barrel.superBarrel && Vector3.Distance(hit.transform.position, _barrel.transform.position) <= _barrel.superDeathRadius)
                 {
-                    VehicleInteraction vehicleIntercat = rb.GetComponent<VehicleInteraction>();
-                    if (vehicleIntercat != null)
+                    VehicleInteraction vehicleInteraction = rb.GetComponent<VehicleInteraction>();
+                    if (vehicleInteraction != null)
                     {
-                        vehicleIntercat.Explode();
+                        vehicleInteraction.Explode();
                     }
                 }
             }

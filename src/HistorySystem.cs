@@ -24,7 +24,7 @@ public class HistorySystem : Singleton<HistorySystem>, IGameSystem
 
     private void ClearHistory()
     {
-        CustomLogger.LogDebug($"Clearing history buffer.");
+        CustomLogger.LogDebug("Clearing history buffer.");
 
         _gameObjectActivity.Clear();
         _history.BufferList.Clear();
@@ -84,8 +84,8 @@ public class HistorySystem : Singleton<HistorySystem>, IGameSystem
         // Add spawned gameobjects to buffer
         while (_history.SpawnedGameObjects.Count > 0)
         {
-            GameObject g = _history.SpawnedGameObjects.Dequeue();
-            _gameObjectActivity.Add(new GameObjectActivityCouple(g, new Rewindable<bool>(false)));
+            GameObject spawnedGameObject = _history.SpawnedGameObjects.Dequeue();
+            _gameObjectActivity.Add(new GameObjectActivityCouple(spawnedGameObject, new Rewindable<bool>(false)));
         }
 
         if (_history.InReplayMode || _history.NeedsRewindForResimulate)

@@ -58,7 +58,7 @@ public class RandomizeScores : ConsoleCommand
             player.TotalTimeAlive = UnityEngine.Random.Range(50, 250);
         }
         
-        return "Player scores randomized.";;
+        return "Player scores randomized.";
     }
 }
 

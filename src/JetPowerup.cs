@@ -66,8 +66,8 @@ public class JetPowerup : Powerup
 
                 if (hit.rigidbody.CompareTag("Person"))
                 {
-                    var obj = hit.rigidbody.GetComponent<IObjectInteraction>();
-                    obj?.Burned(2f);
+                    var objectInteraction = hit.rigidbody.GetComponent<IObjectInteraction>();
+                    objectInteraction?.Burned(2f);
                 }
             }
         }

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Main canvas located in _project_twisted/UI/UX/Canvases/MainCanvas.prefab applies this component at the root as a condition for disabling AspectRationFitter
+/// Main canvas located in _project_twisted/UI/UX/Canvases/MainCanvas.prefab applies this component at the root as a condition for disabling AspectRatioFitter
 /// </summary>
 public class MainCanvasAspectRatioFitter : MonoBehaviour
 {
@@ -20,7 +20,7 @@ public class MainCanvasAspectRatioFitter : MonoBehaviour
     {
         // Check if at our widest our game is at LEAST 16:9. Otherwise it means the aspect ratio aggregators is showing and we
         // want to reset these values.
-        if ((float)Screen.width / Screen.height < 1.7778f) // By reset, we mean disable AspectRationFitter and reset RectTransform
+        if ((float)Screen.width / Screen.height < 1.7778f) // By reset, we mean disable AspectRatioFitter and reset RectTransform
         {
             _aspectRatioFitter.enabled = false;
             _rectTransform.offsetMax = Vector2.zero;

@@ -36,10 +36,8 @@ public class MechFootEffects : MonoBehaviour
 
     public void LeftFootHit()
     {
-        Vector3 dir = transform.forward;
-        
         _smokeEmitParams.position = LeftFoot.position + Vector3.up * .5f;
-        _smokeEmitParams.velocity = dir * 2f;
+        _smokeEmitParams.velocity = transform.forward * 2f;
         _smokeEmitParams.startLifetime = SmokeParticlesLifetime;
         
         _genericParticles.TireSmoke.Emit(_smokeEmitParams, SmokeParticlesPerStep);
@@ -48,10 +46,8 @@ public class MechFootEffects : MonoBehaviour
 
     public void RightFootHit()
     {
-        Vector3 dir = transform.forward;
-        
         _smokeEmitParams.position = RightFoot.position + Vector3.up * .5f;
-        _smokeEmitParams.velocity = dir * 2f;
+        _smokeEmitParams.velocity = transform.forward * 2f;
         _smokeEmitParams.startLifetime = SmokeParticlesLifetime;
         _genericParticles.TireSmoke.Emit(_smokeEmitParams, SmokeParticlesPerStep);
         FootstepAudio.PlayRandomClip();

@@ -91,11 +91,11 @@ public class MechMaterialHandler : MonoBehaviour
         SetCarMeshVisibility(true);
     }
 
-    public void SetCarMeshVisibility(bool inVisibility)
+    public void SetCarMeshVisibility(bool isVisible)
     {
-        foreach (Renderer car in PlayerRenderers)
+        foreach (Renderer renderer in PlayerRenderers)
         {
-            car.enabled = inVisibility;
+            renderer.enabled = isVisible;
         }
     }
 

@@ -6,14 +6,12 @@ public class OriginPosition
 	/// </summary>
 	public static Vector3 OriginCenterToOriginLowerLeft(Vector3 point, int screenWidth, int screenHeight)
 	{
-		Vector3 newPoint = new Vector3(point.x + (screenWidth * 0.5f), point.y + (screenHeight * 0.5f), point.z);
-		return newPoint;
+		return new Vector3(point.x + (screenWidth * 0.5f), point.y + (screenHeight * 0.5f), point.z);
 	}
 
 	public static Vector2 OriginCenterToOriginLowerLeft(Vector2 point, int screenWidth, int screenHeight)
 	{
-		Vector2 newPoint = new Vector2(point.x + (screenWidth * 0.5f), point.y + (screenHeight * 0.5f));
-		return newPoint;
+		return new Vector2(point.x + (screenWidth * 0.5f), point.y + (screenHeight * 0.5f));
 	}
 
 	/// <summary>
@@ -21,13 +19,11 @@ public class OriginPosition
 	/// </summary>
 	public static Vector3 OriginLowerLeftToOriginCenter(Vector3 point, int screenWidth, int screenHeight)
 	{
-		Vector3 newPoint = new Vector3(point.x - (screenWidth * 0.5f), point.y - (screenHeight * 0.5f), point.z);
-		return newPoint;
+		return new Vector3(point.x - (screenWidth * 0.5f), point.y - (screenHeight * 0.5f), point.z);
 	}
 
 	public static Vector2 OriginLowerLeftToOriginCenter(Vector2 point, int screenWidth, int screenHeight)
 	{
-		Vector2 newPoint = new Vector2(point.x - (screenWidth * 0.5f), point.y - (screenHeight * 0.5f));
-		return newPoint;
+		return new Vector2(point.x - (screenWidth * 0.5f), point.y - (screenHeight * 0.5f));
 	}
 }

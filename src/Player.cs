@@ -95,8 +95,6 @@ public class Player
         // Max hits in a match is dependent on game length and could be anywhere from 40-120, so this is the multiplier
         // Max time alive in a match is also dependent on legnth, let's say an average of 12,000 for this too
         // Try to make the score be mostly determined on wins, then kills, and then catapult kills
-        var score = Wins * 100 + Kills * 20 + CatapultKills * 20 + Hits + UnityEngine.Mathf.RoundToInt(TotalTimeAlive * 0.1f);
-
-        return score;
+        return Wins * 100 + Kills * 20 + CatapultKills * 20 + Hits + UnityEngine.Mathf.RoundToInt(TotalTimeAlive * 0.1f);
     }
 }

@@ -54,7 +54,7 @@ public class PlayerTagMenuUI : MonoBehaviour
 	// Stores the PlayerTagButtons for each menu option on display
 	private List<IPlayerTagButton> _playerTagButtons;
 
-	// Stores the text elements from TMPPro library for easy manipulation due to limited selection.
+	// Stores the text elements from TMPro library for easy manipulation due to limited selection.
 	private List<TextMeshProUGUI> _keypadButtonText;
 
 	// store the image element component of the button
@@ -98,7 +98,7 @@ public class PlayerTagMenuUI : MonoBehaviour
 				// store click functions ie. change selection text is the char pad
 				_playerTagButtons.Add(new PlayerTagCharButton(entryTextCharList.CharElement[0].charSet[charListIndex], entryFieldText));
 
-				// add the TMPPro text component of the char pad buttons
+				// add the TMPro text component of the char pad buttons
 				// this Row1 is how they are layered in the hierachy
 				_keypadButtonText.Add(transform.Find($"Content/CustomPlayerTagMenu/Row1/KeypadEntryButton{charListIndex + 1}/SignPanel/Text").GetComponent<TextMeshProUGUI>());
 				// update the text property to include the correct char
@@ -356,7 +356,7 @@ public class PlayerTagMenuUI : MonoBehaviour
 		}
 	}
 
-	public void TagMenuDeleteCharactor()
+	public void TagMenuDeleteCharacter()
 	{
 		// pops the last char of the string if not empty
 		if (entryFieldText.text.Length > 0)

@@ -15,10 +15,9 @@ public class RewiredBehavior : ControllerBehavior
     public RewiredBehavior(int playerNumber)
     {
         PlayerNumber = (playerNumber + 1).ToString();
-        var playerID = playerNumber;
 
-        Player = ReInput.players.GetPlayer(playerID);
-        ControllerNumber = playerID;
+        Player = ReInput.players.GetPlayer(playerNumber);
+        ControllerNumber = playerNumber;
     
         _inputMap = MonoSingleton<InputSingletonComponent>.Instance.InputMaps[ControllerNumber] as ControllerInputMap;
 
@@ -38,94 +37,94 @@ public class RewiredBehavior : ControllerBehavior
             switch (input)
             {
                 case GenericInput.MenuUp:
-                    value = Player.GetButton(75);
+                    value = Player.GetButton(RewiredConsts.Action.MENU_UP);
                     break;
                 case GenericInput.MenuDown:
-                    value = Player.GetButton(76);
+                    value = Player.GetButton(RewiredConsts.Action.MENU_DOWN);
                     break;
                 case GenericInput.MenuRight:
-                    value = Player.GetButton(78);
+                    value = Player.GetButton(RewiredConsts.Action.MENU_RIGHT);
                     break;
                 case GenericInput.MenuLeft:
-                    value = Player.GetButton(77);
+                    value = Player.GetButton(RewiredConsts.Action.MENU_LEFT);
                     break;
                 case GenericInput.Select:
-                    value = Player.GetButton(72);
+                    value = Player.GetButton(RewiredConsts.Action.SELECT);
                     break;
                 case GenericInput.Confirm:
-                    value = Player.GetButton(90);
+                    value = Player.GetButton(RewiredConsts.Action.CONFIRM);
                     break;
                 case GenericInput.Start:
-                    value = Player.GetButton(71);
+                    value = Player.GetButton(RewiredConsts.Action.START);
                     break;
                 case GenericInput.Pause:
-                    value = Player.GetButton(93);
+                    value = Player.GetButton(RewiredConsts.Action.PAUSE);
                     break;
                 case GenericInput.Back:
-                    value = Player.GetButton(88);
+                    value = Player.GetButton(RewiredConsts.Action.BACK);
                     break;
                 case GenericInput.MoveVertical:
-                    value = Player.GetButton(58);
+                    value = Player.GetButton(RewiredConsts.Action.MOVE_VERTICAL);
                     break;
                 case GenericInput.MoveHorizontal:
-                    value = Player.GetButton(85);
+                    value = Player.GetButton(RewiredConsts.Action.MOVE_HORIZONTAL);
                     break;
                 case GenericInput.Gas:
-                    value = Player.GetButton(86);
+                    value = Player.GetButton(RewiredConsts.Action.GAS);
                     break;
                 case GenericInput.Reverse:
-                    value = Player.GetButton(60);
+                    value = Player.GetButton(RewiredConsts.Action.REVERSE);
                     break;
                 case GenericInput.Brakes:
-                    value = Player.GetButton(61);
+                    value = Player.GetButton(RewiredConsts.Action.BRAKES);
                     break;
                 case GenericInput.Handbrake:
-                    value = Player.GetButton(87);
+                    value = Player.GetButton(RewiredConsts.Action.HANDBRAKE);
                     break;
                 case GenericInput.Powerup:
-                    value = Player.GetButton(81);
+                    value = Player.GetButton(RewiredConsts.Action.POWERUP);
                     break;
                 case GenericInput.Dismount:
-                    value = Player.GetButton(82);
+                    value = Player.GetButton(RewiredConsts.Action.DISMOUNT);
                     break;
                 case GenericInput.HydraulicsVertical:
-                    value = Player.GetButton(62);
+                    value = Player.GetButton(RewiredConsts.Action.HYDRAULICS_VERTICAL);
                     break;
                 case GenericInput.HydraulicsHorizontal:
-                    value = Player.GetButton(63);
+                    value = Player.GetButton(RewiredConsts.Action.HYDRAULICS_HORIZONTAL);
                     break;
                 case GenericInput.RunVertical:
-                    value = Player.GetButton(64);
+                    value = Player.GetButton(RewiredConsts.Action.RUN_VERTICAL);
                     break;
                 case GenericInput.RunHorizontal:
-                    value = Player.GetButton(65);
+                    value = Player.GetButton(RewiredConsts.Action.RUN_HORIZONTAL);
                     break;
                 case GenericInput.Jump:
-                    value = Player.GetButton(66);
+                    value = Player.GetButton(RewiredConsts.Action.JUMP);
                     break;
                 case GenericInput.Punch:
-                    value = Player.GetButton(67);
+                    value = Player.GetButton(RewiredConsts.Action.PUNCH);
                     break;
                 case GenericInput.Mount:
-                    value = Player.GetButton(68);
+                    value = Player.GetButton(RewiredConsts.Action.MOUNT);
                     break;
                 case GenericInput.Flip:
-                    value = Player.GetButton(69);
+                    value = Player.GetButton(RewiredConsts.Action.FLIP);
                     break;
                 case GenericInput.Flail:
-                    value = Player.GetButton(70);
+                    value = Player.GetButton(RewiredConsts.Action.FLAIL);
                     break;
                 case GenericInput.CatapultVertical:
-                    value = Player.GetButton(73);
+                    value = Player.GetButton(RewiredConsts.Action.CATAPULT_VERTICAL);
                     break;
                 case GenericInput.CatapultHorizontal:
-                    value = Player.GetButton(74);
+                    value = Player.GetButton(RewiredConsts.Action.CATAPULT_HORIZONTAL);
                     break;
                 case GenericInput.CatapultFire:
-                    value = Player.GetButton(89);
+                    value = Player.GetButton(RewiredConsts.Action.CATAPULT_FIRE);
                     break;
                 case GenericInput.Taunt1:
-                    value = Player.GetButton(94);
+                    value = Player.GetButton(RewiredConsts.Action.TAUNT1);
                     break;
                 default:
                     Debug.LogError($"Unrecognized action type '{action}' was requested");
@@ -154,94 +153,94 @@ public class RewiredBehavior : ControllerBehavior
             switch (input)
             {
                 case GenericInput.MenuUp:
-                    value = Player.GetButtonRepeating(75);
+                    value = Player.GetButtonRepeating(RewiredConsts.Action.MENU_UP);
                     break;
                 case GenericInput.MenuDown:
-                    value = Player.GetButtonRepeating(76);
+                    value = Player.GetButtonRepeating(RewiredConsts.Action.MENU_DOWN);
                     break;
                 case GenericInput.MenuRight:
-                    value = Player.GetButtonRepeating(78);
+                    value = Player.GetButtonRepeating(RewiredConsts.Action.MENU_RIGHT);
                     break;
                 case GenericInput.MenuLeft:
-                    value = Player.GetButtonRepeating(77);
+                    value = Player.GetButtonRepeating(RewiredConsts.Action.MENU_LEFT);
                     break;
                 case GenericInput.Select:
-                    value = Player.GetButtonRepeating(72);
+                    value = Player.GetButtonRepeating(RewiredConsts.Action.SELECT);
                     break;
                 case GenericInput.Confirm:
-                    value = Player.GetButtonRepeating(90);
+                    value = Player.GetButtonRepeating(RewiredConsts.Action.CONFIRM);
                     break;
                 case GenericInput.Start:
-                    value = Player.GetButtonRepeating(71);
+                    value = Player.GetButtonRepeating(RewiredConsts.Action.START);
                     break;
                 case GenericInput.Pause:
-                    value = Player.GetButtonRepeating(93);
+                    value = Player.GetButtonRepeating(RewiredConsts.Action.PAUSE);
                     break;
                 case GenericInput.Back:
-                    value = Player.GetButtonRepeating(88);
+                    value = Player.GetButtonRepeating(RewiredConsts.Action.BACK);
                     break;
                 case GenericInput.MoveVertical:
-                    value = Player.GetButtonRepeating(58);
+                    value = Player.GetButtonRepeating(RewiredConsts.Action.MOVE_VERTICAL);
                     break;
                 case GenericInput.MoveHorizontal:
-                    value = Player.GetButtonRepeating(85);
+                    value = Player.GetButtonRepeating(RewiredConsts.Action.MOVE_HORIZONTAL);
                     break;
                 case GenericInput.Gas:
-                    value = Player.GetButtonRepeating(86);
+                    value = Player.GetButtonRepeating(RewiredConsts.Action.GAS);
                     break;
                 case GenericInput.Reverse:
-                    value = Player.GetButtonRepeating(60);
+                    value = Player.GetButtonRepeating(RewiredConsts.Action.REVERSE);
                     break;
                 case GenericInput.Brakes:
-                    value = Player.GetButtonRepeating(61);
+                    value = Player.GetButtonRepeating(RewiredConsts.Action.BRAKES);
                     break;
                 case GenericInput.Handbrake:
-                    value = Player.GetButtonRepeating(87);
+                    value = Player.GetButtonRepeating(RewiredConsts.Action.HANDBRAKE);
                     break;
                 case GenericInput.Powerup:
-                    value = Player.GetButtonRepeating(81);
+                    value = Player.GetButtonRepeating(RewiredConsts.Action.POWERUP);
                     break;
                 case GenericInput.Dismount:
-                    value = Player.GetButtonRepeating(82);
+                    value = Player.GetButtonRepeating(RewiredConsts.Action.DISMOUNT);
                     break;
                 case GenericInput.HydraulicsVertical:
-                    value = Player.GetButtonRepeating(62);
+                    value = Player.GetButtonRepeating(RewiredConsts.Action.HYDRAULICS_VERTICAL);
                     break;
                 case GenericInput.HydraulicsHorizontal:
-                    value = Player.GetButtonRepeating(63);
+                    value = Player.GetButtonRepeating(RewiredConsts.Action.HYDRAULICS_HORIZONTAL);
                     break;
                 case GenericInput.RunVertical:
-                    value = Player.GetButtonRepeating(64);
+                    value = Player.GetButtonRepeating(RewiredConsts.Action.RUN_VERTICAL);
                     break;
                 case GenericInput.RunHorizontal:
-                    value = Player.GetButtonRepeating(65);
+                    value = Player.GetButtonRepeating(RewiredConsts.Action.RUN_HORIZONTAL);
                     break;
                 case GenericInput.Jump:
-                    value = Player.GetButtonRepeating(66);
+                    value = Player.GetButtonRepeating(RewiredConsts.Action.JUMP);
                     break;
                 case GenericInput.Punch:
-                    value = Player.GetButtonRepeating(67);
+                    value = Player.GetButtonRepeating(RewiredConsts.Action.PUNCH);
                     break;
                 case GenericInput.Mount:
-                    value = Player.GetButtonRepeating(68);
+                    value = Player.GetButtonRepeating(RewiredConsts.Action.MOUNT);
                     break;
                 case GenericInput.Flip:
-                    value = Player.GetButtonRepeating(69);
+                    value = Player.GetButtonRepeating(RewiredConsts.Action.FLIP);
                     break;
                 case GenericInput.Flail:
-                    value = Player.GetButtonRepeating(70);
+                    value = Player.GetButtonRepeating(RewiredConsts.Action.FLAIL);
                     break;
                 case GenericInput.CatapultVertical:
-                    value = Player.GetButtonRepeating(73);
+                    value = Player.GetButtonRepeating(RewiredConsts.Action.CATAPULT_VERTICAL);
                     break;
                 case GenericInput.CatapultHorizontal:
-                    value = Player.GetButtonRepeating(74);
+                    value = Player.GetButtonRepeating(RewiredConsts.Action.CATAPULT_HORIZONTAL);
                     break;
                 case GenericInput.CatapultFire:
-                    value = Player.GetButtonRepeating(89);
+                    value = Player.GetButtonRepeating(RewiredConsts.Action.CATAPULT_FIRE);
                     break;
                 case GenericInput.Taunt1:
-                    value = Player.GetButtonRepeating(94);
+                    value = Player.GetButtonRepeating(RewiredConsts.Action.TAUNT1);
                     break;
                 default:
                     Debug.LogError($"Unrecognized action type '{action}' was requested");
@@ -270,94 +269,94 @@ public class RewiredBehavior : ControllerBehavior
             switch (input)
             {
                 case GenericInput.MenuUp:
-                    value = Player.GetButtonUp(75);
+                    value = Player.GetButtonUp(RewiredConsts.Action.MENU_UP);
                     break;
                 case GenericInput.MenuDown:
-                    value = Player.GetButtonUp(76);
+                    value = Player.GetButtonUp(RewiredConsts.Action.MENU_DOWN);
                     break;
                 case GenericInput.MenuRight:
-                    value = Player.GetButtonUp(78);
+                    value = Player.GetButtonUp(RewiredConsts.Action.MENU_RIGHT);
                     break;
                 case GenericInput.MenuLeft:
-                    value = Player.GetButtonUp(77);
+                    value = Player.GetButtonUp(RewiredConsts.Action.MENU_LEFT);
                     break;
                 case GenericInput.Select:
-                    value = Player.GetButtonUp(72);
+                    value = Player.GetButtonUp(RewiredConsts.Action.SELECT);
                     break;
                 case GenericInput.Confirm:
-                    value = Player.GetButtonUp(90);
+                    value = Player.GetButtonUp(RewiredConsts.Action.CONFIRM);
                     break;
                 case GenericInput.Start:
-                    value = Player.GetButtonUp(71);
+                    value = Player.GetButtonUp(RewiredConsts.Action.START);
                     break;
                 case GenericInput.Pause:
-                    value = Player.GetButtonUp(93);
+                    value = Player.GetButtonUp(RewiredConsts.Action.PAUSE);
                     break;
                 case GenericInput.Back:
-                    value = Player.GetButtonUp(88);
+                    value = Player.GetButtonUp(RewiredConsts.Action.BACK);
                     break;
                 case GenericInput.MoveVertical:
-                    value = Player.GetButtonUp(58);
+                    value = Player.GetButtonUp(RewiredConsts.Action.MOVE_VERTICAL);
                     break;
                 case GenericInput.MoveHorizontal:
-                    value = Player.GetButtonUp(85);
+                    value = Player.GetButtonUp(RewiredConsts.Action.MOVE_HORIZONTAL);
                     break;
                 case GenericInput.Gas:
-                    value = Player.GetButtonUp(86);
+                    value = Player.GetButtonUp(RewiredConsts.Action.GAS);
                     break;
                 case GenericInput.Reverse:
-                    value = Player.GetButtonUp(60);
+                    value = Player.GetButtonUp(RewiredConsts.Action.REVERSE);
                     break;
                 case GenericInput.Brakes:
-                    value = Player.GetButtonUp(61);
+                    value = Player.GetButtonUp(RewiredConsts.Action.BRAKES);
                     break;
                 case GenericInput.Handbrake:
-                    value = Player.GetButtonUp(87);
+                    value = Player.GetButtonUp(RewiredConsts.Action.HANDBRAKE);
                     break;
                 case GenericInput.Powerup:
-                    value = Player.GetButtonUp(81);
+                    value = Player.GetButtonUp(RewiredConsts.Action.POWERUP);
                     break;
                 case GenericInput.Dismount:
-                    value = Player.GetButtonUp(82);
+                    value = Player.GetButtonUp(RewiredConsts.Action.DISMOUNT);
                     break;
                 case GenericInput.HydraulicsVertical:
-                    value = Player.GetButtonUp(62);
+                    value = Player.GetButtonUp(RewiredConsts.Action.HYDRAULICS_VERTICAL);
                     break;
                 case GenericInput.HydraulicsHorizontal:
-                    value = Player.GetButtonUp(63);
+                    value = Player.GetButtonUp(RewiredConsts.Action.HYDRAULICS_HORIZONTAL);
                     break;
                 case GenericInput.RunVertical:
-                    value = Player.GetButtonUp(64);
+                    value = Player.GetButtonUp(RewiredConsts.Action.RUN_VERTICAL);
                     break;
                 case GenericInput.RunHorizontal:
-                    value = Player.GetButtonUp(65);
+                    value = Player.GetButtonUp(RewiredConsts.Action.RUN_HORIZONTAL);
                     break;
                 case GenericInput.Jump:
-                    value = Player.GetButtonUp(66);
+                    value = Player.GetButtonUp(RewiredConsts.Action.JUMP);
                     break;
                 case GenericInput.Punch:
-                    value = Player.GetButtonUp(67);
+                    value = Player.GetButtonUp(RewiredConsts.Action.PUNCH);
                     break;
                 case GenericInput.Mount:
-                    value = Player.GetButtonUp(68);
+                    value = Player.GetButtonUp(RewiredConsts.Action.MOUNT);
                     break;
                 case GenericInput.Flip:
-                    value = Player.GetButtonUp(69);
+                    value = Player.GetButtonUp(RewiredConsts.Action.FLIP);
                     break;
                 case GenericInput.Flail:
-                    value = Player.GetButtonUp(70);
+                    value = Player.GetButtonUp(RewiredConsts.Action.FLAIL);
                     break;
                 case GenericInput.CatapultVertical:
-                    value = Player.GetButtonUp(73);
+                    value = Player.GetButtonUp(RewiredConsts.Action.CATAPULT_VERTICAL);
                     break;
                 case GenericInput.CatapultHorizontal:
-                    value = Player.GetButtonUp(74);
+                    value = Player.GetButtonUp(RewiredConsts.Action.CATAPULT_HORIZONTAL);
                     break;
                 case GenericInput.CatapultFire:
-                    value = Player.GetButtonUp(89);
+                    value = Player.GetButtonUp(RewiredConsts.Action.CATAPULT_FIRE);
                     break;
                 case GenericInput.Taunt1:
-                    value = Player.GetButtonUp(94);
+                    value = Player.GetButtonUp(RewiredConsts.Action.TAUNT1);
                     break;
                 default:
                     Debug.LogError($"Unrecognized action type '{action}' was requested");
@@ -386,100 +385,100 @@ public class RewiredBehavior : ControllerBehavior
             switch (input)
             {
                 case GenericInput.MenuUp:
-                    value = Player.GetButtonDown(75);
+                    value = Player.GetButtonDown(RewiredConsts.Action.MENU_UP);
                     break;
                 case GenericInput.MenuDown:
-                    value = Player.GetButtonDown(76);
+                    value = Player.GetButtonDown(RewiredConsts.Action.MENU_DOWN);
                     break;
                 case GenericInput.MenuRight:
-                    value = Player.GetButtonDown(78);
+                    value = Player.GetButtonDown(RewiredConsts.Action.MENU_RIGHT);
                     break;
                 case GenericInput.MenuLeft:
-                    value = Player.GetButtonDown(77);
+                    value = Player.GetButtonDown(RewiredConsts.Action.MENU_LEFT);
                     break;
                 case GenericInput.Select:
-                    value = Player.GetButtonDown(72);
+                    value = Player.GetButtonDown(RewiredConsts.Action.SELECT);
                     break;
                 case GenericInput.Confirm:
-                    value = Player.GetButtonDown(90);
+                    value = Player.GetButtonDown(RewiredConsts.Action.CONFIRM);
                     break;
                 case GenericInput.Start:
-                    value = Player.GetButtonDown(71);
+                    value = Player.GetButtonDown(RewiredConsts.Action.START);
                     break;
                 case GenericInput.Pause:
-                    value = Player.GetButtonDown(93);
+                    value = Player.GetButtonDown(RewiredConsts.Action.PAUSE);
                     break;
                 case GenericInput.Back:
-                    value = Player.GetButtonDown(88);
+                    value = Player.GetButtonDown(RewiredConsts.Action.BACK);
                     break;
                 case GenericInput.MoveVertical:
-                    value = Player.GetButtonDown(58);
+                    value = Player.GetButtonDown(RewiredConsts.Action.MOVE_VERTICAL);
                     break;
                 case GenericInput.MoveHorizontal:
-                    value = Player.GetButtonDown(85);
+                    value = Player.GetButtonDown(RewiredConsts.Action.MOVE_HORIZONTAL);
                     break;
                 case GenericInput.Gas:
-                    value = Player.GetButtonDown(86);
+                    value = Player.GetButtonDown(RewiredConsts.Action.GAS);
                     break;
                 case GenericInput.Reverse:
-                    value = Player.GetButtonDown(60);
+                    value = Player.GetButtonDown(RewiredConsts.Action.REVERSE);
                     break;
                 case GenericInput.Brakes:
-                    value = Player.GetButtonDown(61);
+                    value = Player.GetButtonDown(RewiredConsts.Action.BRAKES);
                     break;
                 case GenericInput.Handbrake:
-                    value = Player.GetButtonDown(87);
+                    value = Player.GetButtonDown(RewiredConsts.Action.HANDBRAKE);
                     break;
                 case GenericInput.Powerup:
-                    value = Player.GetButtonDown(81);
+                    value = Player.GetButtonDown(RewiredConsts.Action.POWERUP);
                     break;
                 case GenericInput.Dismount:
-                    value = Player.GetButtonDown(82);
+                    value = Player.GetButtonDown(RewiredConsts.Action.DISMOUNT);
                     break;
                 case GenericInput.HydraulicsVertical:
-                    value = Player.GetButtonDown(62);
+                    value = Player.GetButtonDown(RewiredConsts.Action.HYDRAULICS_VERTICAL);
                     break;
                 case GenericInput.HydraulicsHorizontal:
-                    value = Player.GetButtonDown(63);
+                    value = Player.GetButtonDown(RewiredConsts.Action.HYDRAULICS_HORIZONTAL);
                     break;
                 case GenericInput.RunVertical:
-                    value = Player.GetButtonDown(64);
+                    value = Player.GetButtonDown(RewiredConsts.Action.RUN_VERTICAL);
                     break;
                 case GenericInput.RunHorizontal:
-                    value = Player.GetButtonDown(65);
+                    value = Player.GetButtonDown(RewiredConsts.Action.RUN_HORIZONTAL);
                     break;
                 case GenericInput.Jump:
-                    value = Player.GetButtonDown(66);
+                    value = Player.GetButtonDown(RewiredConsts.Action.JUMP);
                     break;
                 case GenericInput.Punch:
-                    value = Player.GetButtonDown(67);
+                    value = Player.GetButtonDown(RewiredConsts.Action.PUNCH);
                     break;
                 case GenericInput.Mount:
-                    value = Player.GetButtonDown(68);
+                    value = Player.GetButtonDown(RewiredConsts.Action.MOUNT);
                     break;
                 case GenericInput.Flip:
-                    value = Player.GetButtonDown(69);
+                    value = Player.GetButtonDown(RewiredConsts.Action.FLIP);
                     break;
                 case GenericInput.Flail:
-                    value = Player.GetButtonDown(70);
+                    value = Player.GetButtonDown(RewiredConsts.Action.FLAIL);
                     break;
                 case GenericInput.CatapultVertical:
-                    value = Player.GetButtonDown(73);
+                    value = Player.GetButtonDown(RewiredConsts.Action.CATAPULT_VERTICAL);
                     break;
                 case GenericInput.CatapultHorizontal:
-                    value = Player.GetButtonDown(74);
+                    value = Player.GetButtonDown(RewiredConsts.Action.CATAPULT_HORIZONTAL);
                     break;
                 case GenericInput.CatapultFire:
-                    value = Player.GetButtonDown(89);
+                    value = Player.GetButtonDown(RewiredConsts.Action.CATAPULT_FIRE);
                     break;
                 case GenericInput.AddCpu:
-                    value = Player.GetButtonDown(91);
+                    value = Player.GetButtonDown(RewiredConsts.Action.ADD_CPU);
                     break;
                 case GenericInput.RemoveCpu:
-                    value = Player.GetButtonDown(92);
+                    value = Player.GetButtonDown(RewiredConsts.Action.REMOVE_CPU);
                     break;
                 case GenericInput.Taunt1:
-                    value = Player.GetButtonDown(94);
+                    value = Player.GetButtonDown(RewiredConsts.Action.TAUNT1);
                     break;
                 default:
                     Debug.LogError($"Unrecognized action type '{action}' was requested");
@@ -508,100 +507,100 @@ public class RewiredBehavior : ControllerBehavior
             switch (input)
             {
                 case GenericInput.MenuUp:
-                    value = Player.GetButton(75) ? 1 : 0;
+                    value = Player.GetButton(RewiredConsts.Action.MENU_UP) ? 1 : 0;
                     break;
                 case GenericInput.MenuDown:
-                    value = Player.GetButton(76) ? 1 : 0;
+                    value = Player.GetButton(RewiredConsts.Action.MENU_DOWN) ? 1 : 0;
                     break;
                 case GenericInput.MenuRight:
-                    value = Player.GetButton(78) ? 1 : 0;
+                    value = Player.GetButton(RewiredConsts.Action.MENU_RIGHT) ? 1 : 0;
                     break;
                 case GenericInput.MenuLeft:
-                    value = Player.GetButton(77) ? 1 : 0;
+                    value = Player.GetButton(RewiredConsts.Action.MENU_LEFT) ? 1 : 0;
                     break;
                 case GenericInput.AddCpu:
-                    value = Player.GetButton(91) ? 1 : 0;
+                    value = Player.GetButton(RewiredConsts.Action.ADD_CPU) ? 1 : 0;
                     break;
                 case GenericInput.RemoveCpu:
-                    value = Player.GetButton(92) ? 1 : 0;
+                    value = Player.GetButton(RewiredConsts.Action.REMOVE_CPU) ? 1 : 0;
                     break;
                 case GenericInput.Select:
-                    value = Player.GetButton(72) ? 1 : 0;
+                    value = Player.GetButton(RewiredConsts.Action.SELECT) ? 1 : 0;
                     break;
                 case GenericInput.Confirm:
-                    value = Player.GetButton(90) ? 1 : 0;
+                    value = Player.GetButton(RewiredConsts.Action.CONFIRM) ? 1 : 0;
                     break;
                 case GenericInput.Start:
-                    value = Player.GetButton(71) ? 1 : 0;
+                    value = Player.GetButton(RewiredConsts.Action.START) ? 1 : 0;
                     break;
                 case GenericInput.Pause:
-                    value = Player.GetButton(93) ? 1 : 0;
+                    value = Player.GetButton(RewiredConsts.Action.PAUSE) ? 1 : 0;
                     break;
                 case GenericInput.Back:
-                    value = Player.GetButton(88) ? 1 : 0;
+                    value = Player.GetButton(RewiredConsts.Action.BACK) ? 1 : 0;
                     break;
                 case GenericInput.MoveVertical:
-                    value = Player.GetAxis(58);
+                    value = Player.GetAxis(RewiredConsts.Action.MOVE_VERTICAL);
                     break;
                 case GenericInput.MoveHorizontal:
-                    value = Player.GetAxis(85);
+                    value = Player.GetAxis(RewiredConsts.Action.MOVE_HORIZONTAL);
                     break;
                 case GenericInput.Gas:
-                    value = Player.GetAxis(86);
+                    value = Player.GetAxis(RewiredConsts.Action.GAS);
                     break;
                 case GenericInput.Reverse:
-                    value = Player.GetAxis(60);
+                    value = Player.GetAxis(RewiredConsts.Action.REVERSE);
                     break;
                 case GenericInput.Brakes:
-                    value = Player.GetAxis(61);
+                    value = Player.GetAxis(RewiredConsts.Action.BRAKES);
                     break;
                 case GenericInput.Handbrake:
-                    value = Player.GetAxis(87);
+                    value = Player.GetAxis(RewiredConsts.Action.HANDBRAKE);
                     break;
                 case GenericInput.Powerup:
-                    value = Player.GetButton(81) ? 1 : 0;
+                    value = Player.GetButton(RewiredConsts.Action.POWERUP) ? 1 : 0;
                     break;
                 case GenericInput.Dismount:
-                    value = Player.GetButton(82) ? 1 : 0;
+                    value = Player.GetButton(RewiredConsts.Action.DISMOUNT) ? 1 : 0;
                     break;
                 case GenericInput.HydraulicsVertical:
-                    value = Player.GetAxis(62);
+                    value = Player.GetAxis(RewiredConsts.Action.HYDRAULICS_VERTICAL);
                     break;
                 case GenericInput.HydraulicsHorizontal:
-                    value = Player.GetAxis(63);
+                    value = Player.GetAxis(RewiredConsts.Action.HYDRAULICS_HORIZONTAL);
                     break;
                 case GenericInput.RunVertical:
-                    value = Player.GetAxis(64);
+                    value = Player.GetAxis(RewiredConsts.Action.RUN_VERTICAL);
                     break;
                 case GenericInput.RunHorizontal:
-                    value = Player.GetAxis(65);
+                    value = Player.GetAxis(RewiredConsts.Action.RUN_HORIZONTAL);
                     break;
                 case GenericInput.Jump:
-                    value = Player.GetButton(66) ? 1 : 0;
+                    value = Player.GetButton(RewiredConsts.Action.JUMP) ? 1 : 0;
                     break;
                 case GenericInput.Punch:
-                    value = Player.GetButton(67) ? 1 : 0;
+                    value = Player.GetButton(RewiredConsts.Action.PUNCH) ? 1 : 0;
                     break;
                 case GenericInput.Mount:
-                    value = Player.GetButton(68) ? 1 : 0;
+                    value = Player.GetButton(RewiredConsts.Action.MOUNT) ? 1 : 0;
                     break;
                 case GenericInput.Flip:
-                    value = Player.GetButton(69) ? 1 : 0;
+                    value = Player.GetButton(RewiredConsts.Action.FLIP) ? 1 : 0;
                     break;
                 case GenericInput.Flail:
-                    value = Player.GetButton(70) ? 1 : 0;
+                    value = Player.GetButton(RewiredConsts.Action.FLAIL) ? 1 : 0;
                     break;
                 case GenericInput.CatapultVertical:
-                    value = Player.GetAxis(73);
+                    value = Player.GetAxis(RewiredConsts.Action.CATAPULT_VERTICAL);
                     break;
                 case GenericInput.CatapultHorizontal:
-                    value = Player.GetAxis(74);
+                    value = Player.GetAxis(RewiredConsts.Action.CATAPULT_HORIZONTAL);
                     break;
                 case GenericInput.CatapultFire:
-                    value = Player.GetButton(89) ? 1 : 0;
+                    value = Player.GetButton(RewiredConsts.Action.CATAPULT_FIRE) ? 1 : 0;
                     break;
                 case GenericInput.Taunt1:
-                    value = Player.GetButton(94) ? 1 : 0;
+                    value = Player.GetButton(RewiredConsts.Action.TAUNT1) ? 1 : 0;
                     break;               
                 default:
                     Debug.LogError($"Unrecognized action type '{action}' was requested");

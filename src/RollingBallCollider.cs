@@ -18,7 +18,6 @@ public class RollingBallCollider : MonoBehaviour
 
     private void Update()
     {
-        var normalizedVelocity = _rigidbody.velocity.normalized;
         var magnitude = _rigidbody.velocity.magnitude;
 
         BallCollider.position = _rigidbody.position + (_downVector + _rigidbody.velocity.normalized * (Mathf.Clamp01(magnitude)));

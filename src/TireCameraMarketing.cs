@@ -113,21 +113,21 @@ public class TireCameraMarketing : MonoBehaviour
         }
 
         // Update skid material
-        foreach (SkidmarkData c in SkidmarkData)
+        foreach (SkidmarkData skidmark in SkidmarkData)
         {
-            if (c.intensity == 0)
+            if (skidmark.intensity == 0)
                 break;
 
-            c.markMaterial.SetPass(0);
-            var xValue = (c.posX * 2 - 1);
-            var yValue = (c.posY * 2 - 1);
+            skidmark.markMaterial.SetPass(0);
+            var xValue = (skidmark.posX * 2 - 1);
+            var yValue = (skidmark.posY * 2 - 1);
 
-            var matrix4x4 = Matrix4x4.TRS(new Vector3(xValue * _orthoSize, yValue * _orthoSize, 1), Quaternion.Euler(0, 180, c.rotation),
-                new Vector3(c.scale, c.scale, c.scale));
+            var matrix4x4 = Matrix4x4.TRS(new Vector3(xValue * _orthoSize, yValue * _orthoSize, 1), Quaternion.Euler(0, 180, skidmark.rotation),
+                new Vector3(skidmark.scale, skidmark.scale, skidmark.scale));
 
             Graphics.DrawMeshNow(mesh, matrix4x4);
 
-            c.intensity = 0;
+            skidmark.intensity = 0;
         }
     }
 }

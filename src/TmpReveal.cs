@@ -7,9 +7,9 @@ public class TmpReveal : MonoBehaviour
 	// Update is called once per frame
 	void Update()
 	{
-		foreach (TextMeshProUGUI i in TmpObject)
+		foreach (TextMeshProUGUI text in TmpObject)
 		{
-			i.maxVisibleCharacters = VisibleCharacters;
+			text.maxVisibleCharacters = VisibleCharacters;
 		}
 	}
 }

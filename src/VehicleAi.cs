@@ -230,11 +230,11 @@ public class VehicleAi : IAiMode
         Sensors.IsWallAhead = Physics.Raycast(pos, movementDirection, out Sensors.DirectlyAheadHitInfo, rayLength, EnvironmentLayer);
         Debug.DrawLine(pos, pos + movementDirection * rayLength, Sensors.IsWallAhead ? Color.green : Color.red);
 
-        var maxedRayThing = Sensors.IsWallAhead ? Mathf.Min(Sensors.DirectlyAheadHitInfo.distance, rayLength) : rayLength;
-        Sensors.FlyingOffTheMapEndCheck = !Physics.Raycast(pos + movementDirection * maxedRayThing, Vector3.down, 32f, EnvironmentLayer);
-        Debug.DrawLine(pos + movementDirection * maxedRayThing, pos + movementDirection * maxedRayThing + Vector3.down * 32f, Sensors.FlyingOffTheMapEndCheck ? Color.white : Color.black);
-        Sensors.FlyingOffTheMapMidCheck = !Physics.Raycast(pos + 0.5f * maxedRayThing * movementDirection, Vector3.down, 32f, EnvironmentLayer);
-        Debug.DrawLine(pos + 0.5f * maxedRayThing * movementDirection, pos + 0.5f * maxedRayThing * movementDirection + Vector3.down * 32f, Sensors.FlyingOffTheMapMidCheck ? Color.white : Color.black);
+        var unblockedRayLength = Sensors.IsWallAhead ? Mathf.Min(Sensors.DirectlyAheadHitInfo.distance, rayLength) : rayLength;
+        Sensors.FlyingOffTheMapEndCheck = !Physics.Raycast(pos + movementDirection * unblockedRayLength, Vector3.down, 32f, EnvironmentLayer);
+        Debug.DrawLine(pos + movementDirection * unblockedRayLength, pos + movementDirection * unblockedRayLength + Vector3.down * 32f, Sensors.FlyingOffTheMapEndCheck ? Color.white : Color.black);
+        Sensors.FlyingOffTheMapMidCheck = !Physics.Raycast(pos + 0.5f * unblockedRayLength * movementDirection, Vector3.down, 32f, EnvironmentLayer);
+        Debug.DrawLine(pos + 0.5f * unblockedRayLength * movementDirection, pos + 0.5f * unblockedRayLength * movementDirection + Vector3.down * 32f, Sensors.FlyingOffTheMapMidCheck ? Color.white : Color.black);
 
 
         Sensors.DropoffAhead = Sensors.IsWallAhead ? false : !Physics.Raycast(pos + carForwardFlutterLeft * wheelRayLength, Vector3.down, 16f, EnvironmentLayer);
@@ -248,8 +248,7 @@ public class VehicleAi : IAiMode
 
     public void AbandonCar(Transform currentCar)
     {
-        var carTransform = currentCar.transform;
-        AiBrain.AvoidCar(carTransform.gameObject);
+        AiBrain.AvoidCar(currentCar.gameObject);
         AiBrain.AiInputBehavior.LeftBumper = AiInputBehavior.FakeKeyState.None;
         AiBrain.AiInputBehavior.BButton = AiInputBehavior.FakeKeyState.Pressed;
     }

@@ -209,7 +209,7 @@ public class PlayerSlot : MonoBehaviour
         else
         if (InputState.GetActionDown(Action.Back))
             if (!string.IsNullOrEmpty(PlayerTagMenu.entryFieldText.text))
-                PlayerTagMenu.TagMenuDeleteCharactor();
+                PlayerTagMenu.TagMenuDeleteCharacter();
             else { PlayerTagMenu.Hide(); ReadyMenu.Show(); SlotState = MenuState.Menu; }
         else
         if (InputState.GetActionDown(Action.Start) || PlayerTagMenu.NewNameAccepted)
