@@ -35,7 +35,7 @@ namespace Norrinex.UI
 		private bool				_arenaHasLoaded;
 		private bool				_controlsScreenUp;
 		private float				_transitionStartTime;
-		private float				_holdingBackButton;
+		private float				_backButtonHeldTime;
 		private Color				_backButtonColor;
 
 		private PlayerSlot[] _playerSlots = new PlayerSlot[MAX_PLAYERS];
@@ -186,23 +186,23 @@ namespace Norrinex.UI
 					{
 						if(inputState.GetAction(Action.Back))
 						{
-							_holdingBackButton += Time.deltaTime;
+							_backButtonHeldTime += Time.deltaTime;
 
-							if(_holdingBackButton > _holdTimeToCancelAdd)
+							if(_backButtonHeldTime > _holdTimeToCancelAdd)
 							{
-								_holdingBackButton = 0f;
+								_backButtonHeldTime = 0f;
 								_playerStateSingleton.Players.Clear();
 								_uiState.AllMenus[typeof(AddPlayersMenu)].Hide(true);
 								Singleton<EventManager>.Instance.Broadcast(new ShowMainMenuEvent());
 								Singleton<EventManager>.Instance.Broadcast(new BackedOutOfAddPlayersMenuEvent());
 							}
-							_backButtonColor.a = Mathf.Clamp01(1f - _holdingBackButton);
+							_backButtonColor.a = Mathf.Clamp01(1f - _backButtonHeldTime);
 							_backButtonIcon.color = _backButtonColor;
 						}
 						else if(inputState.GetActionUp(Action.Back))
 						{
-							_holdingBackButton = 0f;
-							_backButtonColor.a = Mathf.Clamp01(1f - _holdingBackButton);
+							_backButtonHeldTime = 0f;
+							_backButtonColor.a = Mathf.Clamp01(1f - _backButtonHeldTime);
 							_backButtonIcon.color = _backButtonColor;
 						}
 					}
@@ -309,13 +309,13 @@ namespace Norrinex.UI
 
 		private void SetJoinableButton()
 		{
-			bool continueButtonIsSet = false;
+			bool joinButtonIsSet = false;
 			foreach(PlayerSlot playerSlot in _playerSlots)
 			{
-				if(playerSlot.Available  && !continueButtonIsSet)
+				if(playerSlot.Available  && !joinButtonIsSet)
 				{
 					playerSlot.SetJoinableState(true);
-					continueButtonIsSet = true;
+					joinButtonIsSet = true;
 				}
 				else
 				{

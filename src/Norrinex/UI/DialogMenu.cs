@@ -49,8 +49,8 @@ namespace Norrinex.UI
             _negativeText = negativeButtonTransform.Find("Image/Text").GetComponent<TextMeshProUGUI>();
 
             // Setup navigation
-            _menuItems.Add(new List<Selectable>( new List<Selectable> { _positiveButton } ));
-            _menuItems.Add(new List<Selectable>(new List<Selectable> { _negativeButton }));
+            _menuItems.Add(new List<Selectable> { _positiveButton });
+            _menuItems.Add(new List<Selectable> { _negativeButton });
             BuildDefaultNavigation();
 
             // We default the cursor to the negative button
@@ -166,7 +166,7 @@ namespace Norrinex.UI
 
             Hide();
 
-            // Check if the player choosed any of our menu options
+            // Check if the player chose any of our menu options
             if (SelectedButton == _positiveButton)
             {
                 PositiveButtonPressed();

@@ -44,8 +44,7 @@ namespace Norrinex.UI
 
         public virtual void Start()
         {
-            System.Type nameOfMenu = this.GetType();
-            MonoSingleton<UIStateSingletonComponent>.Instance.AllMenus.Add(nameOfMenu, this);
+            MonoSingleton<UIStateSingletonComponent>.Instance.AllMenus.Add(this.GetType(), this);
             _inputState = MonoSingleton<InputSingletonComponent>.Instance;
             _gameState = MonoSingleton<GameStateSingletonComponent>.Instance;
             _localizationSingleton = Singleton<LocalizationSingletonComponent>.Instance;
@@ -108,7 +107,7 @@ namespace Norrinex.UI
                 Singleton<EventManager>.Instance.Broadcast(new ResumeTimeEvent());
             }
         }
-        // Instantiates items and puts then in the array of items 
+        // Instantiates items and puts them in the array of items 
         // Returns the selectable component in the prefab
         protected Selectable InstantiateMenuControl(Transform prefab, Transform parent, string label = "",
             List<RuntimePlatform> disabledPlatforms = null, int column = 0, float maxSignTilt = DEFAULT_SIGN_TILT)
@@ -136,25 +135,25 @@ namespace Norrinex.UI
                 image.rotation = Quaternion.Euler(Vector3.forward * UnityEngine.Random.Range(-maxSignTilt, maxSignTilt));
             }
 
-            Selectable component = instance.GetComponent<Selectable>();
+            Selectable selectable = instance.GetComponent<Selectable>();
             try
             {
-                _menuItems[column].Add(component);
+                _menuItems[column].Add(selectable);
             }
             catch (System.ArgumentOutOfRangeException)
             {
                 _menuItems.Add(new List<Selectable>());
-                _menuItems[column].Add(component);
+                _menuItems[column].Add(selectable);
             }
 
             if (label == "")
             {
-                return component;
+                return selectable;
             }
             instance.Find("Image/Text").GetComponent<TextMeshProUGUI>().text = label;
 
 
-            return component;
+            return selectable;
         }
 
         protected void BuildDefaultNavigation()
@@ -183,19 +182,19 @@ namespace Norrinex.UI
                 // Go through each element in the column (y position)
                 for (int row = 0; row < columnList.Count; row++)
                 {
-                    var spaceAbove = row + 1;
-                    if (spaceAbove == columnList.Count)
+                    var rowBelow = row + 1;
+                    if (rowBelow == columnList.Count)
                     {
-                        spaceAbove = 0;
+                        rowBelow = 0;
                     }
 
-                    var spaceBelow = row - 1;
-                    if (spaceBelow == -1)
+                    var rowAbove = row - 1;
+                    if (rowAbove == -1)
                     {
-                        spaceBelow = columnList.Count - 1;
+                        rowAbove = columnList.Count - 1;
                     }
 
-                    columnList[row].AddSiblings(_menuItems[column][spaceBelow], _menuItems[column][spaceAbove],
+                    columnList[row].AddSiblings(_menuItems[column][rowAbove], _menuItems[column][rowBelow],
                         columnToTheLeft != column && row < _menuItems[columnToTheLeft].Count ? _menuItems[columnToTheLeft][row] : null,
                         columnToTheRight != column && row < _menuItems[columnToTheRight].Count ? _menuItems[columnToTheRight][row] : null);
                 } // End row for-loop

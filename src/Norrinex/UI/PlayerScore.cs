@@ -46,7 +46,7 @@ namespace Norrinex.UI
         private int _smallText;
         private int _largeText;
 
-        private string _rankingNumberString;
+        private string _rankingSuffix;
 
         private int _scoreboxSize;
 
@@ -84,12 +84,12 @@ namespace Norrinex.UI
                 PlayerName.text = player.CustomPlayerTag;
             }
 
-            _rankingNumberString = "";
+            _rankingSuffix = "";
 
             switch (player.Ranking + 1)
             {
                 case 1:
-                    _rankingNumberString = "st";
+                    _rankingSuffix = "st";
                     RankingNumber.color = new Color(1, 0.9f, 0.55f);
                     RankingNumber.fontMaterial.SetColor("_UnderlayColor", new Color(0.5f, 0.45f, 0.275f, 1f));
                     RankingNumber.fontMaterial.SetColor("_GlowColor", new Color(1, 0.9f, 0.55f, 0.2f));
@@ -100,7 +100,7 @@ namespace Norrinex.UI
 
                     break;
                 case 2:
-                    _rankingNumberString = "nd";
+                    _rankingSuffix = "nd";
                     RankingNumber.color = new Color(0.97f, 0.97f, 0.97f);
                     RankingNumber.fontMaterial.SetColor("_UnderlayColor", new Color(0.54f, 0.54f, 0.54f, 1f));
                     RankingNumber.fontMaterial.SetColor("_GlowColor", new Color(0.97f, 0.97f, 0.97f, 0.2f));
@@ -111,7 +111,7 @@ namespace Norrinex.UI
 
                     break;
                 case 3:
-                    _rankingNumberString = "rd";
+                    _rankingSuffix = "rd";
                     RankingNumber.color = new Color(0.9f, 0.75f, 0.56f);
                     RankingNumber.fontMaterial.SetColor("_UnderlayColor", new Color(0.45f, 0.36f, 0.27f, 1f));
                     RankingNumber.fontMaterial.SetColor("_GlowColor", new Color(0.9f, 0.75f, 0.56f, 0.15f));
@@ -127,7 +127,7 @@ namespace Norrinex.UI
                 case 6:
                 case 7:
                 case 8:
-                    _rankingNumberString = "th";
+                    _rankingSuffix = "th";
                     RankingNumber.color = Color.white;
                     RankingNumber.fontMaterial.SetFloat("_UnderlayOffsetX", 0f);
                     RankingNumber.fontMaterial.SetFloat("_UnderlayOffsetY", -0.5f);
@@ -270,7 +270,7 @@ namespace Norrinex.UI
             yield return _winsWait;
             yield return _winsWait;
 
-            string rNumberString = System.FormattableString.Invariant($"<size={_largeText * 1.4f}>{player.Ranking + 1}<size={_smallText * 1.4f}>{_rankingNumberString}");
+            string rNumberString = System.FormattableString.Invariant($"<size={_largeText * 1.4f}>{player.Ranking + 1}<size={_smallText * 1.4f}>{_rankingSuffix}");
             RankingNumber.text = rNumberString;
             RankingNumberUnderlay.text = rNumberString;
             RankingNumberShine.text = rNumberString;
@@ -278,14 +278,14 @@ namespace Norrinex.UI
             yield return _winsWait;
             yield return _winsWait;
 
-            rNumberString = $"<size={_largeText * 1.2f}>{player.Ranking + 1}<size={_smallText * 1.2f}>{_rankingNumberString}";
+            rNumberString = $"<size={_largeText * 1.2f}>{player.Ranking + 1}<size={_smallText * 1.2f}>{_rankingSuffix}";
             RankingNumber.text = rNumberString;
             RankingNumberUnderlay.text = rNumberString;
             RankingNumberShine.text = rNumberString;
 
             yield return _killsWait;
 
-            rNumberString = $"<size={_largeText * 1f}>{player.Ranking + 1}<size={_smallText * 1f}>{_rankingNumberString}";
+            rNumberString = $"<size={_largeText * 1f}>{player.Ranking + 1}<size={_smallText * 1f}>{_rankingSuffix}";
             RankingNumber.text = rNumberString;
             RankingNumberUnderlay.text = rNumberString;
             RankingNumberShine.text = rNumberString;

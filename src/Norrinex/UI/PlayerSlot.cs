@@ -380,7 +380,7 @@ public class PlayerSlot : MonoBehaviour
         SetArrowsActive(false);
         playerNumberText.gameObject.SetActive(false);
         _screenSpaceText.gameObject.SetActive(false);
-        _joinButton.gameObject.SetActive(false);
+        _joinButton.SetActive(false);
         _carPreview.sprite = _playerState.UnownedPlayerVisualData.CarMenuSprite;
         _carPreview.color = new Color(0.2f, 0.2f, 0.2f, 0.5f);
         _carPreviewOutline.effectDistance = Vector2.zero;
